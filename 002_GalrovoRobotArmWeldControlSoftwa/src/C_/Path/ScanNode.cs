@@ -1,0 +1,125 @@
+using Galrovo.Algorithm;
+using Galrovo.MotionMidware;
+using Galrovo.ParaStorage;
+using Galrovo.Platform;
+using System;
+using System.Collections.Generic;
+
+namespace Galrovo.Path
+{
+    public class ScanNode:Path
+    {
+        public ScanNode(int devID) {
+            myStorage = StorageFactory.getStorage(devID);
+            myLog = new Log(devID);
+        }
+
+        
+        private List<Dictionary<string, object>> GetOrderScanNodes(List<Dictionary<string, object>> originNodes)
+        {
+            myLog.DBP_Line($"order scan nodes:");
+            List<Dictionary<string, object>> orderScanNodes = new List<Dictionary<string, object>>();
+
+            for (int i = 1; i <= originNodes.Count; i++)
+            {
+                foreach (Dictionary<string, object> node in originNodes)
+                {
+                    int scanNodeId = int.Parse(node["ScanNodeID"].ToString());
+                    if (scanNodeId == i)
+                    {
+                        orderScanNodes.Add(node);
+                        break;
+                    }
+                }
+            }
+
+            return orderScanNodes;
+        }
+
+        public int Generate(int groupID,int wpID,ref List<Node> nodeList)
+        {
+            myStorage.refreshData();
+            List<Dictionary<string, object>> posList = myStorage.LoadWorkPoses();
+
+            if (posList==null || posList.Count==0)
+            {
+                myLog.DBP_Line($"Generate scan nodes failed:{workpieceErr.WP_GET_SCANF_ERR}");
+                return workpieceErr.WP_GET_SCANF_ERR;
+            }
+
+            nodeList.Clear();
+
+            var originScanNodes = myStorage.LoadAllScanNodes(groupID, wpID);
+            if (originScanNodes == null || originScanNodes.Count == 0)
+            {
+                myLog.DBP_Line($"Generate origin scan nodes failed:{workpieceErr.WP_GET_ORIGINSCAN_ERR}");
+                return workpieceErr.WP_GET_ORIGINSCAN_ERR;
+            }
+
+            var orderScanNodes = GetOrderScanNodes(originScanNodes);
+            
+            foreach (var originScarNode in orderScanNodes)
+            {
+                
+                Node node = new Node();
+                node.id = int.Parse(originScarNode["ScanNodeID"].ToString());
+                node.coord.x = int.Parse(originScarNode["ScanPosX"].ToString());
+                node.coord.y = int.Parse(originScarNode["ScanPosY"].ToString());
+                node.coord.z = int.Parse(originScarNode["ScanPosZ"].ToString());
+
+                node.scanType = (ScanType)(!originScarNode.ContainsKey("ScanType")? 1 :Convert.ToInt32(originScarNode["ScanType"]));
+                node.recogNum = !originScarNode.ContainsKey("RecogPtNum") ? 1: int.Parse(originScarNode["RecogPtNum"].ToString());
+                node.retryTimes = !originScarNode.ContainsKey("retryTimes") ? 0 : int.Parse(originScarNode["retryTimes"].ToString());
+                node.moveDir = (AxisType)(!originScarNode.ContainsKey("moveDir") ? 0 : int.Parse(originScarNode["moveDir"].ToString()));
+                node.moveDis = !originScarNode.ContainsKey("moveDis") ? 0 : int.Parse(originScarNode["moveDis"].ToString());
+                node.enable = !originScarNode.ContainsKey("Enable") ? true : bool.Parse(originScarNode["Enable"].ToString());
+
+                GrooveType grooveType = (GrooveType)(!originScarNode.ContainsKey("GrooveType") ? 1: int.Parse(originScarNode["GrooveType"].ToString()));
+                switch (grooveType)
+                {
+                    case GrooveType.CORNER:
+                        AlgCornerCfg cornerCfg = new AlgCornerCfg();
+                        node.algCfg = cornerCfg;
+                        break;
+                    case GrooveType.LAP:
+                        AlgLapCfg lapCfg = new AlgLapCfg();
+                        lapCfg.heightDif = ushort.Parse(originScarNode["HighDiff"].ToString());
+                        lapCfg.stepWidth = ushort.Parse(originScarNode["StepWidth"].ToString());
+                        lapCfg.searchDir = (SearchDirection)int.Parse(originScarNode["UpToDown"].ToString());
+                        lapCfg.funcType =(AlgLapFuncType) (originScarNode.ContainsKey("LapType")?int.Parse(originScarNode["LapType"].ToString()):0);
+                        lapCfg.recogPosition =(RecogPosition) (originScarNode.ContainsKey("RecogPos") ? int.Parse(originScarNode["RecogPos"].ToString()) : (int)RecogPosition.FIRST);
+                        node.algCfg = lapCfg;
+                        break;
+                    default:
+                        node.algCfg = new AlgLapCfg();
+                        break;
+                }
+
+                node.type = (PathType)int.Parse(originScarNode["PathType"].ToString());
+                node.refID = int.Parse(originScarNode["RefID"].ToString());
+
+                int wpPosID = int.Parse(originScarNode["WorkPoseID"].ToString());
+                foreach (var pose in posList)
+                {
+                    if(int.Parse(pose["WorkPoseID"].ToString()) == wpPosID)
+                    {
+                        ScanPose scanPose = new ScanPose();
+                        scanPose.id = wpPosID;
+                        scanPose.isPositive = int.Parse(pose["IsPos"].ToString())==1? true:false;
+                        scanPose.scanDir = (AxisType)int.Parse(pose["ScanDir"].ToString());
+                        scanPose.rx = int.Parse(pose["ScanAgX"].ToString());
+                        scanPose.ry = int.Parse(pose["ScanAgY"].ToString());
+                        scanPose.rz = int.Parse(pose["ScanAgZ"].ToString());
+                        scanPose.dx = int.Parse(pose["TorchCamDisX"].ToString());
+                        scanPose.dy = int.Parse(pose["TorchCamDisY"].ToString());
+                        scanPose.dz = int.Parse(pose["TorchCamDisZ"].ToString());
+                        node.scanPose = scanPose;
+                    }
+                }
+                nodeList.Add(node);
+            }
+            return workpieceErr.WP_GENERATE_SCUSS;
+        }
+
+    }
+}

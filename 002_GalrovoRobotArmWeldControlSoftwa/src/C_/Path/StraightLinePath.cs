@@ -1,0 +1,83 @@
+using Galrovo.Algorithm;
+using Galrovo.Platform;
+using System.Collections.Generic;
+
+namespace Galrovo.Path
+{
+    public class StraightLinePath:WeldPath
+    {
+        public StraightLinePath(int devID):base(devID)
+        {
+            wpType = WPType.STRAIGHT;
+            edgeNum = 1;
+        }
+
+        public override int Generate(int devID, int groupID, int wpID, List<ScanResult> scanResultList, ref List<Node> actualPathsList)
+        {
+            List<Path> basicPaths = getBasePath(groupID, wpID);
+
+            actualPathsList.Clear();
+            for (int i=0;i<basicPaths.Count;i++)
+            {
+                Node actualNode = new Node();
+
+                actualNode.nodeId = basicPaths[i].pathId;
+                actualNode.pathType = basicPaths[i].pathType;
+
+                switch (basicPaths[i].pathType)
+                {
+                    case PathType.TOTAL_SCAN:
+                        actualNode.coord.x = (int)scanResultList[i].recPt.x + basicPaths[i].startCoord.x;
+                        actualNode.coord.y = (int)scanResultList[i].recPt.y + basicPaths[i].startCoord.y;
+                        actualNode.coord.z = (int)scanResultList[i].recPt.z + basicPaths[i].startCoord.z;
+                        break;
+                    case PathType.TARGET_NODE:
+                        actualNode.coord.x = (int)scanResultList[i].recPt.x + basicPaths[i].startCoord.x;
+                        actualNode.coord.y = (int)scanResultList[i].recPt.y + basicPaths[i].startCoord.y;
+                        actualNode.coord.z = (int)scanResultList[i].recPt.z + basicPaths[i].startCoord.z;
+                        break;
+                    default:
+                        break;
+                }
+
+                actualPathsList.Add(actualNode);
+            }
+
+            return workpieceErr.WP_GENERATE_SCUSS;
+        }
+
+        public override int Generate(int devID, int groupID, int wpID, List<ScanResult> scanResult, ref List<Path> actualPaths)
+        {
+            if (scanResult.Count == 0)
+                return workpieceErr.WP_SCANRES_MISSING;
+
+            List<Path> basicPaths = getBasePath(groupID, wpID);
+
+            actualPaths.Clear();
+            for (int i = 0; i < basicPaths.Count; i++)
+            {               
+                Path actualPath = new Path();
+                actualPath.pathId = basicPaths[i].pathId;
+                actualPath.pathType = basicPaths[i].pathType;
+                switch (actualPath.pathType)
+                {
+                    case PathType.TOTAL_SCAN:
+                        List<ScanResult> currentScanResuls = getScanResultsByPath(scanResult, basicPaths[i].pathType, basicPaths[i].refID);
+                        actualPath = getActualPathByScanResult(basicPaths[i], currentScanResuls);
+                        
+                        break;
+                    case PathType.TARGET_NODE:
+                        actualPath.startCoord.x = (int)scanResult[i].recPt.x + basicPaths[i].startCoord.x;
+                        actualPath.startCoord.y = (int)scanResult[i].recPt.y + basicPaths[i].startCoord.y;
+                        actualPath.startCoord.z = (int)scanResult[i].recPt.z + basicPaths[i].startCoord.z;
+                        break;
+                    default:
+                        break;
+                }
+
+                actualPaths.Add(actualPath);
+            }
+            return workpieceErr.WP_GENERATE_SCUSS;
+        }
+    }
+}

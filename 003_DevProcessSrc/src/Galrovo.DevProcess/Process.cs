@@ -1,0 +1,326 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+using Galrovo.Algorithm;
+using Galrovo.ParaStorage;
+using Galrovo.MotionMidware;
+using Galrovo.Path;
+using Galrovo.Sensor;
+
+namespace Galrovo.DevProcess
+{
+    public class Process
+    {
+        public delegate void WeldMessageEventHandler(object sender, Platform.MessageEventArgs e);
+        public event WeldMessageEventHandler MessageSend;
+        public void OnMessageSend(object sender, Platform.MessageEventArgs e)
+        {
+            if (MessageSend != null)
+            {
+                MessageSend(sender, e);
+            }
+        }
+
+        public Process(int devID)
+        {
+            myID = devID;
+
+            mySharePara.myDevId = myID;
+            mySharePara.myLog = new Platform.Log(myID);
+            mySharePara.myLog.TurnLogOn(true);
+            mySharePara.myLaser = SensorFactory.GetSensor(devID);
+            mySharePara.myStorage = StorageFactory.getStorage(devID);
+            int wpId = 0;
+            if (!mySharePara.myStorage.GetEnableWorkGroup(ref wpId))
+            {
+                mySharePara.myLog.DBP_Line("Cannot get Enable work group");
+            }
+            mySharePara.groupId = wpId;
+            Dictionary<string, object> reInfo = mySharePara.myStorage.LoadBasicParam();
+            if (reInfo == null)
+            {
+                mySharePara.myLog.DBP_Line("Cannot load basic param!");
+                return;
+            }
+            Platform.DeviceType devType = (Platform.DeviceType)(int.Parse(reInfo["DeviceType"].ToString()));
+            //处理硬件选择
+            if (devType == Platform.DeviceType.ABB_Robot)
+            {
+                AbbRobotCreator robotCreator = new AbbRobotCreator();
+                mySharePara.myExeDev = robotCreator.FactoryMethod();
+            }
+            else if (devType == Platform.DeviceType.StepMotor)
+            {
+                SM_3Axis_Creator smCreator = new SM_3Axis_Creator();
+                mySharePara.myExeDev = smCreator.FactoryMethod();
+            }
+            myDeviceType = devType;
+
+            myPrepare = new Prepare(ref mySharePara);
+            myRecog = new Recognition(ref mySharePara);
+            myWeldMotion = new WeldMotion(ref mySharePara);
+            myInputTrigger = new InputTrigger(ref mySharePara);
+            myFinish = new Finish(ref mySharePara);
+            myScanNode = new ScanNode(devID);
+        }
+
+        /// <summary>
+        /// 一定要调用才能开始执行自动流程，不调用则只有初始化
+        /// </summary>
+        public void Start()
+        {
+            if (myThread == null)
+            {
+                myVirtualBtnArray[myID] = VIRTUAL_BTN.NONE;
+                myThread = new Thread(ProcessThread);
+                myThread.Start();
+            }
+        }
+        public bool IsReady()
+        {
+            return mySharePara.myExeDev.IsOnline();
+        }
+        public static void SetVirtualBtn(int devID, VIRTUAL_BTN btn)
+        {
+            if (devID >= 6)
+            {
+                return;
+            }
+            if (btn == myVirtualBtnArray[devID])
+            {
+                return;
+            }
+            myVirtualBtnArray[devID] = btn;
+        }
+        public void SetGroupId(int id)
+        {
+            mySharePara.groupId = id;
+        }
+        public void SetWeldUnderNodeMode(bool flag)
+        {
+            myWeldUnderNodeMode = flag;
+        }
+
+        private Thread myThread = null;
+        public SharePara mySharePara = new SharePara();
+        private static VIRTUAL_BTN[] myVirtualBtnArray = new VIRTUAL_BTN[10];
+        private Platform.SYS_STA mySta;
+        public Recognition myRecog;
+        public WeldMotion myWeldMotion;
+        private InputTrigger myInputTrigger;
+        private Prepare myPrepare;
+        private Finish myFinish;
+        private ScanNode myScanNode;
+        private WeldPath myWeldPath;
+        private int myID;
+        private Platform.DeviceType myDeviceType;
+        private bool myWeldUnderNodeMode = false;
+        private List<Node> myScanNodeList = new List<Node>();
+        private List<ScanResult> myScanResultList = new List<ScanResult>();
+        private List<WeldPath.Node> myWeldNodeList = new List<WeldPath.Node>();
+        private List<WeldPath.Path> myWeldPathList = new List<WeldPath.Path>();
+        public bool Init()
+        {
+            Dictionary<string, object> reInfo = new Dictionary<string, object>();
+            Dictionary<string, object> allPara = mySharePara.myStorage.LoadBasicParam();
+            {
+                string sensorIp = allPara["SensorIP"].ToString();
+                int sensorPort;
+                if (allPara.ContainsKey("SensorPort"))
+                {
+                    sensorPort = int.Parse(allPara["SensorPort"].ToString());
+                }
+                else
+                {
+                    sensorPort = 0;
+                }
+                mySharePara.myLog.DBP("传感器初始化ip: {0}:{1}\r\n", sensorIp, sensorPort);
+                if (!mySharePara.myLaser.Init(sensorIp, sensorPort))
+                {
+                    mySharePara.myLog.DBP("传感器初始化失败！\r\n");
+                    return false;
+                }
+                mySharePara.myLog.DBP("传感器初始化成功！\r\n");
+            }
+
+            {
+                if (!allPara.ContainsKey("PlcIp"))
+                {
+                    mySharePara.myLog.DBP("没有设置机器人/PLC IP地址！\r\n");
+                    return false;
+                }
+                string devIp = allPara["PlcIp"].ToString();
+                reInfo.Add("ip", devIp);
+                string devPort = allPara["PlcPort"].ToString();
+                reInfo.Add("port", devPort);
+                mySharePara.myExeDev.Start(reInfo);
+                DateTime srtT = DateTime.Now;
+                while (!mySharePara.myExeDev.IsOnline())
+                {
+                    DateTime curT = DateTime.Now;
+                    TimeSpan SpareT = curT - srtT;
+                    if (SpareT.Seconds >= 5)
+                    {
+                        mySharePara.myLog.DBP("机器人连接超时！\r\n");
+                        return false;
+                    }
+                }
+                mySharePara.myLog.DBP("机器人连接成功！\r\n");
+
+                if (myDeviceType == Platform.DeviceType.StepMotor)
+                {
+                    Dictionary<string, object> axisX = new Dictionary<string, object>();
+                    Dictionary<string, object> axisY = new Dictionary<string, object>();
+                    Dictionary<string, object> axisZ = new Dictionary<string, object>();
+                    axisX.Add("singleCirclePulseNum", (object)(allPara["SglCirPusX"].ToString()));
+                    axisX.Add("singleCirceDis", (object)(allPara["SglCirDisX"].ToString()));
+                    axisX.Add("resetDir", (object)(allPara["ResetDirX"].ToString()));
+                    axisX.Add("resetDirIsForward", (object)(allPara["ResetDirFwdX"].ToString()));
+                    axisX.Add("totalDis", (object)(allPara["TotalDisX"].ToString()));
+                    axisX.Add("resetPosCoord", (object)(allPara["ResetPosX"].ToString()));
+                    axisX.Add("jogSpeed", (object)(allPara["JogSpdX"].ToString()));
+                    axisX.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpX"].ToString()));
+                    axisX.Add("resetSpeed", (object)(allPara["ResetSpdX"].ToString()));
+
+
+                    axisY.Add("singleCirclePulseNum", (object)(allPara["SglCirPusY"].ToString()));
+                    axisY.Add("singleCirceDis", (object)(allPara["SglCirDisY"].ToString()));
+                    axisY.Add("resetDir", (object)(allPara["ResetDirY"].ToString()));
+                    axisY.Add("resetDirIsForward", (object)(allPara["ResetDirFwdY"].ToString()));
+                    axisY.Add("totalDis", (object)(allPara["TotalDisY"].ToString()));
+                    axisY.Add("resetPosCoord", (object)(allPara["ResetPosY"].ToString()));
+                    axisY.Add("jogSpeed", (object)(allPara["JogSpdY"].ToString()));
+                    axisY.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpY"].ToString()));
+                    axisY.Add("resetSpeed", (object)(allPara["ResetSpdY"].ToString()));
+
+
+                    axisZ.Add("singleCirclePulseNum", (object)(allPara["SglCirPusZ"].ToString()));
+                    axisZ.Add("singleCirceDis", (object)(allPara["SglCirDisZ"].ToString()));
+                    axisZ.Add("resetDir", (object)(allPara["ResetDirZ"].ToString()));
+                    axisZ.Add("resetDirIsForward", (object)(allPara["ResetDirFwdZ"].ToString()));
+                    axisZ.Add("totalDis", (object)(allPara["TotalDisZ"].ToString()));
+                    axisZ.Add("resetPosCoord", (object)(allPara["ResetPosZ"].ToString()));
+                    axisZ.Add("jogSpeed", (object)(allPara["JogSpdZ"].ToString()));
+                    axisZ.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpZ"].ToString()));
+                    axisZ.Add("resetSpeed", (object)(allPara["ResetSpdZ"].ToString()));
+                    if (!mySharePara.myExeDev.SetPara(0, axisX) || !mySharePara.myExeDev.SetPara(1, axisY) || !mySharePara.myExeDev.SetPara(2, axisZ))
+                    {
+                        mySharePara.myLog.DBP("设置电机参数失败！\r\n");
+                        return false;
+                    }
+                }
+
+            }
+
+            mySharePara.myLog.FileClear(100);
+            return true;
+        }
+        private void GenerateScanNodes(ref Platform.SYS_STA sta)
+        {
+            if (Platform.SYS_STA.GEN_SCAN == sta)
+            {
+                int retCode = myScanNode.Generate(mySharePara.groupId, mySharePara.wpId, ref myScanNodeList);
+                if (Platform.RetCode.RET_OK != retCode)
+                {
+                    mySharePara.myLog.DBP("Generate scan node failed!!!!!!!!\r\n");
+                    mySharePara.wpId++;
+                    sta = Platform.SYS_STA.FIND_EN_WP;
+                    OnMessageSend(this, new Platform.MessageEventArgs(101, "生成扫描节点失败！错误码:" + retCode.ToString()));
+                }
+                else
+                {
+                    sta = Platform.SYS_STA.LOOP_RECOG;
+                }
+            }
+        }
+        private void GenerateWeldInfo(ref Platform.SYS_STA sta)
+        {
+            if (Platform.SYS_STA.GEN_WELD == sta)
+            {
+                int retCode=Platform.RetCode.RET_OK;
+                if (myWeldUnderNodeMode)
+                {
+                    myWeldPath.Generate(myID, mySharePara.groupId, mySharePara.wpId, myScanResultList, ref myWeldNodeList);
+                }
+                else
+                {
+                    retCode=myWeldPath.Generate(myID, mySharePara.groupId, mySharePara.wpId, myScanResultList, ref myWeldPathList);
+                }
+                if (Platform.RetCode.RET_OK != retCode)
+                {
+                    mySharePara.myLog.DBP("Generate weld path failed!!!!!!!!\r\n");
+                    mySharePara.wpId++;
+                    sta = Platform.SYS_STA.FIND_EN_WP;
+                    OnMessageSend(this, new Platform.MessageEventArgs(101, "生成路径失败！错误码:" + retCode.ToString()));
+                }
+                else
+                {
+                    sta = Platform.SYS_STA.WELD_MOTION;
+                }
+            }
+        }
+        private Platform.SYS_STA GetSta()
+        {
+            return mySta;
+        }
+        private void FindNextEnabledWp(ref Platform.SYS_STA sta)
+        {
+            if (Platform.SYS_STA.FIND_EN_WP == sta)
+            {
+                mySharePara.myStorage.refreshData();
+                while (true)
+                {
+                    if (mySharePara.wpId > 100)
+                    {
+                        sta = Platform.SYS_STA.NO_EN_WP;
+                        break;
+                    }
+                    Dictionary<string, object> reInfo = mySharePara.myStorage.LoadWP(mySharePara.groupId, mySharePara.wpId);
+                    if (reInfo == null)
+                    {
+                        mySharePara.myLog.DBP("wp{0} is null or not enabled...\r\n", mySharePara.wpId);
+                        mySharePara.wpId++;
+                        continue;
+                    }
+                    if (reInfo.ContainsKey("WPEnable") && bool.Parse(reInfo["WPEnable"].ToString()))
+                    {
+                        mySharePara.myLog.DBP("wp{0} is enabled...\r\n", mySharePara.wpId);
+                        Platform.WPType wpTYpe = (Platform.WPType)int.Parse(reInfo["WPType"].ToString());
+                        myWeldPath = PathFactory.getWeldPathByType(wpTYpe, myID);
+                        sta = Platform.SYS_STA.GEN_SCAN;
+                        break;
+                    }
+                    mySharePara.myLog.DBP("wp{0} is null or not enabled...\r\n", mySharePara.wpId);
+                    mySharePara.wpId++;
+                }
+            }
+        }
+
+        private void ProcessThread()
+        {
+            ScanPose scanPose = new ScanPose();
+            MotionMidware.Coord resetCoord = new Coord();
+            #region 跑流程
+            while (true)
+            {
+                myInputTrigger.LoopCall(ref mySta, ref myVirtualBtnArray[myID], ref myWeldMotion);
+                myPrepare.LoopCall(ref mySta);
+                FindNextEnabledWp(ref mySta);
+                GenerateScanNodes(ref mySta);
+                myRecog.LoopCall(ref mySta, ref myScanNodeList, ref myScanResultList, ref resetCoord);
+                GenerateWeldInfo(ref mySta);
+
+                if (myScanNodeList.Count >= 1)
+                {
+                    scanPose = myScanNodeList[0].scanPose;
+                }
+                myWeldMotion.LoopCall(ref mySta, ref myWeldNodeList, ref myWeldPathList, scanPose, resetCoord);
+                myFinish.LoopCall(ref mySta);
+                Thread.Sleep(1);
+            }
+            #endregion 跑流程
+        }
+
+    }
+}
