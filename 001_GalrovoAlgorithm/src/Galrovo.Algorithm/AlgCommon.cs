@@ -4,7 +4,6 @@ using System.Linq;
 using Galrovo.Platform;
 using Galrovo.MotionMidware;
 using MathNet.Numerics.LinearAlgebra;
-using static Galrovo.Algorithm.AlgData;
 
 namespace Galrovo.Algorithm
 {

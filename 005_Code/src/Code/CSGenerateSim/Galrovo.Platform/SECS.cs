@@ -5,7 +5,13 @@ namespace Galrovo.Platform
         XY,
         YZ,
         XZ,
-        XYZ
+        XYZ,
+
+        AXIS_SELECTION_XY = XY,
+        AXIS_SELECTION_YZ = YZ,
+        AXIS_SELECTION_XZ = XZ,
+        AXIS_SELECTION_XYZ = XYZ,
+        AxisY = YZ,
     }
 
     public enum LineType

@@ -34,7 +34,12 @@ namespace Galrovo.Platform
         [EnumDescription("搭接")]
         Lap = 1,
         [EnumDescription("角接")]
-        Corner = 2
+        Corner = 2,
+
+        Laparoscopic = Lap,
+        LAP = Lap,
+        corn_normal = Corner,
+        CORNER = Corner,
     }
 
     /// <summary>
