@@ -76,7 +76,7 @@ namespace Galrovo.ParaStorage
                 DateTime Today = DateTime.Now;
                 foreach (var path in Directory.GetFileSystemEntries(dir).Where(f => File.Exists(f)))
                 {
-                    string fileName = Path.GetFileName(path);
+                    string fileName = System.IO.Path.GetFileName(path);
                     DateTime fileCreationTime = File.GetCreationTime(path);
                     var diffTicks = Today.Ticks - fileCreationTime.Ticks;
                     TimeSpan ts = new TimeSpan(diffTicks);
@@ -110,9 +110,9 @@ namespace Galrovo.ParaStorage
                 DateTime Today = DateTime.Now;
                 foreach (var path in Directory.GetFileSystemEntries("./").Where(f => File.Exists(f)))
                 {
-                    string fileName = Path.GetFileName(path);
+                    string fileName = System.IO.Path.GetFileName(path);
                     DateTime fileLastWriteTime = File.GetLastWriteTime(path);
-                    string src = Path.GetFullPath(path);
+                    string src = System.IO.Path.GetFullPath(path);
                     if (fileName.EndsWith(".json"))
                     {
                         string target = backupFolder + "/" + fileName + DateTime.Now.ToString("_yyMMddHHmmss") + ".bak";
