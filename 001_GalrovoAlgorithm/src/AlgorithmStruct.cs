@@ -114,7 +114,10 @@ namespace Galrovo.Algorithm
         /// 在低平台上面高位识别
         /// </summary>
         [Platform.EnumDescription("低台高位")]
-        LowPlainHighPos = 3
+        LowPlainHighPos = 3,
+
+        START = LowPlainPoint,
+        END = HighPlainPoint,
     }
 
     /// <summary>

@@ -23,5 +23,7 @@ namespace Galrovo.Algorithm
         /// </summary>
         [EnumDescription("双向")]
         TwoWay,
+
+        Right = UpToDown,
     }
 }

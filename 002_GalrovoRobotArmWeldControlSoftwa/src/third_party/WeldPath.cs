@@ -862,7 +862,7 @@ namespace Galrovo.Path
 
         public Path getActualPathByScanResult(Path path, List<Algorithm.ScanResult> scanResults)
         {
-            Path actualPath = new Path();
+            Path actualPath = path.copy();
             if (scanResults.Count == 1)
             {
                 actualPath.startCoord.x = path.startCoord.x;
@@ -961,13 +961,13 @@ namespace Galrovo.Path
             }
             if (scanResults.Count < scanNum)
             {
-                myLog.DBP_Line("generate path failed:scanResults.Count < " + scanNum.ToString() + ",code:" + ((int)Platform.ReturnCode.Scan_GenePath_ScanData_NotEnough).ToString());
-                return (int)Platform.ReturnCode.Scan_GenePath_ScanData_NotEnough;
+                myLog.DBP_Line("generate path failed:scanResults.Count < " + scanNum.ToString() + ",code:" + ((int)Platform.ErrorCode.SCAN_RESULT_NOT_ENOUGH).ToString());
+                return (int)Platform.ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
             if (edges.Count < edgeNum)
             {
-                myLog.DBP_Line("generate path failed:edges.Count < " + edgeNum.ToString() + ",code:" + ((int)Platform.ReturnCode.Scan_GenePath_Edge_NotEnough).ToString());
-                return (int)Platform.ReturnCode.Scan_GenePath_Edge_NotEnough;
+                myLog.DBP_Line("generate path failed:edges.Count < " + edgeNum.ToString() + ",code:" + ((int)Platform.ErrorCode.PATH_NO_ENOUGH_EDGE).ToString());
+                return (int)Platform.ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
             return 1000;
         }
@@ -1048,8 +1048,8 @@ namespace Galrovo.Path
 
             if (paths == null)
             {
-                myLog.DBP_Line("Get base path failed:" + ((int)Platform.ReturnCode.Path_GetBasePath_Failed).ToString());
-                return (int)Platform.ReturnCode.Path_GetBasePath_Failed;
+                myLog.DBP_Line("Get base path failed:" + ((int)Platform.ErrorCode.PATH_NO_BASIC_PATH).ToString());
+                return (int)Platform.ErrorCode.PATH_NO_BASIC_PATH;
             }
 
             actualPaths.Clear();
@@ -1083,8 +1083,8 @@ namespace Galrovo.Path
 
             if (paths == null)
             {
-                myLog.DBP_Line("Get base path failed:" + ((int)Platform.ReturnCode.Path_GetBasePath_Failed).ToString());
-                return (int)Platform.ReturnCode.Path_GetBasePath_Failed;
+                myLog.DBP_Line("Get base path failed:" + ((int)Platform.ErrorCode.PATH_NO_BASIC_PATH).ToString());
+                return (int)Platform.ErrorCode.PATH_NO_BASIC_PATH;
             }
 
             actualPaths.Clear();

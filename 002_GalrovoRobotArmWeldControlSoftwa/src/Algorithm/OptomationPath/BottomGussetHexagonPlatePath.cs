@@ -16,7 +16,7 @@ namespace Galrovo.Path
         //构造函数
         public BottomGussetHexagonPlatePath(int devID) : base(devID)
         {
-            this.wpType = WPType.BOTTOM_GUTTE_HEXAGON_PLATE_PATH;
+            this.wpType = WPType.BOTTOM_GUSSET_HEXAGON_PLATE;
             this.edgeNum = 9;
             this.scanNum = 7;
         }

@@ -16,7 +16,7 @@ namespace Galrovo.Path
         //构造函数
         public BottomGussetLShapePlatePath(int devID) : base(devID)
         {
-            this.wpType = WPType.BOTTOM_GUTTE_LSHAPE_PLATE_PATH;
+            this.wpType = WPType.BOTTOM_GUSSET_LSHAPE_PLATE;
             this.edgeNum = 7;
             this.scanNum = 6;
         }

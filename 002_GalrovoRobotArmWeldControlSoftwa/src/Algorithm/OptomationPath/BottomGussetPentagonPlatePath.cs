@@ -16,7 +16,7 @@ namespace Galrovo.Path
         //构造函数
         public BottomGussetPentagonPlatePath(int devID) : base(devID)
         {
-            this.wpType = WPType.BOTTOM_GUTTE_PENTAGON_PLATE_PATH;
+            this.wpType = WPType.BOTTOM_GUSSET_PENTAGON_PLATE;
             this.edgeNum = 8;
             this.scanNum = 7;
         }

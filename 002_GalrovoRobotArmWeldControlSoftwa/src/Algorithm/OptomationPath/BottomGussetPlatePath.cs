@@ -16,7 +16,7 @@ namespace Galrovo.Path
         //构造函数
         public BottomGussetPlatePath(int devID) : base(devID)
         {
-            this.wpType = WPType.BOTTOM_GUTTE_PLATE_PATH;
+            this.wpType = WPType.BOTTOM_GUSSET_PLATE;
             this.edgeNum = 6;
             this.scanNum = 4;
         }
@@ -84,8 +84,8 @@ namespace Galrovo.Path
 
                 Line newLineXY1 = new Line();
                 Line newLineXZ1 = new Line();
-                AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XY, ref newLineXY1);
-                AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XZ, ref newLineXZ1);
+                AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XY, out newLineXY1);
+                AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XZ, out newLineXZ1);
                 myLog.DBP_Line("newLineXY1:" + newLineXY1.ToString());
                 myLog.DBP_Line("newLineXZ1:" + newLineXZ1.ToString());
 
@@ -171,8 +171,8 @@ namespace Galrovo.Path
 
                 Line newLineXY1 = new Line();
                 Line newLineXZ1 = new Line();
-                AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XY, ref newLineXY1);
-                AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XZ, ref newLineXZ1);
+                AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XY, out newLineXY1);
+                AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XZ, out newLineXZ1);
                 myLog.DBP_Line("newLineXY1:" + newLineXY1.ToString());
                 myLog.DBP_Line("newLineXZ1:" + newLineXZ1.ToString());
 
@@ -201,8 +201,8 @@ namespace Galrovo.Path
 
                 Line newLineXY2 = new Line();
                 Line newLineXZ2 = new Line();
-                AlgCommon.FitTwoPointsToLine(ps3, ps4, AxisSelection.XY, ref newLineXY2);
-                AlgCommon.FitTwoPointsToLine(ps3, ps4, AxisSelection.XZ, ref newLineXZ2);
+                AlgCommon.FitTwoPointsToLine(ps3, ps4, AxisSelection.XY, out newLineXY2);
+                AlgCommon.FitTwoPointsToLine(ps3, ps4, AxisSelection.XZ, out newLineXZ2);
                 myLog.DBP_Line("newLineXY2:" + newLineXY2.ToString());
                 myLog.DBP_Line("newLineXZ2:" + newLineXZ2.ToString());
 

@@ -24,13 +24,13 @@ namespace Galrovo.Path
             WeldPath path;
             switch (wpType)
             {
-                case WPType.BREAK_WELD:
+                case WPType.BREAK_LINE:
                     path = new BreakWeldPath(devID);
                     break;
-                case WPType.STRAIGHT:
+                case WPType.STRAIGHT_LINE:
                     path = new StraightLinePath(devID);
                     break;
-                case WPType.HINGE:
+                case WPType.HINGE_PLATE:
                     path = new HingePath(devID);
                     break;
                 case WPType.LOCK_BRACKET:
@@ -45,37 +45,40 @@ namespace Galrovo.Path
                 case WPType.U_STEEL:
                     path = new USteelPath(devID);
                     break;
-                case WPType.BOTTOM_GUSSET:
+                case WPType.BOTTOM_GUSSET_PLATE:
                     path = new BottomGussetPlatePath(devID);
                     break;
-                case WPType.BOTTOM_RAIL_GUSSET:
+                case WPType.BOTTOM_RAIL_GUSSET_PLATE:
                     path = new BottomRailGussetPlatePath(devID);
                     break;
-                case WPType.TOP_GUSSET_10:
+                case WPType.TOP_GUSSET_PLATE_10:
                     path = new TopGussetPlate10Path(devID);
                     break;
-                case WPType.TOP_GUSSET_10_T:
+                case WPType.TOP_GUSSET_PLATE_10_TRENCH:
                     path = new TopGussetPlate10TrenchPath(devID);
                     break;
-                case WPType.TOP_GUSSET_6:
+                case WPType.TOP_GUSSET_PLATE_6:
                     path = new TopGussetPlate6Path(devID);
                     break;
-                case WPType.TOP_GUSSET_6_T:
+                case WPType.TOP_GUSSET_PLATE_6_TRENCH:
                     path = new TopGussetPlate6TrenchPath(devID);
                     break;
                 case WPType.UPPER_CORNER_REPAIR:
                     path = new UpperCornerRepairPath(devID);
                     break;
+                case WPType.DOOR_SILL_GUSSET_PLATE:
+                    path = new DoorSillGussetPlate(devID);
+                    break;
                 case WPType.DOOR_CORNER_REPAIR:
                     path = new DoorCornerRepairPath(devID);
                     break;
-                case WPType.BOTTOM_GUSSET_PENTAGON:
+                case WPType.BOTTOM_GUSSET_PENTAGON_PLATE:
                     path = new BottomGussetPentagonPlatePath(devID);
                     break;
-                case WPType.BOTTOM_GUSSET_HEXAGON:
+                case WPType.BOTTOM_GUSSET_HEXAGON_PLATE:
                     path = new BottomGussetHexagonPlatePath(devID);
                     break;
-                case WPType.BOTTOM_GUSSET_L_SHAPE:
+                case WPType.BOTTOM_GUSSET_LSHAPE_PLATE:
                     path = new BottomGussetLShapePlatePath(devID);
                     break;
                 default:

@@ -43,8 +43,8 @@ namespace Galrovo.Path
 
             if (posList==null || posList.Count==0)
             {
-                myLog.DBP_Line($"Generate scan nodes failed:{workpieceErr.WP_GET_SCANF_ERR}");
-                return workpieceErr.WP_GET_SCANF_ERR;
+                myLog.DBP_Line($"Generate scan nodes failed:{ErrorCode.SCAN_NO_POSE}");
+                return ErrorCode.SCAN_NO_POSE;
             }
 
             nodeList.Clear();
@@ -52,8 +52,8 @@ namespace Galrovo.Path
             var originScanNodes = myStorage.LoadAllScanNodes(groupID, wpID);
             if (originScanNodes == null || originScanNodes.Count == 0)
             {
-                myLog.DBP_Line($"Generate origin scan nodes failed:{workpieceErr.WP_GET_ORIGINSCAN_ERR}");
-                return workpieceErr.WP_GET_ORIGINSCAN_ERR;
+                myLog.DBP_Line($"Generate origin scan nodes failed:{ErrorCode.SCAN_NO_NODE}");
+                return ErrorCode.SCAN_NO_NODE;
             }
 
             var orderScanNodes = GetOrderScanNodes(originScanNodes);
@@ -87,7 +87,7 @@ namespace Galrovo.Path
                         lapCfg.stepWidth = ushort.Parse(originScarNode["StepWidth"].ToString());
                         lapCfg.searchDir = (SearchDirection)int.Parse(originScarNode["UpToDown"].ToString());
                         lapCfg.funcType =(AlgLapFuncType) (originScarNode.ContainsKey("LapType")?int.Parse(originScarNode["LapType"].ToString()):0);
-                        lapCfg.recogPosition =(RecogPosition) (originScarNode.ContainsKey("RecogPos") ? int.Parse(originScarNode["RecogPos"].ToString()) : (int)RecogPosition.FIRST);
+                        lapCfg.recogPosition =(RecogPosition) (originScarNode.ContainsKey("RecogPos") ? int.Parse(originScarNode["RecogPos"].ToString()) : (int)RecogPosition.LowPlainPoint);
                         node.algCfg = lapCfg;
                         break;
                     default:
@@ -118,7 +118,7 @@ namespace Galrovo.Path
                 }
                 nodeList.Add(node);
             }
-            return workpieceErr.WP_GENERATE_SCUSS;
+            return ErrorCode.SUCCESS;
         }
 
     }

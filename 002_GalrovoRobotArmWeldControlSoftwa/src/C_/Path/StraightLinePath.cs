@@ -8,7 +8,7 @@ namespace Galrovo.Path
     {
         public StraightLinePath(int devID):base(devID)
         {
-            wpType = WPType.STRAIGHT;
+            wpType = WPType.STRAIGHT_LINE;
             edgeNum = 1;
         }
 
@@ -43,20 +43,20 @@ namespace Galrovo.Path
                 actualPathsList.Add(actualNode);
             }
 
-            return workpieceErr.WP_GENERATE_SCUSS;
+            return ErrorCode.SUCCESS;
         }
 
         public override int Generate(int devID, int groupID, int wpID, List<ScanResult> scanResult, ref List<Path> actualPaths)
         {
             if (scanResult.Count == 0)
-                return workpieceErr.WP_SCANRES_MISSING;
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
 
             List<Path> basicPaths = getBasePath(groupID, wpID);
 
             actualPaths.Clear();
             for (int i = 0; i < basicPaths.Count; i++)
             {               
-                Path actualPath = new Path();
+                Path actualPath = basicPaths[i].copy();
                 actualPath.pathId = basicPaths[i].pathId;
                 actualPath.pathType = basicPaths[i].pathType;
                 switch (actualPath.pathType)
@@ -77,7 +77,7 @@ namespace Galrovo.Path
 
                 actualPaths.Add(actualPath);
             }
-            return workpieceErr.WP_GENERATE_SCUSS;
+            return ErrorCode.SUCCESS;
         }
     }
 }

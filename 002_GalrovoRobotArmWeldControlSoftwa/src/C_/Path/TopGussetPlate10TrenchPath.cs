@@ -10,7 +10,7 @@ namespace Galrovo.Path
     {
         public TopGussetPlate10TrenchPath(int devID):base(devID)
         {
-            wpType = WPType.TOP_GUSSET_10_T;
+            wpType = WPType.TOP_GUSSET_PLATE_10_TRENCH;
             edgeNum = 10;
             scanNum = 13;
         }
@@ -28,7 +28,7 @@ namespace Galrovo.Path
             ret = getPointEdges(groupID, wpID, scanResults, out edges, out edgePoints, out offsetPoints);
             List<Point> actualPoints;
             getActualPoints(edgePoints, offsetPoints, out actualPoints); 
-            if (ret != workpieceErr.WP_GENERATE_SCUSS)
+            if (ret != ErrorCode.SUCCESS)
                 return ret;
 
 
@@ -88,21 +88,21 @@ namespace Galrovo.Path
             if ((scanResults[10].node.enable == true && Math.Abs(es8.x - ee8.x) > 200) ||
                 (Math.Abs(es8.z - ee8.z) > 200))
             {
-                myLog.DBP_Line("edge 4 Generate path error:" + workpieceErr.WP_GENERATE_CONDITION.ToString()+",es4:"+ee8.ToString()+",ee4:"+es8.ToString());
-                return workpieceErr.WP_GENERATE_CONDITION;
+                myLog.DBP_Line("edge 4 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()+",es4:"+ee8.ToString()+",ee4:"+es8.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
             if ((Math.Abs(es7.x - ee7.x) > 200) || (Math.Abs(es7.z - ee7.z) > 200))
             {
-                myLog.DBP_Line("edge 6 Generate path error:" + workpieceErr.WP_GENERATE_CONDITION.ToString()+",es6:"+es7.ToString()+",ee6:"+ee7.ToString()) ;
-                return workpieceErr.WP_GENERATE_CONDITION;
+                myLog.DBP_Line("edge 6 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()+",es6:"+es7.ToString()+",ee6:"+ee7.ToString()) ;
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
             if ((scanResults[12].node.enable == true && scanResults[13].node.enable == true && Math.Abs(es10.x - es9.x) > 200) ||
                 (Math.Abs(es10.z - es9.z) > 200))
             {
-                myLog.DBP_Line("edge 10 Generate path error:" + workpieceErr.WP_GENERATE_CONDITION.ToString()+",es10:"+es10.ToString()+",ee10:"+es9.ToString());
-                return workpieceErr.WP_GENERATE_CONDITION;
+                myLog.DBP_Line("edge 10 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()+",es10:"+es10.ToString()+",ee10:"+es9.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
             Point es7_t, ee7_t, es8_t, ee8_t, es10_t, ee10_t;
@@ -198,8 +198,8 @@ namespace Galrovo.Path
                 if ((scanResults[7].node.enable == true && Math.Abs(es5.y - es6.y) > 200) ||
                     (Math.Abs(es5.z - es6.z) > 200))
                 {
-                    myLog.DBP_Line("edge 5 Generate path error:" + workpieceErr.WP_GENERATE_CONDITION.ToString() + ",es5:" + es5.ToString() + ",ee5:" + es6.ToString());
-                    return workpieceErr.WP_GENERATE_CONDITION;
+                    myLog.DBP_Line("edge 5 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString() + ",es5:" + es5.ToString() + ",ee5:" + es6.ToString());
+                    return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
 
                 Point es6_t, ee6_t;

@@ -10,7 +10,7 @@ namespace Galrovo.Path
     {
         public TopGussetPlate6Path(int devID) : base(devID)
         {
-            wpType = WPType.TOP_GUSSET_6;
+            wpType = WPType.TOP_GUSSET_PLATE_6;
             edgeNum = 8;
             scanNum = 9;
         }
@@ -25,7 +25,7 @@ namespace Galrovo.Path
             ret = this.getPointEdges(groupID, wpID, scanResults, out edges, out edgePoints, out offsetPoints);
             List<Point> actualPoints;
             this.getActualPoints(edgePoints, offsetPoints, out actualPoints);
-            if (ret != workpieceErr.WP_GENERATE_SCUSS)
+            if (ret != ErrorCode.SUCCESS)
                 return ret;
             Point ee5 = scanResults[0].recPt;
             ee5.x += scanResults[0].scanPos.x;

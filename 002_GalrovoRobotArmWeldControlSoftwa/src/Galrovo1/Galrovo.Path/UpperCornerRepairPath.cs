@@ -9,7 +9,7 @@ namespace Galrovo.Path
     {
         public UpperCornerRepairPath(int devID) : base(devID)
         {
-            wpType = WPType.UpperCornerRepair;
+            wpType = WPType.UPPER_CORNER_REPAIR;
             edgeNum = 9;
             scanNum = 6;
         }

@@ -11,7 +11,7 @@ namespace Galrovo.Path
     {
         public DoorCornerRepairPath(int devID) : base(devID)
         {
-            wpType = WPType.DoorCornerRepair;
+            wpType = WPType.DOOR_CORNER_REPAIR;
             edgeNum = 11;
             scanNum = 6;
         }

@@ -10,7 +10,7 @@ namespace Galrovo.Path
     {
         public TopGussetPlate10Path(int devID) : base(devID)
         {
-            wpType = WPType.TopGussetPlate10;
+            wpType = WPType.TOP_GUSSET_PLATE_10;
             edgeNum = 12;
             scanNum = 9;
         }

@@ -12,6 +12,10 @@ namespace Galrovo.Platform
         AXIS_SELECTION_XZ = XZ,
         AXIS_SELECTION_XYZ = XYZ,
         AxisY = YZ,
+        XOY = XY,
+        XOZ = XZ,
+        X = XY,
+        Z = XZ,
     }
 
     public enum LineType

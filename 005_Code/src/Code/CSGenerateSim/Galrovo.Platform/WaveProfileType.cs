@@ -55,6 +55,11 @@ namespace Galrovo.Platform
         BACK_FORTH = 2,
         [EnumDescription("堆焊")]
         BUILD_UP = 3,
+
+        Straight = STRAINGHT,
+        Swing = SWING,
+        BackForth = BACK_FORTH,
+        BuildUpWeld = BUILD_UP,
     }
 
 

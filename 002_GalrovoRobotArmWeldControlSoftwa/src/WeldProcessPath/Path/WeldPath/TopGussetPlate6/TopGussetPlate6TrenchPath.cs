@@ -10,7 +10,7 @@ namespace Galrovo.Path
     {
         public TopGussetPlate6TrenchPath(int devID) : base(devID)
         {
-            wpType = WPType.TopGussetPlate6T;
+            wpType = WPType.TOP_GUSSET_PLATE_6_TRENCH;
             edgeNum = 6;
             scanNum = 14;
         }

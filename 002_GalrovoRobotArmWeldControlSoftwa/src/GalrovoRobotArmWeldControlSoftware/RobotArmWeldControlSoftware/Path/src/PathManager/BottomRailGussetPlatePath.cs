@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Galrovo.Algorithm;
 using Galrovo.MotionMidware;
 using Galrovo.Platform;
-using Path = WeldPath.Path;
+using Path = Galrovo.Path.WeldPath.Path;
 
 namespace Galrovo.Path
 {
@@ -11,7 +11,7 @@ namespace Galrovo.Path
         bool useAbsPos = true;
         public BottomRailGussetPlatePath(int devID) : base(devID)
         {
-            this.wpType = WPType.缓冲梁上下板;
+            this.wpType = WPType.BOTTOM_RAIL_GUSSET_PLATE;
             this.edgeNum = 3;
             this.scanNum = 5;
         }
@@ -27,7 +27,7 @@ namespace Galrovo.Path
             List<Edge> edges;
             List<Point> pointEdges, pointOffsets;
             int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out pointEdges, out pointOffsets);
-            if (iRes != OK) return iRes;
+            if (iRes != ErrorCode.SUCCESS) return iRes;
             Point3D ps1 = new Point3D();
             ps1.x = scanResults[0].scanPos.x;
             ps1.y = scanResults[0].recPt.y;
@@ -41,14 +41,14 @@ namespace Galrovo.Path
             myLog.DBP_Line("recPt: ps1:" + ps1.ToString() + ",ps2:" + ps2.ToString());
             myLog.DBP_Line("recPt: ps3:" + scanResults[2].recPt.ToString());
             Line newLineXY1 = new Line();
-            AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.X, ref newLineXY1);
+            AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.X, out newLineXY1);
             Line newLineXZ1 = new Line();
-            AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.Z, ref newLineXZ1);
-            double dy2 = AlgCommon.GetPointOnLineByValue(newLineXY1, AxisType.X, AxisType.Y, pointEdges[1].startPt.x);
-            double dz2 = AlgCommon.GetPointOnLineByValue(newLineXZ1, AxisType.X, AxisType.Z, pointEdges[1].startPt.x);
+            AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.Z, out newLineXZ1);
+            double dy2 = AlgCommon.GetPointOnLineByValue(newLineXY1, AxisType.X, AxisType.Y, edges[1].startPt.x);
+            double dz2 = AlgCommon.GetPointOnLineByValue(newLineXZ1, AxisType.X, AxisType.Z, edges[1].startPt.x);
             myLog.DBP_Line("dy2:" + dy2.ToString("F1") + ",dz2:" + dz2.ToString("F1") + ",newLineXY1:" + newLineXY1.ToString());
-            double dy3 = AlgCommon.GetPointOnLineByValue(newLineXY1, AxisType.X, AxisType.Y, pointEdges[1].endPt.x);
-            double dz3 = AlgCommon.GetPointOnLineByValue(newLineXZ1, AxisType.X, AxisType.Z, pointEdges[1].endPt.x);
+            double dy3 = AlgCommon.GetPointOnLineByValue(newLineXY1, AxisType.X, AxisType.Y, edges[1].endPt.x);
+            double dz3 = AlgCommon.GetPointOnLineByValue(newLineXZ1, AxisType.X, AxisType.Z, edges[1].endPt.x);
             myLog.DBP_Line("dy3:" + dy3.ToString("F1") + ",dz3:" + dz3.ToString("F1") + ",newLineXZ1:" + newLineXZ1.ToString());
 
             Point3D ps4 = new Point3D();
@@ -63,14 +63,14 @@ namespace Galrovo.Path
             myLog.DBP_Line("ps4:" + ps4.ToString() + ",ps5:" + ps5.ToString());
 
             Line newLineXY4 = new Line();
-            AlgCommon.FitTwoPointsToLine(ps4, ps5, AxisSelection.X, ref newLineXY4);
+            AlgCommon.FitTwoPointsToLine(ps4, ps5, AxisSelection.X, out newLineXY4);
             Line newLineXZ4 = new Line();
-            AlgCommon.FitTwoPointsToLine(ps4, ps5, AxisSelection.Z, ref newLineXZ4);
-            double dx4 = AlgCommon.GetPointOnLineByValue(newLineXY4, AxisType.X, AxisType.Y, pointEdges[2].startPt.z);
-            double dy4 = AlgCommon.GetPointOnLineByValue(newLineXZ4, AxisType.X, AxisType.Z, pointEdges[2].startPt.z);
+            AlgCommon.FitTwoPointsToLine(ps4, ps5, AxisSelection.Z, out newLineXZ4);
+            double dx4 = AlgCommon.GetPointOnLineByValue(newLineXY4, AxisType.X, AxisType.Y, edges[2].startPt.z);
+            double dy4 = AlgCommon.GetPointOnLineByValue(newLineXZ4, AxisType.X, AxisType.Z, edges[2].startPt.z);
             myLog.DBP_Line("dx4:" + dx4.ToString("F1") + ",dy4:" + dy4.ToString("F1") + ",newLineXY4:" + newLineXY4.ToString());
-            double dx5 = AlgCommon.GetPointOnLineByValue(newLineXY4, AxisType.X, AxisType.Y, pointEdges[2].endPt.z);
-            double dy5 = AlgCommon.GetPointOnLineByValue(newLineXZ4, AxisType.X, AxisType.Z, pointEdges[2].endPt.z);
+            double dx5 = AlgCommon.GetPointOnLineByValue(newLineXY4, AxisType.X, AxisType.Y, edges[2].endPt.z);
+            double dy5 = AlgCommon.GetPointOnLineByValue(newLineXZ4, AxisType.X, AxisType.Z, edges[2].endPt.z);
             myLog.DBP_Line("dx5:" + dx5.ToString("F1") + ",dy5:" + dy5.ToString("F1") + ",newLineXZ1:" + newLineXZ4.ToString());
 
             pointOffsets[0].x = (int)p3dx;
@@ -95,26 +95,26 @@ namespace Galrovo.Path
         {
             double rx = 0, ry = 0;
             //机械臂坐标系xy平面需要顺时针转换
-            AlgCommon.GetClockwiseRotatedPoint(scanResults[0].recPt.y, scanResults[0].recPt.z, AlgCommon.Angle2Arc((float)scanResults[0].node.scanPose.rx), ref rx, ref ry);
+            AlgCommon.GetClockwiseRotatedPoint(scanResults[0].recPt.y, scanResults[0].recPt.z, AlgCommon.Angle2Arc((float)scanResults[0].node.scanPose.rx), out rx, out ry);
             float es1PosY = (float)rx;
             float es1PosZ = (float)ry;
 
             double px = 0, py = 0;
             //机械臂坐标系xy平面需要顺时针转换
-            AlgCommon.GetClockwiseRotatedPoint(scanResults[1].recPt.y, scanResults[1].recPt.z, AlgCommon.Angle2Arc((float)scanResults[1].node.scanPose.rx), ref px, ref py);
+            AlgCommon.GetClockwiseRotatedPoint(scanResults[1].recPt.y, scanResults[1].recPt.z, AlgCommon.Angle2Arc((float)scanResults[1].node.scanPose.rx), out px, out py);
 
             scanResults[0].recPt.y = es1PosY;
             scanResults[0].recPt.z = (float)py;
 
             //机械臂坐标系xy平面需要顺时针转换
             double rx1 = 0, ry1 = 0;
-            AlgCommon.GetClockwiseRotatedPoint(scanResults[3].recPt.x, scanResults[3].recPt.y, AlgCommon.Angle2Arc((float)scanResults[3].node.scanPose.rz), ref rx1, ref ry1);
+            AlgCommon.GetClockwiseRotatedPoint(scanResults[3].recPt.x, scanResults[3].recPt.y, AlgCommon.Angle2Arc((float)scanResults[3].node.scanPose.rz), out rx1, out ry1);
             float es2PosX = (float)rx1;
             float es2PosY = (float)ry1;
 
             //机械臂坐标系xy平面需要顺时针转换
             double px1 = 0, py1 = 0;
-            AlgCommon.GetClockwiseRotatedPoint(scanResults[4].recPt.x, scanResults[4].recPt.y, AlgCommon.Angle2Arc((float)scanResults[4].node.scanPose.rz), ref px1, ref py1);
+            AlgCommon.GetClockwiseRotatedPoint(scanResults[4].recPt.x, scanResults[4].recPt.y, AlgCommon.Angle2Arc((float)scanResults[4].node.scanPose.rz), out px1, out py1);
             scanResults[3].recPt.x = es2PosX;
             scanResults[3].recPt.y = es2PosY;
 
@@ -129,13 +129,13 @@ namespace Galrovo.Path
             if (scanResults.Count < this.scanNum)
             {
                 myLog.DBP_Line("scanResults.Count " + scanResults.Count.ToString() + "< 3");
-                return ERROR_SCANRESULT;
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
             if (this.calibMathod == CalibMathod.DIS_ANGLE)
                 return this.GeneratePathByDisAngle(groupID, wpID, scanResults, ref actualPaths);
             if (this.calibMathod == CalibMathod.HAND_EYE)
                 return this.GeneratePathByHandEye(groupID, wpID, scanResults, ref actualPaths);
-            else return OK;
+            else return ErrorCode.SUCCESS;
 
         }
     }

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using Galrovo.Algorithm;
 using Galrovo.Platform;
-using Node = WeldPath.Node;
-using Path = WeldPath.Path;
-using Coord = WeldPath.Coord;
+using Node = Galrovo.Path.WeldPath.Node;
+using Path = Galrovo.Path.WeldPath.Path;
+using Coord = Galrovo.MotionMidware.Coord;
 
 namespace Galrovo.Path
 {
@@ -11,7 +11,7 @@ namespace Galrovo.Path
     {
         public BreakWeldPath(int devID) : base(devID)
         {
-            this.wpType = WPType.断藕;
+            this.wpType = WPType.BREAK_LINE;
             this.edgeNum = 1;
             this.scanNum = 1;
         }
@@ -24,14 +24,14 @@ namespace Galrovo.Path
             // 判断扫描结果数与寻位数
             if (scanResults.Count < this.scanNum)
             {
-                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + ERROR_SCANRESULT);
-                return ERROR_SCANRESULT;
+                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + ErrorCode.SCAN_RESULT_NOT_ENOUGH);
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
             // 判断直线数
             if (edges.Count < this.edgeNum)
             {
-                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ERROR_LINENUM);
-                return ERROR_LINENUM;
+                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ErrorCode.PATH_NO_ENOUGH_EDGE);
+                return ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
 
             for (int i = 0; i < basePaths.Count; i++)
@@ -54,18 +54,18 @@ namespace Galrovo.Path
                 }
                 actualPathsList.Add(node);
             }
-            return OK;
+            return ErrorCode.SUCCESS;
         }
 
         public override int Generate(int devID, int groupID, int wpID, List<ScanResult> scanResult, ref List<Path> actualPaths)
         {
             if (scanResult.Count == 0)
-                return ERROR_SCANRESULT;
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             List<Path> basePaths = this.getBasePath(groupID, wpID);
             actualPaths.Clear();
             for (int i = 0; i < basePaths.Count; i++)
             {
-                Path node = new Path();
+                Path node = basePaths[i].copy();
                 node.pathId = basePaths[i].pathId;
                 node.pathType = basePaths[i].pathType;
                 switch (node.pathType)
@@ -86,7 +86,7 @@ namespace Galrovo.Path
                 }
                 actualPaths.Add(node);
             }
-            return OK;
+            return ErrorCode.SUCCESS;
         }
     }
 }

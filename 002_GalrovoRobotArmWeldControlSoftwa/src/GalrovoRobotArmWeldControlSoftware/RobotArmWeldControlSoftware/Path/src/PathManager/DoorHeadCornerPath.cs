@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Galrovo.Platform;
-using WeldPath;
-using Path = WeldPath.Path;
+using Galrovo.Algorithm;
+using Path = Galrovo.Path.WeldPath.Path;
 
 namespace Galrovo.Path
 {
@@ -11,7 +11,7 @@ namespace Galrovo.Path
     {
         public DoorHeadCornerPath(int devID) : base(devID)
         {
-            this.wpType = WPType.门头柱总成;
+            this.wpType = WPType.DOOR_HEAD_CORNER;
             this.edgeNum = 2;
             this.scanNum = 2;
         }
@@ -29,14 +29,14 @@ namespace Galrovo.Path
             //判断扫描结果数与寻位数
             if (scanResults.Count < this.scanNum)
             {
-                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + ERROR_SCANRESULT);
-                return ERROR_SCANRESULT;
+                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + ErrorCode.SCAN_RESULT_NOT_ENOUGH);
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
             //判断直线数
             if (edges.Count < this.edgeNum)
             {
-                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ERROR_LINENUM);
-                return ERROR_LINENUM;
+                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ErrorCode.PATH_NO_ENOUGH_EDGE);
+                return ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
             List<Point> pointOffsets = new List<Point>(pointEdges.Count);
             for (int i = 0; i < pointEdges.Count; i++)

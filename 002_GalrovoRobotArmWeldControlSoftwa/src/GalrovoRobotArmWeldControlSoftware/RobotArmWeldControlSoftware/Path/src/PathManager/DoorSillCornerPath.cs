@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Galrovo.Platform;
-using WeldPath;
-using Path = WeldPath.Path;
+using Galrovo.Algorithm;
+using Path = Galrovo.Path.WeldPath.Path;
 
 namespace Galrovo.Path
 {
@@ -12,7 +12,7 @@ namespace Galrovo.Path
     {
         public DoorSillCornerPath(int devID) : base(devID)
         {
-            this.wpType = WPType.门槛上总成;
+            this.wpType = WPType.DOOR_SILL_CORNER;
             this.edgeNum = 4;
             this.scanNum = 2;
         }
@@ -27,7 +27,7 @@ namespace Galrovo.Path
             List<Point> pointEdges, pointOffsets;
             int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out pointEdges, out pointOffsets);
 
-            if (iRes != OK) return iRes;
+            if (iRes != ErrorCode.SUCCESS) return iRes;
             //从3D相机识别出来的点作为参考点
 
             //定位点相对相机视野左上点X偏移

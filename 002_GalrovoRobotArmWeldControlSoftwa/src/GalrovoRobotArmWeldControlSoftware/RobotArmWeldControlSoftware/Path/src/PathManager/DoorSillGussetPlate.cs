@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using Galrovo.Algorithm;
 using Galrovo.MotionMidware;
 using Galrovo.Platform;
-using WeldPath;
-using Path = WeldPath.Path;
+using Path = Galrovo.Path.WeldPath.Path;
 
 namespace Galrovo.Path
 {
@@ -15,7 +14,7 @@ namespace Galrovo.Path
 
         public DoorSillGussetPlate(int devID) : base(devID)
         {
-            this.wpType = WPType.门槛加强板;
+            this.wpType = WPType.DOOR_SILL_GUSSET_PLATE;
             this.edgeNum = 6;
             this.scanNum = 4;
         }
@@ -30,7 +29,7 @@ namespace Galrovo.Path
             List<Edge> edges;
             List<Point> pointEdges, pointOffsets;
             int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out pointEdges, out pointOffsets);
-            if (iRes != OK) return iRes;
+            if (iRes != ErrorCode.SUCCESS) return iRes;
 
             int p3dx = (int)scanResults[0].recPt.x;
             int p3dz = (int)scanResults[0].recPt.z;

@@ -62,7 +62,7 @@ namespace Galrovo.Path
                     double[] posObjS = new double[10] { x, y, z, rx, ry, rz, 0.0, 0.0, xr, yr };
                     //1、计算实际扫描点
                     double[] p = null;
-                    AlgCalib.GetTargetByHandEyeMatrix(posObjS, this.Ts, this.Rs, ref p);
+                    AlgCalib.GetTargetByHandEyeMatrix(posObjS, this.Ts, this.Rs, out p);
                     myLog.DBP_Line("Scan node target pos: " + (i + 1).ToString() + ": " + p[0].ToString("F1") + "," + p[1].ToString("F1") + "," + p[2].ToString("F1"));
                     posObjT.Add(p);
 
@@ -83,7 +83,7 @@ namespace Galrovo.Path
                     float yr = scanResult[i].recPt.y;
                     double[] posObjS = new double[10] { x, y, z, rx, ry, rz, 0.0, 0.0, xr, yr };
                     double[] p = null;
-                    AlgCalib.GetTargetByHandEyeMatrix(posObjS, this.Ts, this.Rs, ref p);
+                    AlgCalib.GetTargetByHandEyeMatrix(posObjS, this.Ts, this.Rs, out p);
                     posObjT.Add(p);
                     scanResult[i].recPt.x = ((float)p[0] * scale);
                     scanResult[i].recPt.y = ((float)p[1] * scale);

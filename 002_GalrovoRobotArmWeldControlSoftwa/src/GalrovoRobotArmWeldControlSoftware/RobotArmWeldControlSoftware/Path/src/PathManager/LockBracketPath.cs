@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Galrovo.Platform;
-using WeldPath;
-using Path = WeldPath.Path;
+using Galrovo.Algorithm;
+using Path = Galrovo.Path.WeldPath.Path;
 
 namespace Galrovo.Path
 {
@@ -10,7 +10,7 @@ namespace Galrovo.Path
     {
         public LockBracketPath(int devID) : base(devID)
         {
-            this.wpType = WPType.锁扣机械板;
+            this.wpType = WPType.LOCK_BRACKET;
             this.edgeNum = 6;
             this.scanNum = 2;
         }
@@ -33,14 +33,14 @@ namespace Galrovo.Path
             //判断扫描结果数与寻位是
             if (scanResults.Count < this.scanNum)
             {
-                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + ERROR_SCANRESULT);
-                return ERROR_SCANRESULT;
+                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + ErrorCode.SCAN_RESULT_NOT_ENOUGH);
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
             //判断直线数
             if (edges.Count < this.edgeNum)
             {
-                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ERROR_LINENUM);
-                return ERROR_LINENUM;
+                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ErrorCode.PATH_NO_ENOUGH_EDGE);
+                return ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
             //从3D相机识别出来的点作为参考点
             //定位点相对相机视野左上点Y偏移
