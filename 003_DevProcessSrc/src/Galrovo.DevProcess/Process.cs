@@ -32,7 +32,7 @@ namespace Galrovo.DevProcess
             mySharePara.myLaser = SensorFactory.GetSensor(devID);
             mySharePara.myStorage = StorageFactory.getStorage(devID);
             int wpId = 0;
-            if (!mySharePara.myStorage.GetEnableWorkGroup(ref wpId))
+            if (!mySharePara.myStorage.GetEnableWorkGroup(out wpId))
             {
                 mySharePara.myLog.DBP_Line("Cannot get Enable work group");
             }
@@ -221,7 +221,7 @@ namespace Galrovo.DevProcess
             if (Platform.SYS_STA.GEN_SCAN == sta)
             {
                 int retCode = myScanNode.Generate(mySharePara.groupId, mySharePara.wpId, ref myScanNodeList);
-                if (Platform.RetCode.RET_OK != retCode)
+                if (Platform.ErrorCode.SUCCESS != retCode)
                 {
                     mySharePara.myLog.DBP("Generate scan node failed!!!!!!!!\r\n");
                     mySharePara.wpId++;
@@ -238,7 +238,7 @@ namespace Galrovo.DevProcess
         {
             if (Platform.SYS_STA.GEN_WELD == sta)
             {
-                int retCode=Platform.RetCode.RET_OK;
+                int retCode=Platform.ErrorCode.SUCCESS;
                 if (myWeldUnderNodeMode)
                 {
                     myWeldPath.Generate(myID, mySharePara.groupId, mySharePara.wpId, myScanResultList, ref myWeldNodeList);
@@ -247,7 +247,7 @@ namespace Galrovo.DevProcess
                 {
                     retCode=myWeldPath.Generate(myID, mySharePara.groupId, mySharePara.wpId, myScanResultList, ref myWeldPathList);
                 }
-                if (Platform.RetCode.RET_OK != retCode)
+                if (Platform.ErrorCode.SUCCESS != retCode)
                 {
                     mySharePara.myLog.DBP("Generate weld path failed!!!!!!!!\r\n");
                     mySharePara.wpId++;

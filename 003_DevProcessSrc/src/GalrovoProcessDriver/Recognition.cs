@@ -280,7 +280,7 @@ namespace Galrovo.DevProcess
             float[,] frameData1 = new float[0, 0];
 
             myLog.DBP_Line("去噪点");
-            AlgCommon.RemoveNoisePoints(frameData0, ref frameData1, centerHeight - sensorRange - 10, centerHeight + sensorRange + 10, myLog);
+            AlgCommon.RemoveNoisePoints(frameData0, out frameData1, centerHeight - sensorRange - 10, centerHeight + sensorRange + 10, myLog);
             int dataIndexMax1 = frameData1.GetLength(0);
             myLog.DBP_Line(" data num : " + dataIndexMax.ToString() + " -> " + dataIndexMax1.ToString());
 
@@ -481,7 +481,7 @@ namespace Galrovo.DevProcess
 
                                 mySharePara.myLog.DBP_Line("before result.scanPos:" + result.node.coord.ToString());
 
-                                if (myScanNodeList[myScanNodeIndex].scanType == ScanType.RecogAndPos || ScanType.PosOnly == myScanNodeList[myScanNodeIndex].scanType)
+                                if (myScanNodeList[myScanNodeIndex].scanType == ScanType.POS_REC || ScanType.POSITION == myScanNodeList[myScanNodeIndex].scanType)
                                 {
                                     m_isPosScan = true;
                                 }
@@ -497,7 +497,7 @@ namespace Galrovo.DevProcess
                                 result.node.offSet.z = 0;
 
                                 mySharePara.myLog.DBP("scan type:{0}\r\n", myScanNodeList[myScanNodeIndex].scanType);
-                                if (myScanNodeList[myScanNodeIndex].scanType == ScanType.RecogAndPos || ScanType.PosOnly == myScanNodeList[myScanNodeIndex].scanType)
+                                if (myScanNodeList[myScanNodeIndex].scanType == ScanType.POS_REC || ScanType.POSITION == myScanNodeList[myScanNodeIndex].scanType)
                                 {
                                     switch (scanPose.scanDir)
                                     {
@@ -791,7 +791,7 @@ namespace Galrovo.DevProcess
                     convertData.data = newFrameData;
                     int reSample = 2;
                     convertData.dataNum = newFrameData.GetLength(0) / reSample;
-                    if (AlgCommon.ResampleData(newFrameData, reSample, mySharePara.myLaser.revertHeight, ref convertData.data))
+                    if (AlgCommon.ResampleData(newFrameData, reSample, mySharePara.myLaser.revertHeight, out convertData.data))
                     {
                         mySharePara.myLog.DBP("data resample ok, num ={0}\r\n", convertData.dataNum);
                         mySharePara.myLog.DBP_Data_CSV(convertData.data);

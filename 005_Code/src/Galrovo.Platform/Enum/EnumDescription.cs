@@ -48,7 +48,10 @@ namespace Galrovo.Platform
         [EnumDescription("3轴专机")]
         SM_3Axis =1,
         [EnumDescription("振康机器人")]
-        ZhenKangRobot = 2
+        ZhenKangRobot = 2,
+
+        ABB_Robot = ABBRobot,
+        StepMotor = SM_3Axis,
     }
 
 

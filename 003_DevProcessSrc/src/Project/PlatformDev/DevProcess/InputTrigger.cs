@@ -41,7 +41,7 @@ namespace Galrovo.DevProcess
                 string m_chBasisForestSaveRasterPath = v;
                 mySharePara.myLog.DBP_Line("------------------- Version:" + m_chBasisForestSaveRasterPath + "--------------------------");
                 mySharePara.wpId = 0;
-                sysSta = SYS_STA.WORKING;
+                sysSta = SYS_STA.PREPARE;
                 mySharePara.myLog.DBP("检测到开始按键！\r\n");
                 mySharePara.weldActual = false;
                 mySharePara.myExeDev.WorkingStaOn(true);
@@ -51,7 +51,7 @@ namespace Galrovo.DevProcess
             {
                 mySharePara.myLog.CreateNewLogFile();
                 mySharePara.wpId = 0;
-                sysSta = SYS_STA.WORKING;
+                sysSta = SYS_STA.PREPARE;
                 mySharePara.myLog.DBP("检测到虚拟开始按键！\r\n");
 
                 mySharePara.weldActual = false;
@@ -547,13 +547,13 @@ namespace Galrovo.DevProcess
             if (sensState)      //继续
             {
                 weldMOtion.UpdateCp();
-                sysSta = SYS_STA.WORKING;
+                sysSta = SYS_STA.WELDING;
                 mySharePara.myLog.DBP("检测到继续按键！\r\n");
             }
             if (VIRTUAL_BTN.START == virtual_btn)
             {
                 weldMOtion.UpdateCp();
-                sysSta = SYS_STA.WORKING;
+                sysSta = SYS_STA.WELDING;
                 mySharePara.myLog.DBP("检测到虚拟继续按键！\r\n");
                 virtual_btn = VIRTUAL_BTN.NONE;
             }

@@ -32,6 +32,10 @@ namespace Galrovo.Platform
 
         public const int CLEAR_IMG = 110;
 
+        public const int STATUS_NORMAL = 111;
+
+        public const int STATUS_WARNING = 113;
+
         public const int START_WELD = 112;
     }
 
