@@ -4,7 +4,7 @@ using System.Linq;
 using Galrovo.Platform;
 using Xunit;
 
-namespace Galrovo.Tests
+namespace GalrovoTests
 {
     public class PlatformTests
     {
@@ -58,7 +58,7 @@ namespace Galrovo.Tests
         public void ToDescriptionGivesTheDescriptionOrTheName()
         {
             Assert.Equal("直线焊", WPType.STRAIGHT_LINE.ToDescription());
-            Assert.Equal("IDLE", SYS_STA.IDLE.ToDescription());
+            Assert.Equal("Hough", LineType.Hough.ToDescription());
         }
     }
 }

@@ -4,7 +4,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Galrovo.Tests
+namespace GalrovoTests
 {
     /// <summary>
     /// Runs a test in a new temporary working directory (the program reads and writes relative to it).
