@@ -13,14 +13,14 @@ namespace GalrovoTests
         {
             using (new TestDir())
             {
-                Log log = new Log(6);
+                Log log = new Log(7);
                 log.CreateNewLogFile();
                 log.TurnLogOn(true);
                 log.DBP_Line("weld {0} done", 3);
                 log.DBP_Data_CSV(new float[,] { { 1.5f, 2f }, { 3f, 4f } });
                 log.DBP_TransferData(new ushort[] { 7, 12 }, 2);
 
-                string[] files = Directory.GetFiles("Log/6");
+                string[] files = Directory.GetFiles("Log/7");
                 string text = File.ReadAllText(files.Single(f => f.EndsWith(".txt")));
                 string csv = File.ReadAllText(files.Single(f => f.EndsWith("_data.csv")));
                 Assert.Contains("weld 3 done", text);
@@ -34,19 +34,19 @@ namespace GalrovoTests
         {
             using (new TestDir())
             {
-                Directory.CreateDirectory("Log/5");
+                Directory.CreateDirectory("Log/7");
                 DateTime t = new DateTime(2026, 1, 1);
                 for (int i = 0; i < 103; i++)
                 {
-                    string name = "Log/5/f" + i + ".txt";
+                    string name = "Log/7/f" + i + ".txt";
                     File.WriteAllText(name, "");
                     File.SetCreationTime(name, t.AddMinutes(i));
                     File.SetLastWriteTime(name, t.AddMinutes(i));
                 }
 
-                new Log(5).FileClear(100);
+                new Log(7).FileClear(100);
 
-                string[] left = Directory.GetFiles("Log/5").Select(Path.GetFileName).ToArray();
+                string[] left = Directory.GetFiles("Log/7").Select(Path.GetFileName).ToArray();
                 Assert.Equal(100, left.Length);
                 Assert.DoesNotContain("f0.txt", left);
                 Assert.DoesNotContain("f2.txt", left);
