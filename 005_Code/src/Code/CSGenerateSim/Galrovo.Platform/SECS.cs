@@ -11,7 +11,7 @@ namespace Galrovo.Platform
         AXIS_SELECTION_YZ = YZ,
         AXIS_SELECTION_XZ = XZ,
         AXIS_SELECTION_XYZ = XYZ,
-        AxisY = YZ,
+        AxisY = XY,
         XOY = XY,
         XOZ = XZ,
         X = XY,

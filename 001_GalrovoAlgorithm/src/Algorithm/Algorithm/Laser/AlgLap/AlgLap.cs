@@ -2557,7 +2557,7 @@ namespace Galrovo.Algorithm
             {
                 AlgCommon.CovertToVirtualVal(ref kneePoint.y);
                 ptScanRes.bGotResult = true;
-                ptScanRes.wLinePosIn100UM = (UInt16)(kneePoint.x * 10);
+                ptScanRes.wLinePosIn100UM = (UInt16)(kneePoint.x * 10 + pOriginAD.Length / 2 * wWeldStepWidth);
                 ptScanRes.wLinePosInP = (UInt16)(kneePoint.index + 1);
 
                 AlgCommon.CovertToVirtualVal(ref couplePoint.y);
