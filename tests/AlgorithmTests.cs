@@ -1,0 +1,187 @@
+using System;
+using Galrovo.Algorithm;
+using Galrovo.Platform;
+using MathNet.Numerics.LinearAlgebra.Double;
+using Xunit;
+
+namespace GalrovoTests
+{
+    public class AlgorithmTests
+    {
+        // Resampled lap frame as Recognition.ResampleEx gives it: cH 100, R 60, StepWidth 5,
+        // 80 points each side of x = 0 (startPosX -400), v = (y - cH + R) * 10.
+        private static bool FindLap(float leftY, float rightY, AlgLapFuncType func, SearchDirection dir, RecogPosition pos, out Point recPt)
+        {
+            AlgLapData data = new AlgLapData();
+            data.dataResampleNum = 160;
+            for (int i = 0; i < 160; i++)
+            {
+                data.dataResample[i] = (ushort)(((i < 80 ? leftY : rightY) - 100 + 60) * 10);
+            }
+            AlgLapCfg cfg = new AlgLapCfg { heightDif = 100, stepWidth = 5, searchDir = dir, funcType = func, recogPosition = pos };
+            AlgLap alg = new AlgLap();
+            alg.CfgDataRange(60, 100);
+            ScanResult result = new ScanResult();
+            Log log = new Log(7);
+            bool found = alg.Find(data, cfg, ref result, pos, ref log);
+            recPt = result.recPt;
+            return found;
+        }
+
+        // Laser frame x0..x1 at 0.1 mm, prepared as Recognition does for a corner: every 2nd row, y negated if revertHeight.
+        private static bool FindCorner(double x0, double x1, Func<double, double> y, bool revertHeight, out Point recPt)
+        {
+            int n = (int)Math.Round((x1 - x0) * 10) + 1;
+            float[,] frame = new float[n, 3];
+            for (int i = 0; i < n; i++)
+            {
+                frame[i, 0] = (float)(x0 + i * 0.1);
+                frame[i, 1] = (float)y(x0 + i * 0.1);
+            }
+            ConvertData data;
+            AlgCommon.ResampleData(frame, 2, revertHeight, out data.data);
+            data.dataNum = n / 2;
+            ScanResult result = new ScanResult();
+            Log log = new Log(7);
+            bool found = new AlgCorner().Find(data, new AlgCornerCfg(), ref result, RecogPosition.LowPlainPoint, ref log);
+            recPt = result.recPt;
+            return found;
+        }
+
+        // Rows as the hand-eye math reads them: robot x,y,z, Euler rx,ry,rz (deg), 0, line-laser 0,x,y, then the
+        // robot point the laser sees: robot pose * (R * laser + T).
+        private static double[][] HandEyeRows(DenseMatrix r, DenseVector t)
+        {
+            double[][] poses =
+            {
+                new double[] { 400, 50, 300, 0, 0, 0, 0, 0, 3, 1 },
+                new double[] { 420, 40, 310, 15, 0, 5, 0, 0, -4, 2 },
+                new double[] { 380, 70, 290, 0, 20, -10, 0, 0, 1, -5 },
+                new double[] { 410, 30, 320, -10, 10, 25, 0, 0, 6, 3 },
+            };
+            double[][] rows = new double[poses.Length][];
+            for (int k = 0; k < poses.Length; k++)
+            {
+                double[] p = poses[k];
+                DenseVector target = AlgCalib.GetMatrixByEuler(p[3], p[4], p[5]) * (r * new DenseVector(new[] { p[7], p[8], p[9] }) + t)
+                    + new DenseVector(new[] { p[0], p[1], p[2] });
+                rows[k] = new[] { p[0], p[1], p[2], p[3], p[4], p[5], 0, p[7], p[8], p[9], target[0], target[1], target[2] };
+            }
+            return rows;
+        }
+
+        [Fact]
+        public void LapFindGivesTheStepPositionAndHeightAndMissesAFlatProfile()
+        {
+            Point pt;
+            Assert.True(FindLap(95, 105, AlgLapFuncType.HNBig, SearchDirection.UpToDown, RecogPosition.HighPlainPoint, out pt));
+            Assert.Equal(400, pt.y);
+            Assert.Equal(550, pt.z);
+
+            Assert.False(FindLap(105, 105, AlgLapFuncType.HNBig, SearchDirection.UpToDown, RecogPosition.HighPlainPoint, out pt));
+        }
+
+        [Fact]
+        public void LapCmnGivesTheStepPositionFromTheDataStartOnlyInItsSearchDirection()
+        {
+            Point pt;
+            Assert.True(FindLap(95, 105, AlgLapFuncType.CMN, SearchDirection.UpToDown, RecogPosition.LowPlainPoint, out pt));
+            Assert.InRange(pt.y, 375, 425);
+            Assert.True(FindLap(95, 105, AlgLapFuncType.CMN, SearchDirection.TwoWay, RecogPosition.HighPlainPoint, out pt));
+            Assert.InRange(pt.y, 375, 425);
+
+            Assert.False(FindLap(95, 105, AlgLapFuncType.CMN, SearchDirection.DownToUp, RecogPosition.LowPlainPoint, out pt));
+        }
+
+        [Fact]
+        public void CornerFindGivesTheApexAndMissesAValley()
+        {
+            Point pt;
+            Assert.True(FindCorner(-30, 30, x => 50 - Math.Abs(x), false, out pt));
+            Assert.Equal(0, pt.x, 3);
+            Assert.Equal(50, pt.y, 3);
+
+            Assert.False(FindCorner(-30, 30, x => 50 + Math.Abs(x), false, out pt));
+        }
+
+        [Fact]
+        public void CornerNeedsASharpEnoughKneeSixtyPointsAndRevertHeightForAValley()
+        {
+            Point pt;
+            Assert.False(FindCorner(-30, 30, x => 50 - 0.36 * Math.Abs(x), false, out pt));
+            Assert.False(FindCorner(-5, 5, x => 50 - Math.Abs(x), false, out pt));
+
+            Assert.True(FindCorner(-30, 30, x => 50 + Math.Abs(x), true, out pt));
+            Assert.Equal(0, pt.x, 3);
+            Assert.Equal(-50, pt.y, 3);
+        }
+
+        [Fact]
+        public void HandEyeSolverRecoversRotationAndTranslationAndMapsALaserPointToTheRobot()
+        {
+            DenseMatrix r = AlgCalib.GetMatrixByEuler(10, -20, 30);
+            DenseVector t = new DenseVector(new double[] { 5, -3, 100 });
+            double[][] rows = HandEyeRows(r, t);
+            DenseMatrix ts, rs, rs1, rs2, rs3;
+
+            AlgCalib.SolveMatrix3(rows, out ts, out rs, out rs1, out rs2, out rs3, 4, new[] { 1, 2, 3, 4 });
+
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(t[i], ts[i, 0], 6);
+                Assert.Equal(r[i, 1], rs[i, 1], 6);
+                Assert.Equal(r[i, 2], rs[i, 2], 6);
+            }
+            double[] byTarget, byApply;
+            AlgCalib.GetTargetByHandEyeMatrix(rows[3], ts, rs, out byTarget);
+            AlgCalib.ApplyMatrix(rows[3], ts, rs, out byApply);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(rows[3][10 + i], byTarget[i], 6);
+                Assert.Equal(rows[3][10 + i], byApply[i], 6);
+            }
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        [InlineData(3)]
+        public void HandEyeSolverMethodsUseOnlyTheChosenRows(int method)
+        {
+            DenseMatrix r = AlgCalib.GetMatrixByEuler(10, -20, 30);
+            DenseVector t = new DenseVector(new double[] { 5, -3, 100 });
+            double[][] rows = HandEyeRows(r, t);
+            rows[0][10] += 50;
+            DenseMatrix ts, rs, rs1, rs2, rs3;
+
+            AlgCalib.SolveMatrix3(rows, out ts, out rs, out rs1, out rs2, out rs3, method, new[] { 2, 3, 4 });
+
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(t[i], ts[i, 0], 6);
+                Assert.Equal(r[i, 2], rs[i, 2], 6);
+            }
+        }
+
+        [Fact]
+        public void EulerAndQuaternionConversionsAgree()
+        {
+            double ex, ey, ez, ax, ay, az;
+            AlgCalib.QtyToEuler(0.8, 0.2, 0.4, 0.4, out ex, out ey, out ez);
+            DenseMatrix byEuler = AlgCalib.GetMatrixByEuler(ex, ey, ez);
+            DenseMatrix byQuaternion = AlgCalib.GetMatrixByQuaternary3(0.8, 0.2, 0.4, 0.4);
+            for (int i = 0; i < 3; i++)
+            {
+                for (int j = 0; j < 3; j++)
+                {
+                    Assert.Equal(byQuaternion[i, j], byEuler[i, j], 9);
+                }
+            }
+
+            AlgCalib.RotationMatrixToEulerAngles(byEuler, out ax, out ay, out az);
+            Assert.Equal(ex, ax * 180 / Math.PI, 9);
+            Assert.Equal(ey, ay * 180 / Math.PI, 9);
+            Assert.Equal(ez, az * 180 / Math.PI, 9);
+        }
+    }
+}
