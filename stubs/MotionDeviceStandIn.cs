@@ -1,5 +1,6 @@
 // Stand-in for the ABB robot controller and the 3-axis step-motor controller: devices this machine lacks.
-// It keeps the tool position, carries out every motion at once and prints one line per command it receives.
+// It keeps the tool position, carries out every motion at once and prints one line per command it receives
+// (a command repeated at once, as a held button sends it, is printed once).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +13,7 @@ namespace Galrovo.MotionMidware
         private bool myOnline = false;
         private Coord myAbsPos = new Coord();
         private Coord myOrigin = new Coord();
+        private string myLastLine = "";
 
         public MotionDeviceStandIn(string name)
         {
@@ -20,7 +22,12 @@ namespace Galrovo.MotionMidware
 
         private void Print(string command, params object[] arg)
         {
-            Console.WriteLine("[{0}] {1} {2}", myName, command, string.Join(", ", arg));
+            string line = string.Format("[{0}] {1} {2}", myName, command, string.Join(", ", arg));
+            if (line != myLastLine)
+            {
+                Console.WriteLine(line);
+            }
+            myLastLine = line;
         }
 
         private static Coord Add(Coord a, Coord b, int sign)
@@ -129,7 +136,7 @@ namespace Galrovo.MotionMidware
                     myAbsPos.z += dis;
                     break;
             }
-            Print("Jog " + axis, dis, "speed " + spd);
+            Print("Jog " + axis, dis, "speed " + spd, "at " + myAbsPos);
             return true;
         }
 
