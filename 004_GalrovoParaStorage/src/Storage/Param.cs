@@ -1105,7 +1105,6 @@ namespace Galrovo.ParaStorage
                             {
                                 return false;
                             }
-                        }
                         if (wpParam.ContainsKey("PathCP"))
                         {
                             var pathCP = (List<Dictionary<string, object>>)wpParam["PathCP"];
@@ -1123,6 +1122,7 @@ namespace Galrovo.ParaStorage
                         else
                         {
                             return false;
+                        }
                         }
                     }
                 }
