@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -177,9 +178,19 @@ namespace GalrovoTests
         {
             using (new TestDir())
             {
-                // Log drops device ids above 7, so the log line of the missing file cannot be seen for ids 10..19.
-                Storage s = StorageFactory.getStorage(14);
-                s.refreshData();
+                Storage s = StorageFactory.getStorage(7);
+                TextWriter console = Console.Out;
+                StringWriter output = new StringWriter();
+                Console.SetOut(output);
+                try
+                {
+                    s.refreshData();
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+                Assert.Contains("没有找到参数文件", output.ToString());
                 Assert.Null(s.LoadBasicParam());
                 Assert.Empty(s.LoadAllWorkGroups());
                 Assert.Null(s.LoadWP(0, 0));
