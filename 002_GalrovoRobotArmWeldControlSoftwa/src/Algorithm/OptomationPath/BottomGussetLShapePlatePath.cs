@@ -68,7 +68,7 @@ namespace Galrovo.Path
 
             actualPoints[2].x = actualPoints[1].x + (ptOffsetsOut[2].x - ptOffsetsOut[1].x);
             actualPoints[2].y = actualPoints[1].y;
-            actualPoints[2].z = actualPoints[1].z + ptOffsetsOut[2].z;
+            actualPoints[2].z = actualPoints[1].z + (ptOffsetsOut[2].z - ptOffsetsOut[1].z);
 
             actualPoints[3].x = actualPoints[2].x + (ptOffsetsOut[3].x - ptOffsetsOut[2].x);
             actualPoints[3].y = actualPoints[2].y;
