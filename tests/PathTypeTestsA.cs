@@ -197,6 +197,11 @@ namespace GalrovoTests
                     HandEyeScan(700, 200, 200, 0, 30, -60), HandEyeScan(900, 200, 300, 0, -10, 0), HandEyeScan(900, 200, 500, 50, -60, 0));
 
                 Assert.Equal(new[] { 107, -15, 465, 107, 185, 465, 107, 185, 265, 885, 245, 165, 985, 145, 565, 985, -55, 565 }, paths);
+
+                // it reads five scans, so four are too few
+                List<WeldPath.Path> fewer = new List<WeldPath.Path>();
+                Assert.Equal(ErrorCode.SCAN_RESULT_NOT_ENOUGH, PathFactory.getWeldPathByType(WPType.DOOR_SILL_GUSSET_PLATE, 37).Generate(37, 0, 0,
+                    new List<ScanResult> { HandEyeScan(100, 0, 400, -3, 0, 0), HandEyeScan(300, 200, 200, 0, -20, -10), HandEyeScan(700, 200, 200, 0, 30, -60), HandEyeScan(900, 200, 300, 0, -10, 0) }, ref fewer));
             }
         }
     }

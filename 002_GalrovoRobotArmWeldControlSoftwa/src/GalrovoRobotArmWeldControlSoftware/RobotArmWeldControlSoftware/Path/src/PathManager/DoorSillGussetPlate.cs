@@ -16,7 +16,7 @@ namespace Galrovo.Path
         {
             this.wpType = WPType.DOOR_SILL_GUSSET_PLATE;
             this.edgeNum = 6;
-            this.scanNum = 4;
+            this.scanNum = 5;
         }
 
         //生成路径
