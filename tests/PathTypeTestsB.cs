@@ -62,6 +62,9 @@ namespace GalrovoTests
                     Assert.Equal(expected[edge[0] - 1], new[] { paths[i].startCoord.x, paths[i].startCoord.y, paths[i].startCoord.z });
                     Assert.Equal(expected[edge[1] - 1], new[] { paths[i].endCoord.x, paths[i].endCoord.y, paths[i].endCoord.z });
                 }
+
+                // one scan fewer than the class reads is reported, not read past the end
+                Assert.Equal(ErrorCode.SCAN_RESULT_NOT_ENOUGH, PathFactory.getWeldPathByType(type, devId).Generate(devId, 0, 0, scans.Take(scans.Count - 1).ToList(), ref paths));
             }
         }
 

@@ -12,7 +12,7 @@ namespace Galrovo.Path
         {
             wpType = WPType.TOP_GUSSET_PLATE_10_TRENCH;
             edgeNum = 10;
-            scanNum = 13;
+            scanNum = 14;
         }
 
         public override int Generate(int devID, int groupID, int wpID, List<ScanResult> scanResults, ref List<Path> actualPaths)

@@ -12,7 +12,7 @@ namespace Galrovo.Path
         {
             wpType = WPType.TOP_GUSSET_PLATE_6;
             edgeNum = 8;
-            scanNum = 9;
+            scanNum = 10;
         }
 
         public override int Generate(int devID, int groupID, int wpID, List<ScanResult> scanResults, ref List<Path> actualPaths)

@@ -12,7 +12,7 @@ namespace Galrovo.Path
         {
             wpType = WPType.TOP_GUSSET_PLATE_10;
             edgeNum = 12;
-            scanNum = 9;
+            scanNum = 10;
         }
 
         public override int Generate(int devID, int groupID, int wpID, 
