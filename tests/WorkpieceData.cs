@@ -52,15 +52,15 @@ namespace GalrovoTests
         }
 
         /// <summary>
-        /// A scan result as Recognition hands it on: the recognised point (sensor offset) and the scan position.
+        /// A scan result of edge 1 as Recognition hands it on: the recognised point (sensor offset) and the scan position.
         /// </summary>
-        public static ScanResult Scan(int id, float x, float y, float z, int scanX, int scanY, int scanZ, PathType pathType = PathType.EDGE, int refId = 1)
+        public static ScanResult Scan(int id, float x, float y, float z, int scanX, int scanY, int scanZ)
         {
             ScanResult result = new ScanResult();
             result.id = id;
             result.recPt = new Point(id, x, y, z);
-            result.pathType = pathType;
-            result.refID = refId;
+            result.pathType = PathType.EDGE;
+            result.refID = 1;
             result.node.enable = true;
             result.scanPos = new Coord { x = scanX, y = scanY, z = scanZ };
             result.node.coord = result.scanPos;
