@@ -20,13 +20,13 @@ namespace Galrovo
             int devId = (args.Length > 0) ? int.Parse(args[0]) : 0;
             Process process = new Process(devId);
             process.MessageSend += PrintMessage;
-            process.myRecog.MessageSend += PrintMessage;
-            process.myWeldMotion.myPathMode.MessageSend += PrintMessage;
-            if (!process.Init())
+            if (process.myRecog == null || !process.Init())
             {
                 Console.WriteLine("Init failed");
                 Environment.Exit(1);
             }
+            process.myRecog.MessageSend += PrintMessage;
+            process.myWeldMotion.myPathMode.MessageSend += PrintMessage;
             Console.WriteLine("Ready: " + process.IsReady());
             process.Start();
 
