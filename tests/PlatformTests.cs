@@ -30,7 +30,7 @@ namespace GalrovoTests
         }
 
         [Fact]
-        public void FileClearKeepsTheNewestHundredFiles()
+        public void FileClearKeepsTheNewestFilesItIsAskedFor()
         {
             using (new TestDir())
             {
@@ -51,6 +51,9 @@ namespace GalrovoTests
                 Assert.DoesNotContain("f0.txt", left);
                 Assert.DoesNotContain("f2.txt", left);
                 Assert.Contains("f3.txt", left);
+
+                new Log(7).FileClear(97);
+                Assert.Equal(97, Directory.GetFiles("Log/7").Length);
             }
         }
 
@@ -58,6 +61,7 @@ namespace GalrovoTests
         public void ToDescriptionGivesTheDescriptionOrTheName()
         {
             Assert.Equal("直线焊", WPType.STRAIGHT_LINE.ToDescription());
+            Assert.Equal("加强杆", WPType.STIFF_BAR.ToDescription());
             Assert.Equal("Hough", LineType.Hough.ToDescription());
         }
     }

@@ -351,7 +351,7 @@ namespace Galrovo.Platform
                 for (i = 0; i < count; i++)
                 {
                     Console.WriteLine(files[i].Name);
-                    if (i < 100)
+                    if (i < keepFileNum)
 
                     {
                         Console.WriteLine("编号" + i.ToString().PadLeft(3, '0') + ", 创建时间：" + files[i].CreationTime.ToString());

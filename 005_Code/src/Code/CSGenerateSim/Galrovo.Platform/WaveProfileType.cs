@@ -106,7 +106,7 @@ namespace Galrovo.Platform
         BOTTOM_GUSSET_HEXAGON_PLATE = 17,   // 六边形折弯板型
         [EnumDescription("底加强板-L型")]
         BOTTOM_GUSSET_LSHAPE_PLATE = 18,    // L型板型
-        [EnumDescription("底加强板-L型")]
-        STIFF_BAR = 18,             // 加强杆
+        [EnumDescription("加强杆")]
+        STIFF_BAR = 19,             // 加强杆
     }
 }
