@@ -11,7 +11,7 @@ using Xunit;
 namespace GalrovoTests
 {
     /// <summary>
-    /// The welding process as the program runs it: device ids 0..5, one Process each, driven by its virtual buttons;
+    /// The welding process as the program runs it: device ids 0..6, one Process each, driven by its virtual buttons;
     /// what the stand-in devices were told and the program's log lines are read from the console.
     /// </summary>
     public class ProcessTests : IDisposable
@@ -243,6 +243,36 @@ namespace GalrovoTests
                     "All weld is done!", "wp1 is null or not enabled...", "[ABB robot] Reset speed 50");
                 Assert.DoesNotContain("RELAT", Out);
                 Press(4, VIRTUAL_BTN.RESET, "[ABB robot] Reset speed 0");
+
+                // a break line without edges: generating its weld nodes fails, so the nodes left from the last cycle must not be welded
+                JArray file = JArray.Parse(File.ReadAllText("WorkpieceParam4.json"));
+                file[0]["WP"][0]["WPType"] = (int)WPType.BREAK_LINE;
+                file[0]["WP"][0]["Edge"] = new JArray();
+                File.WriteAllText("WorkpieceParam4.json", file.ToString());
+                from = Out.Length;
+                Press(4, VIRTUAL_BTN.START, Started);
+                WaitFor(() => Out.Substring(from).Contains("reset done..."));
+
+                InOrder(Out.Substring(from), "Recongnition Done!", "Generate weld path failed", "wp1 is null or not enabled...", "reset done...");
+                Assert.DoesNotContain("WELD_NODE", Out.Substring(from));
+                Press(4, VIRTUAL_BTN.RESET, "[ABB robot] Reset speed 0");
+            }
+        }
+
+        [Fact]
+        public void StartOnAProcessWhoseParameterFilesCannotBeLoadedRunsNothing()
+        {
+            using (new TestDir())
+            {
+                object crash = null;
+                UnhandledExceptionEventHandler onCrash = (sender, e) => crash = e.ExceptionObject;
+                AppDomain.CurrentDomain.UnhandledException += onCrash;
+                new Process(6).Start();
+                Thread.Sleep(500);
+                AppDomain.CurrentDomain.UnhandledException -= onCrash;
+
+                Assert.Contains("Cannot load basic param!", Out);
+                Assert.Null(crash);
             }
         }
 

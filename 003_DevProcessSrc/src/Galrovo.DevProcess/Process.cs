@@ -70,7 +70,7 @@ namespace Galrovo.DevProcess
         /// </summary>
         public void Start()
         {
-            if (myThread == null)
+            if (myThread == null && myRecog != null)
             {
                 myVirtualBtnArray[myID] = VIRTUAL_BTN.NONE;
                 myThread = new Thread(ProcessThread);
@@ -241,7 +241,7 @@ namespace Galrovo.DevProcess
                 int retCode=Platform.ErrorCode.SUCCESS;
                 if (myWeldUnderNodeMode)
                 {
-                    myWeldPath.Generate(myID, mySharePara.groupId, mySharePara.wpId, myScanResultList, ref myWeldNodeList);
+                    retCode=myWeldPath.Generate(myID, mySharePara.groupId, mySharePara.wpId, myScanResultList, ref myWeldNodeList);
                 }
                 else
                 {

@@ -162,7 +162,7 @@ namespace Galrovo.DevProcess
 
         private void CpRunWait(ref SYS_STA sysSta)
         {
-            if (!mySharePara.myExeDev.MovIsDone(CoordType.QCLEAN))
+            if (!mySharePara.myExeDev.JogIsDone(AxisType.X) || !mySharePara.myExeDev.JogIsDone(AxisType.Y) || !mySharePara.myExeDev.JogIsDone(AxisType.Z))
                 return;
 
             mySharePara.myLog.DBP("cp run done!\r\n");
