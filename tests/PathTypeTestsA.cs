@@ -163,7 +163,7 @@ namespace GalrovoTests
         }
 
         [Fact]
-        public void BottomRailGussetPlateFitsEdge2AlongXAndEdge3AlongZFromHandEyeResults()
+        public void BottomRailGussetPlateFitsEdge2AlongXAndEdge3AlongZFromHandEyeOrDistanceAngleResults()
         {
             using (new TestDir())
             {
@@ -178,6 +178,15 @@ namespace GalrovoTests
                     HandEyeScan(100, 100, 200, -3, -34, 0), HandEyeScan(900, 300, 300, 0, -10, 0), HandEyeScan(900, 300, 500, 50, -60, 0));
 
                 Assert.Equal(new[] { 107, 96, 265, 107, 285, 265, 107, 285, 265, 885, 345, 165, 885, 345, 165, 985, 245, 565 }, paths);
+
+                // by distance and angle the scans give those offsets themselves, each scan 1-2 turned (y, z) by its rx:
+                // scan 2 was taken at rx 90, so its (10, 60) turns to (60, -10)
+                List<ScanResult> scans = new List<ScanResult> { Scan(10, 10, 40, 300, 300, 200), Scan(10, 10, 60, 700, 300, 200),
+                    Scan(7, -4, 50, 100, 100, 200), Scan(10, 20, 50, 900, 300, 300), Scan(60, -30, 50, 900, 300, 500) };
+                scans[1].node.scanPose.rx = 90;
+                List<WeldPath.Path> byDisAngle = new List<WeldPath.Path>();
+                Assert.Equal(ErrorCode.SUCCESS, new BottomRailGussetPlatePath(36).GeneratePathByDisAngle(0, 0, scans, ref byDisAngle));
+                Assert.Equal(paths, byDisAngle.SelectMany(p => new[] { p.startCoord.x, p.startCoord.y, p.startCoord.z, p.endCoord.x, p.endCoord.y, p.endCoord.z }));
             }
         }
 

@@ -16,6 +16,8 @@ namespace GalrovoTests
     {
         private static readonly int[] Shift = { 40, 30, 20 };
         private static readonly int[] NoShift = { 0, 0, 0 };
+        // Shift 200 higher: a disabled scan's zero height lies more than 200 below the others'.
+        private static readonly int[] Raised = { 40, 30, 220 };
 
         /// <summary>
         /// One scan per row "a x y z": a scan across axis a (x or y) that finds the seam at (x, y, z) + d.
@@ -68,6 +70,22 @@ namespace GalrovoTests
             }
         }
 
+        /// <summary>
+        /// Stores the workpiece as AssertPlanned does and plans it with scan number off (1..) disabled, as Recognition
+        /// hands such a scan on: recognised point 0 at its node's position.
+        /// </summary>
+        private static int PlanWithout(int devId, WPType type, int[][] points, int[][] edges, int[] weldEdges, List<ScanResult> scans, int off, out List<WeldPath.Path> paths)
+        {
+            using (new TestDir())
+            {
+                WorkpieceData.Store(devId, type, points, edges, weldEdges.Select((e, i) => WorkpieceData.EdgePath(i + 1, e)).ToArray());
+                scans[off - 1].node.enable = false;
+                scans[off - 1].recPt = new Point(off, 0, 0, 0);
+                paths = new List<WeldPath.Path>();
+                return PathFactory.getWeldPathByType(type, devId).Generate(devId, 0, 0, scans, ref paths);
+            }
+        }
+
         [Fact]
         public void TopGussetPlate10FollowsTheScannedOutlineWithEdge5ScannedTwice()
         {
@@ -84,7 +102,8 @@ namespace GalrovoTests
                 new[] { 7, 8 }, new[] { 8, 9 }, new[] { 9, 10 }, new[] { 10, 11 }, new[] { 12, 6 }, new[] { 11, 1 },
             };
             // The workpiece lies shifted by Shift; the scans see it there (edge 5 scanned 200 in from each end).
-            List<ScanResult> scans = Scans(Shift, 0,
+            string[] rows =
+            {
                 "x 800 700 40",   // edge 6: x, z of P6, P7
                 "y 1100 900 40",  // y of P7-P11
                 "y 1300 0 60",    // edge 1 (z of P2)
@@ -94,9 +113,16 @@ namespace GalrovoTests
                 "x 0 250 0",      // edge 4
                 "x 0 50 0",
                 "x 1400 100 60",  // edge 12
-                "x 1400 800 60");
+                "x 1400 800 60",
+            };
 
-            AssertPlanned(40, WPType.TOP_GUSSET_PLATE_10, points, edges, new[] { 1, 3, 5, 6, 8, 10 }, scans, Shifted(points));
+            AssertPlanned(40, WPType.TOP_GUSSET_PLATE_10, points, edges, new[] { 1, 3, 5, 6, 8, 10 }, Scans(Shift, 0, rows), Shifted(points));
+
+            // the second scan of edge 5, scan 7 of edge 4 or either scan of edge 12 disabled is skipped by its check
+            foreach (int off in new[] { 6, 7, 9, 10 })
+            {
+                Assert.Equal(ErrorCode.SUCCESS, PlanWithout(40, WPType.TOP_GUSSET_PLATE_10, points, edges, new[] { 1, 3, 5, 6, 8, 10 }, Scans(Raised, 0, rows), off, out _));
+            }
         }
 
         [Fact]
@@ -114,7 +140,8 @@ namespace GalrovoTests
                 new[] { 1, 2 }, new[] { 2, 3 }, new[] { 3, 4 }, new[] { 4, 5 }, new[] { 5, 6 },
                 new[] { 6, 7 }, new[] { 7, 8 }, new[] { 8, 9 }, new[] { 9, 10 }, new[] { 10, 1 },
             };
-            List<ScanResult> scans = Scans(Shift, 0,
+            string[] rows =
+            {
                 "y 0 0 0",        // scans 1, 2 are not read
                 "y 0 0 0",
                 "y 900 900 40",   // P7-P10, near P7
@@ -128,9 +155,16 @@ namespace GalrovoTests
                 "x 0 200 0",      // edge 4
                 "x 0 100 0",
                 "x 1400 700 60",  // edge 10
-                "x 1400 200 60");
+                "x 1400 200 60",
+            };
 
-            AssertPlanned(41, WPType.TOP_GUSSET_PLATE_10_TRENCH, points, edges, new[] { 1, 3, 5, 7, 9 }, scans, Shifted(points));
+            AssertPlanned(41, WPType.TOP_GUSSET_PLATE_10_TRENCH, points, edges, new[] { 1, 3, 5, 7, 9 }, Scans(Shift, 0, rows), Shifted(points));
+
+            // the second scan of edge 5, scan 11 of edge 4 or either scan of edge 10 disabled is skipped by its check
+            foreach (int off in new[] { 8, 11, 13, 14 })
+            {
+                Assert.Equal(ErrorCode.SUCCESS, PlanWithout(41, WPType.TOP_GUSSET_PLATE_10_TRENCH, points, edges, new[] { 1, 3, 5, 7, 9 }, Scans(Raised, 0, rows), off, out _));
+            }
         }
 
         [Fact]
@@ -164,6 +198,37 @@ namespace GalrovoTests
         }
 
         [Fact]
+        public void TopGussetPlate6SkipsTheChecksOfDisabledScansAndPlacesPoint7ByEdge6WithoutEdge8()
+        {
+            // As above, but P7, P8, P1 lie at x 1800, edge 6 (600 long) running on along +x from P6.
+            int[][] points =
+            {
+                new[] { 1800, 0, 0 }, new[] { 600, 150, 0 }, new[] { 600, 400, 0 }, new[] { 1200, 550, 75 },
+                new[] { 1200, 550, 200 }, new[] { 1200, 900, 200 }, new[] { 1800, 900, 200 }, new[] { 1800, 900, 0 },
+            };
+            int[][] edges =
+            {
+                new[] { 1, 2 }, new[] { 2, 3 }, new[] { 3, 4 }, new[] { 4, 5 }, new[] { 5, 6 }, new[] { 6, 7 }, new[] { 7, 8 }, new[] { 8, 1 },
+            };
+            string[] rows =
+            {
+                "x 1200 800 200", "y 1500 900 200", "y 1600 25 0", "y 800 125 0", "y 800 450 25",
+                "y 1000 500 50", "x 600 350 0", "x 600 200 0", "x 1800 100 0", "x 1800 800 0",
+            };
+
+            // scan 3 of edge 1, scan 7 of edge 2 or either scan of edge 8 disabled; without edge 8, P7 (edge 7's start) is P6 + 600 in x
+            foreach (int off in new[] { 3, 7, 9, 10 })
+            {
+                List<WeldPath.Path> paths;
+                Assert.Equal(ErrorCode.SUCCESS, PlanWithout(42, WPType.TOP_GUSSET_PLATE_6, points, edges, new[] { 1, 3, 5, 7 }, Scans(Raised, 0, rows), off, out paths));
+                if (off > 8)
+                {
+                    Assert.Equal(new[] { 1840, 930, 420 }, new[] { paths[3].startCoord.x, paths[3].startCoord.y, paths[3].startCoord.z });
+                }
+            }
+        }
+
+        [Fact]
         public void TopGussetPlate6TrenchFollowsTheScannedOutline()
         {
             // Edges 1, 3, 5 along x (1 rising in z, 3 in y, 5 back along -x rising in y), edges 2, 4, 6 along y.
@@ -173,7 +238,8 @@ namespace GalrovoTests
             };
             int[][] edges = { new[] { 1, 2 }, new[] { 2, 3 }, new[] { 3, 4 }, new[] { 4, 5 }, new[] { 5, 6 }, new[] { 6, 1 } };
             // Edges along x are scanned 200 in from each end; z is the sensor's plus the scan position's.
-            List<ScanResult> scans = Scans(Shift, 20,
+            string[] rows =
+            {
                 "y 0 0 0",        // scans 1, 2 are not read
                 "y 0 0 0",
                 "y 1000 825 145", // edge 5, near P5
@@ -187,9 +253,17 @@ namespace GalrovoTests
                 "x 600 250 75",   // edge 2
                 "x 600 50 75",
                 "x 0 190 29",     // edge 6
-                "x 0 760 116");
+                "x 0 760 116",
+            };
 
-            AssertPlanned(43, WPType.TOP_GUSSET_PLATE_6_TRENCH, points, edges, new[] { 1, 3, 5 }, scans, Shifted(points));
+            AssertPlanned(43, WPType.TOP_GUSSET_PLATE_6_TRENCH, points, edges, new[] { 1, 3, 5 }, Scans(Shift, 20, rows), Shifted(points));
+
+            // an edge found 300 off is still caught with another edge's scan disabled: edge 2 with scan 10 (edge 4's), edge 4 with scan 8 (edge 3's)
+            string[] edge2Off = (string[])rows.Clone(), edge4Off = (string[])rows.Clone();
+            edge2Off[11] = "x 900 50 75";
+            edge4Off[9] = "x 1500 700 125";
+            Assert.Equal(ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION, PlanWithout(43, WPType.TOP_GUSSET_PLATE_6_TRENCH, points, edges, new[] { 1, 3, 5 }, Scans(Shift, 20, edge2Off), 10, out _));
+            Assert.Equal(ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION, PlanWithout(43, WPType.TOP_GUSSET_PLATE_6_TRENCH, points, edges, new[] { 1, 3, 5 }, Scans(Shift, 20, edge4Off), 8, out _));
         }
 
         [Fact]

@@ -95,13 +95,13 @@ namespace Galrovo.Path
                      + ",es1:" + es3.ToString() + ",ee1:" + ee3.ToString());
                 return 2001;
             }
-            else if (scanResults[9].node.enable && (Math.Abs(ee2.x - es2.x) > 200 || Math.Abs(ee2.z - es2.z) > 200))
+            else if (scanResults[10].node.enable && (Math.Abs(ee2.x - es2.x) > 200 || Math.Abs(ee2.z - es2.z) > 200))
             {
                 myLog.DBP_Line("edge 2 Generate path error:" + 2001.ToString()
                     + ",es2:" + ee2.ToString() + ",ee2:" + es2.ToString());
                 return 2001;
             }
-            else if (scanResults[7].node.enable && (Math.Abs(es12.x - ee12.x) > 200 || Math.Abs(es12.z - ee12.z) > 200))
+            else if (scanResults[8].node.enable && (Math.Abs(es12.x - ee12.x) > 200 || Math.Abs(es12.z - ee12.z) > 200))
             {
                 myLog.DBP_Line("edge 4 Generate path error:" + 2001.ToString()
                         + ",es4:" + es12.ToString() + ",ee4:" + ee12.ToString());

@@ -104,7 +104,10 @@ namespace Galrovo.Path
             AlgCommon.GetClockwiseRotatedPoint(scanResults[1].recPt.y, scanResults[1].recPt.z, AlgCommon.Angle2Arc((float)scanResults[1].node.scanPose.rx), out px, out py);
 
             scanResults[0].recPt.y = es1PosY;
-            scanResults[0].recPt.z = (float)py;
+            scanResults[0].recPt.z = es1PosZ;
+
+            scanResults[1].recPt.y = (float)px;
+            scanResults[1].recPt.z = (float)py;
 
             //机械臂坐标系xy平面需要顺时针转换
             double rx1 = 0, ry1 = 0;
