@@ -1,5 +1,6 @@
 using System;
 using Galrovo.Algorithm;
+using Galrovo.MotionMidware;
 using Galrovo.Platform;
 using MathNet.Numerics.LinearAlgebra.Double;
 using Xunit;
@@ -12,11 +13,17 @@ namespace GalrovoTests
         // 80 points each side of x = 0 (startPosX -400), v = (y - cH + R) * 10.
         private static bool FindLap(float leftY, float rightY, AlgLapFuncType func, SearchDirection dir, RecogPosition pos, out Point recPt)
         {
+            return FindLap(i => i < 80 ? leftY : rightY, func, dir, pos, out recPt);
+        }
+
+        // The same with the height y(i) of resampled point i (0..159, 0.5 mm apart).
+        private static bool FindLap(Func<int, float> y, AlgLapFuncType func, SearchDirection dir, RecogPosition pos, out Point recPt)
+        {
             AlgLapData data = new AlgLapData();
             data.dataResampleNum = 160;
             for (int i = 0; i < 160; i++)
             {
-                data.dataResample[i] = (ushort)(((i < 80 ? leftY : rightY) - 100 + 60) * 10);
+                data.dataResample[i] = (ushort)((y(i) - 100 + 60) * 10);
             }
             AlgLapCfg cfg = new AlgLapCfg { heightDif = 100, stepWidth = 5, searchDir = dir, funcType = func, recogPosition = pos };
             AlgLap alg = new AlgLap();
@@ -87,10 +94,64 @@ namespace GalrovoTests
             Point pt;
             Assert.True(FindLap(95, 105, AlgLapFuncType.CMN, SearchDirection.UpToDown, RecogPosition.LowPlainPoint, out pt));
             Assert.InRange(pt.y, 375, 425);
+            Assert.Equal(650, pt.z);
             Assert.True(FindLap(95, 105, AlgLapFuncType.CMN, SearchDirection.TwoWay, RecogPosition.HighPlainPoint, out pt));
             Assert.InRange(pt.y, 375, 425);
 
             Assert.False(FindLap(95, 105, AlgLapFuncType.CMN, SearchDirection.DownToUp, RecogPosition.LowPlainPoint, out pt));
+        }
+
+        [Fact]
+        public void LapFinalHLSmallTakesAStepUnderFiveMillimetresAndMissesABumpAndABiggerStep()
+        {
+            Point pt;
+            Assert.True(FindLap(105, 101, AlgLapFuncType.FinalHLSmall, SearchDirection.UpToDown, RecogPosition.LowPlainPoint, out pt));
+            Assert.Equal(610, pt.z);
+
+            // A 2 mm strip, 2 mm wide, on a flat plate; then a 9 mm step.
+            Assert.False(FindLap(i => i >= 82 && i < 86 ? 103 : 101, AlgLapFuncType.FinalHLSmall, SearchDirection.UpToDown, RecogPosition.LowPlainPoint, out pt));
+            Assert.False(FindLap(110, 101, AlgLapFuncType.FinalHLSmall, SearchDirection.UpToDown, RecogPosition.LowPlainPoint, out pt));
+        }
+
+        [Fact]
+        public void LapFinalHLSmallScanningDownToUpTakesTheSmallerOfTwoSteps()
+        {
+            Point pt;
+            Assert.True(FindLap(i => i < 40 ? 101 : i < 100 ? 102 : 106, AlgLapFuncType.FinalHLSmall, SearchDirection.DownToUp, RecogPosition.LowPlainPoint, out pt));
+            Assert.Equal(200, pt.y);
+        }
+
+        [Fact]
+        public void ResampleExTakesEachHeightFromTheTwoFramePointsAroundIt()
+        {
+            // Frame points 0.3 mm apart, 105 mm high up to x = 10.65 and 95 after. Resampled every 0.5 mm from the point at
+            // x = -0.3, points 100 and 101 lie at x = 10.2 (high side) and 10.7 (between the frame points 10.5 and 10.8).
+            float[,] frame = new float[267, 3];
+            for (int i = 0; i < 267; i++)
+            {
+                frame[i, 0] = (float)((i - 133) * 0.3);
+                frame[i, 1] = frame[i, 0] < 10.65f ? 105 : 95;
+            }
+            ushort[] data = new ushort[1280];
+            ushort num = 0;
+            short startPosX = 0;
+
+            Assert.True(AlgCommon.ResampleEx(frame, ref data, ref num, 5, ref startPosX, 60, 100, false, new Log(7)));
+            Assert.Equal(1250, data[100]);
+            Assert.Equal(1150, data[101]);
+        }
+
+        [Fact]
+        public void ConverToRealPointGivesTheScanPositionInMillimetresAlongEitherAxis()
+        {
+            Point alongX = new Point(0, 400, 0, 2650);
+            Point alongY = new Point(0, 0, 400, 2650);
+
+            AlgCommon.ConverToRealPoint(new ScanPose { scanDir = AxisType.X, isPositive = true }, ref alongX);
+            AlgCommon.ConverToRealPoint(new ScanPose { scanDir = AxisType.Y, isPositive = true }, ref alongY);
+
+            Assert.Equal(40, alongX.x, 3);
+            Assert.Equal(40, alongY.x, 3);
         }
 
         [Fact]
@@ -114,6 +175,14 @@ namespace GalrovoTests
             Assert.True(FindCorner(-30, 30, x => 50 + Math.Abs(x), true, out pt));
             Assert.Equal(0, pt.x, 3);
             Assert.Equal(-50, pt.y, 3);
+        }
+
+        [Fact]
+        public void CornerMissesPeaksWhoseSideLinesMeetFarFromThem()
+        {
+            Point pt;
+            // A zigzag of 10 mm teeth: each peak is sharp, but the lines fitted before and after it reach the next teeth.
+            Assert.False(FindCorner(-30, 30, x => 50 - 2 * Math.Abs((x + 100) % 10 - 5), false, out pt));
         }
 
         [Fact]

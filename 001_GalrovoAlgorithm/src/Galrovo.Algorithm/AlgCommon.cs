@@ -137,6 +137,10 @@ namespace Galrovo.Algorithm
                 {
                     point.x = -1.0f * point.x / 10.0f;
                 }
+                else
+                {
+                    point.x = point.x / 10.0f;
+                }
                 double y = point.z;
                 AlgCommon.ConvertToRealVal(ref y);
                 point.y = (float)y;
@@ -450,7 +454,7 @@ namespace Galrovo.Algorithm
                 {
                     if (tempPositionX >= filterFrameData0[k, 0] && tempPositionX <= filterFrameData0[k + 1, 0])
                     {
-                        distance = Math.Min(filterFrameData0[k, 1], filterFrameData0[k - 1, 1]);
+                        distance = Math.Min(filterFrameData0[k, 1], filterFrameData0[k + 1, 1]);
                         if (distance > centerHeight + sensorRange || distance < centerHeight - sensorRange)
                         {
                             distance = centerHeight + sensorRange;

@@ -257,7 +257,7 @@ namespace Galrovo.Algorithm
                 }
             }
 
-            if (hasGroove)
+            if (hasGroove && kneeIndex >= 0)
             {
                 knees.Add(kneePoint2);
                 result.recPt.x = (float)kneePoint2.x;

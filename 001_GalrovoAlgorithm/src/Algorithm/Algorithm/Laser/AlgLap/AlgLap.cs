@@ -870,7 +870,7 @@ namespace Galrovo.Algorithm
                 }
                 else
                 {
-                    tRes = pScanResFromNewHL[FindMaxMinIntIndex(true, ref iDif, wScanResCountFromNewHL)];
+                    tRes = pScanResFromNewHL[FindMaxMinIntIndex(false, ref iDif, wScanResCountFromNewHL)];
                 }
             }
 
@@ -1290,11 +1290,11 @@ namespace Galrovo.Algorithm
             return ptScanRes;
         }
 
-        private bool IsBumpCausedWrongLine(ref UInt16[] pOriginAD, UInt16 wOriginADCount, UInt16 wMinHeightIn100UM, UInt16 wPlainLenInP, ref T_SCAN_RESULT ptScanRes)
+        private bool IsBumpCausedWrongLine(ref UInt16[] pOriginAD, UInt16 wOriginADCount, UInt16 wMinHeightIn100UM, UInt16 wPlainLenInP, ref T_SCAN_RESULT ptScanRes, UInt16 wScanStep)
         {
             UInt16 wTempHeightBeforeLine, wTempHeightAfterLine;
             bool bGot = false;
-            UInt16 wScanRate = 2;
+            UInt16 wScanRate = wScanStep;
             UInt16[] pTemp;
             if (ptScanRes.wLinePosIn100UM > 30)
             {
@@ -1333,7 +1333,7 @@ namespace Galrovo.Algorithm
                 DBP("The dif is BAD: wTempHeightBeforeLine = {0}, wTempHeightAfterLine = {1}\r\n", wTempHeightBeforeLine, wTempHeightAfterLine);
             }
 
-            if ((wTempHeightBeforeLine < wTempHeightAfterLine + 50) || (wTempHeightAfterLine < wTempHeightBeforeLine + 50))
+            if (bGot && (wTempHeightBeforeLine < wTempHeightAfterLine + 50) && (wTempHeightAfterLine < wTempHeightBeforeLine + 50))
             {
                 bGot = true;
 
@@ -1370,7 +1370,7 @@ namespace Galrovo.Algorithm
 
                 if (tResNewHL.bGotResult)
                 {
-                    tResNewHL.bGotResult = IsBumpCausedWrongLine(ref pOriginAD, wOriginADCount, 8, 5, ref tResNewHL);
+                    tResNewHL.bGotResult = IsBumpCausedWrongLine(ref pOriginAD, wOriginADCount, 8, 5, ref tResNewHL, pAlgCmdDet.t_scan_para.w_Scan_Step);
                 }
             }
             return tResNewHL;
@@ -2559,6 +2559,7 @@ namespace Galrovo.Algorithm
                 ptScanRes.bGotResult = true;
                 ptScanRes.wLinePosIn100UM = (UInt16)(kneePoint.x * 10 + pOriginAD.Length / 2 * wWeldStepWidth);
                 ptScanRes.wLinePosInP = (UInt16)(kneePoint.index + 1);
+                ptScanRes.wLowPlainHeightIn100UM = (UInt16)kneePoint.y;
 
                 AlgCommon.CovertToVirtualVal(ref couplePoint.y);
                 ptScanRes.wHighPlainHeightIn100UM = (UInt16)couplePoint.y;
