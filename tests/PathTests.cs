@@ -179,5 +179,45 @@ namespace GalrovoTests
                 Assert.Equal(ErrorCode.PATH_NO_ENOUGH_EDGE, breakLine.getPointEdges(0, 0, new List<ScanResult> { WorkpieceData.Scan(1, 0, 0, 0, 0, 0, 0) }, out _, out _, out _));
             }
         }
+
+        [Fact]
+        public void BasePathsPointsOrEdgesThatCannotBeLoadedGiveTheirErrorCode()
+        {
+            using (new TestDir())
+            {
+                List<WPath> paths = new List<WPath>();
+                List<WeldPath.Node> nodes = new List<WeldPath.Node>();
+                Dictionary<string, object> path = WorkpieceData.EdgePath(1, 1);
+                path.Remove("PathDir");
+                WorkpieceData.Store(25, WPType.HINGE_PLATE, myPoints, myEdge, path);
+                Assert.Equal(ErrorCode.PATH_NO_BASIC_PATH, PathFactory.getWeldPathByType(WPType.HINGE_PLATE, 25).Generate(25, 0, 0, new List<ScanResult>(), ref nodes));
+
+                Dictionary<string, object> wp = WorkpieceData.Store(26, WPType.TOP_GUSSET_PLATE_10_TRENCH, myPoints, myEdge, WorkpieceData.EdgePath(1, 1));
+                ((List<Dictionary<string, object>>)wp["Pt"])[1].Remove("PtZ");
+                Rewrite(26, wp);
+                Assert.Equal(ErrorCode.PATH_NO_BASIC_PATH, Generate(26, WPType.TOP_GUSSET_PLATE_10_TRENCH, paths));
+
+                WorkpieceData.Store(27, WPType.BREAK_LINE, myPoints, new[] { new[] { 1, 3 } });
+                Assert.Equal(ErrorCode.PATH_NO_ENOUGH_EDGE, PathFactory.getWeldPathByType(WPType.BREAK_LINE, 27).getPointEdges(0, 0, new List<ScanResult> { WorkpieceData.Scan(1, 0, 0, 0, 0, 0, 0) }, out _, out _, out _));
+            }
+        }
+
+        [Fact]
+        public void EdgeEndPointsExtendedAlongYOrZLieOnTheLineThroughTheMiddlePoints()
+        {
+            using (new TestDir())
+            {
+                WeldPath weldPath = PathFactory.getWeldPathByType(WPType.TOP_GUSSET_PLATE_10, 28);
+                Edge edge = new Edge { startPt = new Point(1, 0, 0, 0), endPt = new Point(2, 0, 3000, 3000) };
+                Point start, end;
+
+                // Middle points at y 1000 / 2000 on x = y / 2, z = y / 2 - 500; the ends lie 200 beyond them.
+                weldPath.GetEdgeEndPoints(edge, AxisType.Y, new Point(1, 500, 1000, 0), new Point(2, 1000, 2000, 500), out start, out end);
+                Assert.Equal(new[] { 400f, 800f, -100f, 1100f, 2200f, 600f }, new[] { start.x, start.y, start.z, end.x, end.y, end.z });
+
+                weldPath.GetEdgeEndPoints(edge, AxisType.Z, new Point(1, 500, 0, 1000), new Point(2, 1000, 500, 2000), out start, out end);
+                Assert.Equal(new[] { 400f, -100f, 800f, 1100f, 600f, 2200f }, new[] { start.x, start.y, start.z, end.x, end.y, end.z });
+            }
+        }
     }
 }

@@ -561,6 +561,10 @@ namespace Galrovo.Path
         public virtual int Generate(int devID, int groupID, int wpID, List<Algorithm.ScanResult> scanResultList, ref List<Node> actualPathsList)
         {
             List<Path> paths = getBasePath(groupID, wpID);
+            if (paths == null)
+            {
+                return (int)Platform.ErrorCode.PATH_NO_BASIC_PATH;
+            }
             
 
             for (int i = 0; i < paths.Count; i++)
@@ -803,12 +807,12 @@ namespace Galrovo.Path
                     startPt.y = middlePt1.y - 200;
                     endPt.y = middlePt2.y + 200;
                 }
-                startPt.x = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXY5, MotionMidware.AxisType.X, MotionMidware.AxisType.Y, edge.startPt.y);
-                startPt.z = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXZ5, MotionMidware.AxisType.X, MotionMidware.AxisType.Z, edge.startPt.y);
+                startPt.x = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXY5, MotionMidware.AxisType.X, MotionMidware.AxisType.Y, startPt.y);
+                startPt.z = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXZ5, MotionMidware.AxisType.X, MotionMidware.AxisType.Z, startPt.y);
   
                 myLog.DBP_Line("startPt:" + startPt.ToString() + ",newLine1:" + newLineXY5.ToString());
-                endPt.x = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXY5, MotionMidware.AxisType.X, MotionMidware.AxisType.Y, edge.endPt.y);
-                endPt.z = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXZ5, MotionMidware.AxisType.X, MotionMidware.AxisType.Z, edge.endPt.y);
+                endPt.x = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXY5, MotionMidware.AxisType.X, MotionMidware.AxisType.Y, endPt.y);
+                endPt.z = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXZ5, MotionMidware.AxisType.X, MotionMidware.AxisType.Z, endPt.y);
                 myLog.DBP_Line("endPt:" + endPt.ToString() + ",newLine2:" + newLineXZ5.ToString());
             }
             //外延Z
@@ -836,11 +840,11 @@ namespace Galrovo.Path
                     startPt.z = middlePt1.z - 200;
                     endPt.z = middlePt2.z + 200;
                 }
-                startPt.x = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXY3, MotionMidware.AxisType.X, MotionMidware.AxisType.Y, edge.startPt.z);
-                startPt.y = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXZ3, MotionMidware.AxisType.X, MotionMidware.AxisType.Z, edge.startPt.z);
+                startPt.x = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXY3, MotionMidware.AxisType.X, MotionMidware.AxisType.Y, startPt.z);
+                startPt.y = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXZ3, MotionMidware.AxisType.X, MotionMidware.AxisType.Z, startPt.z);
                 myLog.DBP_Line("startPt:" + startPt.ToString() + ",newLineXY4:" + newLineXY3.ToString());
-                endPt.x = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXY3, MotionMidware.AxisType.X, MotionMidware.AxisType.Y, edge.endPt.z);
-                endPt.y = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXZ3, MotionMidware.AxisType.X, MotionMidware.AxisType.Z, edge.endPt.z);
+                endPt.x = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXY3, MotionMidware.AxisType.X, MotionMidware.AxisType.Y, endPt.z);
+                endPt.y = (float)Algorithm.AlgCommon.GetPointOnLineByValue(newLineXZ3, MotionMidware.AxisType.X, MotionMidware.AxisType.Z, endPt.z);
 
                 myLog.DBP_Line("endPt:" + endPt.ToString() + ",newLineXZ1:" + newLineXZ3.ToString());
             }
@@ -949,6 +953,12 @@ namespace Galrovo.Path
             myLog.DBP_Line(Platform.EnumExtensions.ToDescription(wpType) + "获得边数据");
             edges = getEdges(groupID, wpID);
             points = getPoints(groupID, wpID);
+            if (points == null)
+            {
+                points = new List<Platform.Point>();
+                pointOffsets = new List<Platform.Point>();
+                return (int)Platform.ErrorCode.PATH_NO_BASIC_PATH;
+            }
             pointOffsets = new List<Platform.Point>(points.Count);
             for (int i = 0; i < points.Count; i++)
             {
@@ -964,7 +974,7 @@ namespace Galrovo.Path
                 myLog.DBP_Line("generate path failed:scanResults.Count < " + scanNum.ToString() + ",code:" + ((int)Platform.ErrorCode.SCAN_RESULT_NOT_ENOUGH).ToString());
                 return (int)Platform.ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
-            if (edges.Count < edgeNum)
+            if (edges == null || edges.Count < edgeNum)
             {
                 myLog.DBP_Line("generate path failed:edges.Count < " + edgeNum.ToString() + ",code:" + ((int)Platform.ErrorCode.PATH_NO_ENOUGH_EDGE).ToString());
                 return (int)Platform.ErrorCode.PATH_NO_ENOUGH_EDGE;
