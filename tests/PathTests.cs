@@ -203,6 +203,33 @@ namespace GalrovoTests
         }
 
         [Fact]
+        public void PathTypesThatLoadTheirBasePathsOrPointsGiveAnErrorCodeWhenTheseCannotBeLoaded()
+        {
+            using (new TestDir())
+            {
+                List<WPath> paths = new List<WPath>();
+                List<WeldPath.Node> nodes = new List<WeldPath.Node>();
+                ScanResult scan = WorkpieceData.Scan(1, 0, 0, 0, 0, 0, 0);
+                Dictionary<string, object> path = WorkpieceData.EdgePath(1, 1);
+                path.Remove("PathDir");
+                foreach (WPType type in new[] { WPType.STRAIGHT_LINE, WPType.BREAK_LINE })
+                {
+                    WorkpieceData.Store(29, type, myPoints, myEdge, path);
+                    Assert.Equal(ErrorCode.PATH_NO_BASIC_PATH, PathFactory.getWeldPathByType(type, 29).Generate(29, 0, 0, new List<ScanResult> { scan }, ref nodes));
+                    Assert.Equal(ErrorCode.PATH_NO_BASIC_PATH, Generate(29, type, paths, scan));
+                }
+
+                foreach (WPType type in new[] { WPType.HINGE_PLATE, WPType.LOCK_BRACKET, WPType.DOOR_HEAD_CORNER, WPType.BOTTOM_GUSSET_PLATE, WPType.U_STEEL })
+                {
+                    Dictionary<string, object> wp = WorkpieceData.Store(29, type, myPoints, myEdge, WorkpieceData.EdgePath(1, 1));
+                    ((List<Dictionary<string, object>>)wp["Pt"])[1].Remove("PtZ");
+                    Rewrite(29, wp);
+                    Assert.Equal(ErrorCode.PATH_NO_BASIC_PATH, Generate(29, type, paths, scan, scan, scan, scan));
+                }
+            }
+        }
+
+        [Fact]
         public void EdgeEndPointsExtendedAlongYOrZLieOnTheLineThroughTheMiddlePoints()
         {
             using (new TestDir())

@@ -27,6 +27,10 @@ namespace Galrovo.Path
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + " generate paths.");
             List<Edge> edges = getEdges(groupID, wpID);
             List<Point> pointss = getPoints(groupID, wpID);
+            if (pointss == null)
+            {
+                return 2002;
+            }
 
             List<Point> pointOffsets = new List<Point>(pointss.Count);
             for (int i = 0; i < pointss.Count; i++)

@@ -15,6 +15,10 @@ namespace Galrovo.Path
         public override int Generate(int devID, int groupID, int wpID, List<ScanResult> scanResultList, ref List<Node> actualPathsList)
         {
             List<Path> basicPaths = getBasePath(groupID, wpID);
+            if (basicPaths == null)
+            {
+                return ErrorCode.PATH_NO_BASIC_PATH;
+            }
 
             actualPathsList.Clear();
             for (int i=0;i<basicPaths.Count;i++)
@@ -52,6 +56,10 @@ namespace Galrovo.Path
                 return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
 
             List<Path> basicPaths = getBasePath(groupID, wpID);
+            if (basicPaths == null)
+            {
+                return ErrorCode.PATH_NO_BASIC_PATH;
+            }
 
             actualPaths.Clear();
             for (int i = 0; i < basicPaths.Count; i++)

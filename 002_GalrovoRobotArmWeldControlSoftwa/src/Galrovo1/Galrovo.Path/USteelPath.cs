@@ -21,6 +21,10 @@ namespace Galrovo.Path
             myLog.DBP_Line($"生成路径:" + devID + "-" + groupID + "-" + wpID + $",{wpType.ToDescription()}");
             List<Edge> edges = getEdges(groupID, wpID);
             List<Point> points = getPoints(groupID, wpID);
+            if (points == null)
+            {
+                return 2002;
+            }
 
             if (scanResults.Count < scanNum)
             {

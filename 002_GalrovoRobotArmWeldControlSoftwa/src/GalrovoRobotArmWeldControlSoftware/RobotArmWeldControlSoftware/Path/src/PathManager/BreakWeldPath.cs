@@ -21,6 +21,10 @@ namespace Galrovo.Path
         {
             List<Edge> edges = this.getEdges(groupID, wpID);
             List<Path> basePaths = this.getBasePath(groupID, wpID);
+            if (basePaths == null)
+            {
+                return ErrorCode.PATH_NO_BASIC_PATH;
+            }
             // 判断扫描结果数与寻位数
             if (scanResults.Count < this.scanNum)
             {
@@ -62,6 +66,10 @@ namespace Galrovo.Path
             if (scanResult.Count == 0)
                 return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             List<Path> basePaths = this.getBasePath(groupID, wpID);
+            if (basePaths == null)
+            {
+                return ErrorCode.PATH_NO_BASIC_PATH;
+            }
             actualPaths.Clear();
             for (int i = 0; i < basePaths.Count; i++)
             {

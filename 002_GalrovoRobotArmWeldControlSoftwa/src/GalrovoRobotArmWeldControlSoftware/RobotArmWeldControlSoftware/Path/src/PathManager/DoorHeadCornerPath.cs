@@ -26,6 +26,10 @@ namespace Galrovo.Path
             List<Edge> edges = this.getEdges(groupID, wpID);
             //设定的工件点位
             List<Point> pointEdges = this.getPoints(groupID, wpID);
+            if (pointEdges == null)
+            {
+                return ErrorCode.PATH_NO_BASIC_PATH;
+            }
             //判断扫描结果数与寻位数
             if (scanResults.Count < this.scanNum)
             {

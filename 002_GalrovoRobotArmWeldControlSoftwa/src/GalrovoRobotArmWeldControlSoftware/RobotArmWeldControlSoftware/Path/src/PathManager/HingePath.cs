@@ -22,6 +22,10 @@ namespace Galrovo.Path
         {
             List<Edge> edges = this.getEdges(groupID, wpID);
             List<Point> pointEdges = this.getPoints(groupID, wpID);
+            if (pointEdges == null)
+            {
+                return ErrorCode.PATH_NO_BASIC_PATH;
+            }
             List<Point> pointOffsets = new List<Point>(pointEdges.Count);
             for (int i = 0; i < pointEdges.Count; i++)
             {

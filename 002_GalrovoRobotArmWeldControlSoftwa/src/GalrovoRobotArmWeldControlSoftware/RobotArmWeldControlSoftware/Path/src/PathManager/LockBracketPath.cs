@@ -23,6 +23,10 @@ namespace Galrovo.Path
             myLog.DBP_Line("生成路径:" + devID.ToString() + "-" + groupID.ToString() + "-" + wpID.ToString() + ":" + this.wpType.ToDescription());
             List<Edge> edges = this.getEdges(groupID, wpID);
             List<Point> basePoints = this.getPoints(groupID, wpID);
+            if (basePoints == null)
+            {
+                return ErrorCode.PATH_NO_BASIC_PATH;
+            }
             List<Point> pointOffsets = new List<Point>(basePoints.Count);
             for (int i = 0; i < basePoints.Count; i++)
             {
