@@ -36,7 +36,7 @@ namespace Galrovo.Algorithm
                 }
                 return;
             }
-            if (axis == AxisType.AXIS_TYPE_Z)
+            if (axis == AxisType.Z)
             {
                 Point3D firstPoint = pointList.ElementAt(startPointIndex).Copy();
                 firstPoint.z = (3.0 * pointList.ElementAt(startPointIndex).z + 2.0 * pointList.ElementAt(startPointIndex + 1).z + pointList.ElementAt(startPointIndex + 2).z - pointList.ElementAt(startPointIndex + 3).z) / 5.0;
@@ -60,7 +60,7 @@ namespace Galrovo.Algorithm
                 lastPoint.z = (3.0 * pointList.ElementAt(endPointIndex).z + 2.0 * pointList.ElementAt(endPointIndex - 1).z + pointList.ElementAt(endPointIndex - 2).z - pointList.ElementAt(endPointIndex - 3).z) / 5.0;
                 smoothPointList.Add(lastPoint);
             }
-            else if (axis == AxisType.AXIS_TYPE_Y)
+            else if (axis == AxisType.Y)
             {
                 Point3D firstPoint = pointList.ElementAt(startPointIndex).Copy();
                 firstPoint.y = (3.0 * pointList.ElementAt(startPointIndex).y + 2.0 * pointList.ElementAt(startPointIndex + 1).y + pointList.ElementAt(startPointIndex + 2).y - pointList.ElementAt(startPointIndex + 3).y) / 5.0;
@@ -84,7 +84,7 @@ namespace Galrovo.Algorithm
                 lastPoint.y = (3.0 * pointList.ElementAt(endPointIndex).y + 2.0 * pointList.ElementAt(endPointIndex - 1).y + pointList.ElementAt(endPointIndex - 2).y - pointList.ElementAt(endPointIndex - 3).y) / 5.0;
                 smoothPointList.Add(lastPoint);
             }
-            else if (axis == AxisType.AXIS_TYPE_X)
+            else if (axis == AxisType.X)
             {
                 Point3D firstPoint = pointList.ElementAt(startPointIndex).Copy();
                 firstPoint.x = (3.0 * pointList.ElementAt(startPointIndex).x + 2.0 * pointList.ElementAt(startPointIndex + 1).x + pointList.ElementAt(startPointIndex + 2).x - pointList.ElementAt(startPointIndex + 3).x) / 5.0;
@@ -131,7 +131,7 @@ namespace Galrovo.Algorithm
 
         public static void ConverToRealPoint(ScanPose scanPose, ref Point point)
         {
-            if (scanPose.scanDir == AxisType.AXIS_TYPE_X)
+            if (scanPose.scanDir == AxisType.X)
             {
                 if (scanPose.isPositive == false)
                 {
@@ -146,7 +146,7 @@ namespace Galrovo.Algorithm
                 point.y = (float)y;
                 point.z = 0.0f;
             }
-            else if (scanPose.scanDir == AxisType.AXIS_TYPE_Y)
+            else if (scanPose.scanDir == AxisType.Y)
             {
                 if (scanPose.isPositive == false)
                 {
@@ -249,15 +249,15 @@ namespace Galrovo.Algorithm
             double avgValue = 0;
             for (int i = startPointIndex; i <= endPointIndex; i++)
             {
-                if (axis == AxisType.AXIS_TYPE_X)
+                if (axis == AxisType.X)
                 {
                     avgValue += pointList.ElementAt(i).x;
                 }
-                else if (axis == AxisType.AXIS_TYPE_Y)
+                else if (axis == AxisType.Y)
                 {
                     avgValue += pointList.ElementAt(i).y;
                 }
-                else if (axis == AxisType.AXIS_TYPE_Z)
+                else if (axis == AxisType.Z)
                 {
                     avgValue += pointList.ElementAt(i).z;
                 }
@@ -339,7 +339,7 @@ namespace Galrovo.Algorithm
             const int num = (int)1280;
             filterPoints = new float[num, 3];
             int filterPtNum = 0;
-            AxisType axis = AxisType.AXIS_TYPE_Y;
+            AxisType axis = AxisType.Y;
             for (int i = 0; i < pointList.Count; i++)
             {
                 int neighbourNum = GetNeighbourPointNumByRadius(pointList, i, BOUNDING_BOX_SIZE, NOISE_BOUNDING_BOX_RADIUS, axis);                
@@ -529,15 +529,15 @@ namespace Galrovo.Algorithm
         }
         public static Double GetPointsDistance(Point3D pt1, Point3D pt2, AxisSelection axis)
         {
-            if (axis == AxisSelection.AXIS_SELECTION_XY)
+            if (axis == AxisSelection.XY)
             {
                 return Math.Sqrt((pt1.x - pt2.x) * (pt1.x - pt2.x) + (pt1.y - pt2.y) * (pt1.y - pt2.y));
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+            else if (axis == AxisSelection.XZ)
             {
                 return Math.Sqrt((pt1.x - pt2.x) * (pt1.x - pt2.x) + (pt1.z - pt2.z) * (pt1.z - pt2.z));
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+            else if (axis == AxisSelection.YZ)
             {
                 return Math.Sqrt((pt1.y - pt2.y) * (pt1.y - pt2.y) + (pt1.z - pt2.z) * (pt1.z - pt2.z));
             }
@@ -549,19 +549,19 @@ namespace Galrovo.Algorithm
 
         public static Double GetPointsDistance(Point pt1, Point pt2, AxisSelection axis)
         {
-            if (axis == AxisSelection.AXIS_SELECTION_XY)
+            if (axis == AxisSelection.XY)
             {
                 return Math.Sqrt((pt1.x - pt2.x) * (pt1.x - pt2.x) + (pt1.y - pt2.y) * (pt1.y - pt2.y));
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+            else if (axis == AxisSelection.XZ)
             {
                 return Math.Sqrt((pt1.x - pt2.x) * (pt1.x - pt2.x) + (pt1.z - pt2.z) * (pt1.z - pt2.z));
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+            else if (axis == AxisSelection.YZ)
             {
                 return Math.Sqrt((pt1.y - pt2.y) * (pt1.y - pt2.y) + (pt1.z - pt2.z) * (pt1.z - pt2.z));
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_XYZ)
+            else if (axis == AxisSelection.XYZ)
             {
                 return Math.Sqrt((pt1.x - pt2.x) * (pt1.x - pt2.x) + (pt1.y - pt2.y) * (pt1.y - pt2.y) + (pt1.z - pt2.z) * (pt1.z - pt2.z));
             }
@@ -574,19 +574,19 @@ namespace Galrovo.Algorithm
         public static Double GetPointOnLineByValue(Line line, AxisType baseAxis, AxisType targetAxis, double baseValue)
         {
 
-            if (baseAxis == AxisType.AXIS_TYPE_X && targetAxis == AxisType.AXIS_TYPE_Y)
+            if (baseAxis == AxisType.X && targetAxis == AxisType.Y)
             {
                 return (-1.0f * (line.a * baseValue + line.c)) / line.b;
             }
-            else if (baseAxis == AxisType.AXIS_TYPE_X && targetAxis == AxisType.AXIS_TYPE_Z)
+            else if (baseAxis == AxisType.X && targetAxis == AxisType.Z)
             {
                 return (-1.0f * (line.a * baseValue + line.c)) / line.b;
             }
-            else if (baseAxis == AxisType.AXIS_TYPE_Y && targetAxis == AxisType.AXIS_TYPE_X)
+            else if (baseAxis == AxisType.Y && targetAxis == AxisType.X)
             {
                 return (-1.0f * line.c - line.b * baseValue) / line.a;
             }
-            else if (baseAxis == AxisType.AXIS_TYPE_Z && targetAxis == AxisType.AXIS_TYPE_Y)
+            else if (baseAxis == AxisType.Z && targetAxis == AxisType.Y)
             {
                 return (-1.0f * line.c - line.b * baseValue) / line.a;
             }
@@ -609,17 +609,17 @@ namespace Galrovo.Algorithm
                     Double dist = GetPointsDistance(currentPoint, pointList.ElementAt(i), axis);
                     if(dist <= Radius)
                     {
-                        if(axis == AxisSelection.AXIS_SELECTION_XY)
+                        if(axis == AxisSelection.XY)
                         {
                             avgX += pointList.ElementAt(i).x;
                             avgY += pointList.ElementAt(i).y;
                         }
-                        else if(axis == AxisSelection.AXIS_SELECTION_XZ)
+                        else if(axis == AxisSelection.XZ)
                         {
                             avgX += pointList.ElementAt(i).x;
                             avgY += pointList.ElementAt(i).z;
                         }
-                        else if(axis == AxisSelection.AXIS_SELECTION_YZ)
+                        else if(axis == AxisSelection.YZ)
                         {
                             avgX += pointList.ElementAt(i).y;
                             avgY += pointList.ElementAt(i).z;
@@ -633,17 +633,17 @@ namespace Galrovo.Algorithm
                 }
                 if(count > 0)
                 {
-                    if(axis == AxisSelection.AXIS_SELECTION_XY)
+                    if(axis == AxisSelection.XY)
                     {
                         centerPoint.x = avgX / count;
                         centerPoint.y = avgY / count;
                     }
-                    else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+                    else if (axis == AxisSelection.XZ)
                     {
                         centerPoint.x = avgX / count;
                         centerPoint.z = avgY / count;
                     } 
-                    else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+                    else if (axis == AxisSelection.YZ)
                     {
                         centerPoint.y = avgX / count;
                         centerPoint.z = avgY / count;
@@ -661,17 +661,17 @@ namespace Galrovo.Algorithm
                     Double dist = GetPointsDistance(currentPoint, pointList.ElementAt(i), axis);
                     if (dist <= Radius)
                     {
-                        if (axis == AxisSelection.AXIS_SELECTION_XY)
+                        if (axis == AxisSelection.XY)
                         {
                             avgX += pointList.ElementAt(i).x;
                             avgY += pointList.ElementAt(i).y;
                         }
-                        else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+                        else if (axis == AxisSelection.XZ)
                         {
                             avgX += pointList.ElementAt(i).x;
                             avgY += pointList.ElementAt(i).z;
                         }
-                        else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+                        else if (axis == AxisSelection.YZ)
                         {
                             avgX += pointList.ElementAt(i).y;
                             avgY += pointList.ElementAt(i).z;
@@ -685,17 +685,17 @@ namespace Galrovo.Algorithm
                 }
                 if (count > 0)
                 {
-                    if (axis == AxisSelection.AXIS_SELECTION_XY)
+                    if (axis == AxisSelection.XY)
                     {
                         centerPoint.x = avgX / count;
                         centerPoint.y = avgY / count;
                     }
-                    else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+                    else if (axis == AxisSelection.XZ)
                     {
                         centerPoint.x = avgX / count;
                         centerPoint.z = avgY / count;
                     }
-                    else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+                    else if (axis == AxisSelection.YZ)
                     {
                         centerPoint.y = avgX / count;
                         centerPoint.z = avgY / count;
@@ -711,15 +711,15 @@ namespace Galrovo.Algorithm
 
         public static void MovePointToLine(Point3D wp, AxisSelection axis, Line line)
         {
-            if (axis == AxisSelection.AXIS_SELECTION_XY)
+            if (axis == AxisSelection.XY)
             {
                 wp.y = -line.a / line.b * wp.x - line.c / line.b;
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+            else if (axis == AxisSelection.XZ)
             {
                 wp.z = -line.a / line.b * wp.x - line.c / line.b;
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+            else if (axis == AxisSelection.YZ)
             {
                 wp.z = -line.a / line.b * wp.y - line.c / line.b;
             }
@@ -751,7 +751,7 @@ namespace Galrovo.Algorithm
 
         public static Double GetSlopeByTwoPoints(Point3D startPoint, Point3D endPoint, AxisSelection axis)
         {
-            if (axis == AxisSelection.AXIS_SELECTION_XY)
+            if (axis == AxisSelection.XY)
             {
                 if (endPoint.x == startPoint.x)
                 {
@@ -762,7 +762,7 @@ namespace Galrovo.Algorithm
                     return Math.Atan((endPoint.y - startPoint.y) / (endPoint.x - startPoint.x));
                 }
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+            else if (axis == AxisSelection.XZ)
             {
                 if (endPoint.x == startPoint.x)
                 {
@@ -773,7 +773,7 @@ namespace Galrovo.Algorithm
                     return Math.Atan((endPoint.z - startPoint.z) / (endPoint.x - startPoint.x));
                 }
             }
-            else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+            else if (axis == AxisSelection.YZ)
             {
                 if (endPoint.y == startPoint.y)
                 {
@@ -834,17 +834,17 @@ namespace Galrovo.Algorithm
             return angle * Math.PI / 180;
         }
         
-        public static Double GetPointsDistance2D(Point3D pt1, Point3D pt2, AxisType axis = AxisType.AXIS_TYPE_Z)
+        public static Double GetPointsDistance2D(Point3D pt1, Point3D pt2, AxisType axis = AxisType.Z)
         {
-            if (axis == AxisType.AXIS_TYPE_X)
+            if (axis == AxisType.X)
             {
                 return Math.Sqrt((pt1.x - pt2.x) * (pt1.x - pt2.x) + (pt1.y - pt2.y) * (pt1.y - pt2.y));
             }
-            else if (axis == AxisType.AXIS_TYPE_Y)
+            else if (axis == AxisType.Y)
             {
                 return Math.Sqrt((pt1.x - pt2.x) * (pt1.x - pt2.x) + (pt1.y - pt2.y) * (pt1.y - pt2.y));
             }
-            else if (axis == AxisType.AXIS_TYPE_Z)
+            else if (axis == AxisType.Z)
             {
                 return Math.Sqrt((pt1.x - pt2.x) * (pt1.x - pt2.x) + (pt1.z - pt2.z) * (pt1.z - pt2.z));
             }
@@ -889,7 +889,7 @@ namespace Galrovo.Algorithm
                 {
                     if(checkValueRange)
                     {
-                        if(axis == AxisType.AXIS_TYPE_Y)
+                        if(axis == AxisType.Y)
                         {
                             if(pointList.ElementAt(startPtIndex + i).y < minValue || pointList.ElementAt(startPtIndex + i).y > maxValue)
                             {
@@ -908,7 +908,7 @@ namespace Galrovo.Algorithm
             {
                 if (checkValueRange)
                 {
-                    if (axis == AxisType.AXIS_TYPE_Y)
+                    if (axis == AxisType.Y)
                     {
                         if (pointList.ElementAt(i).y < minValue || pointList.ElementAt(i).y > maxValue)
                         {
@@ -944,17 +944,17 @@ namespace Galrovo.Algorithm
             //计算平均值
             for (int i = startPointIndex; i <= endPointIndex; i++)
             {
-                if (axis == AxisSelection.AXIS_SELECTION_XY)
+                if (axis == AxisSelection.XY)
                 {
                     pavg += points.ElementAt(i).x;
                     qavg += points.ElementAt(i).y;
                 }
-                else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+                else if (axis == AxisSelection.XZ)
                 {
                     pavg += points.ElementAt(i).x;
                     qavg += points.ElementAt(i).z;
                 }
-                else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+                else if (axis == AxisSelection.YZ)
                 {
                     pavg += points.ElementAt(i).y;
                     qavg += points.ElementAt(i).z;
@@ -967,17 +967,17 @@ namespace Galrovo.Algorithm
             {
                 double curX = 0;
                 double curY = 0;
-                if (axis == AxisSelection.AXIS_SELECTION_XY)
+                if (axis == AxisSelection.XY)
                 {
                     curX = points.ElementAt(i).x;
                     curY = points.ElementAt(i).y;
                 }
-                else if (axis == AxisSelection.AXIS_SELECTION_XZ)
+                else if (axis == AxisSelection.XZ)
                 {
                     curX = points.ElementAt(i).x;
                     curY = points.ElementAt(i).z;
                 }
-                else if (axis == AxisSelection.AXIS_SELECTION_YZ)
+                else if (axis == AxisSelection.YZ)
                 {
                     curX = points.ElementAt(i).y;
                     curY = points.ElementAt(i).z;
@@ -1060,7 +1060,7 @@ namespace Galrovo.Algorithm
         public static void FitTwoPointsToLine(Point3D point1, Point3D point2, AxisSelection axis, out Line newLine)
         {
             newLine = new Line();
-            if(axis == AxisSelection.AXIS_SELECTION_XY)
+            if(axis == AxisSelection.XY)
             {
                 if(point2.x - point1.x == 0)
                 {
@@ -1076,7 +1076,7 @@ namespace Galrovo.Algorithm
                     newLine.c = point1.y - newLine.a * point1.x;
                 }
             }
-            else if(axis == AxisSelection.AXIS_SELECTION_XZ)
+            else if(axis == AxisSelection.XZ)
             {
                 if (point2.x - point1.x == 0)
                 {
@@ -1097,19 +1097,19 @@ namespace Galrovo.Algorithm
         public static Point3D GetLinesIntersectionPoint(Line line1, Line line2, AxisSelection axis)
         {
             Point3D intersection = new Point3D();
-            if(axis == AxisSelection.AXIS_SELECTION_XY)
+            if(axis == AxisSelection.XY)
             {
                 intersection.x = (line2.b * line1.c - line1.b * line2.c) / (line2.a * line1.b - line1.a * line2.b);
                 intersection.y = (line1.a * line2.c - line2.a * line1.c) / (line2.a * line1.b - line1.a * line2.b);
                 intersection.z = 0;
             }
-            else if(axis == AxisSelection.AXIS_SELECTION_XZ)
+            else if(axis == AxisSelection.XZ)
             {
                 intersection.x = (line2.b * line1.c - line1.b * line2.c) / (line2.a * line1.b - line1.a * line2.b);
                 intersection.z = (line1.a * line2.c - line2.a * line1.c) / (line2.a * line1.b - line1.a * line2.b);
                 intersection.y = 0;
             }
-            else if(axis == AxisSelection.AXIS_SELECTION_YZ)
+            else if(axis == AxisSelection.YZ)
             {
                 intersection.x = 0;
                 intersection.y = (line2.b * line1.c - line1.b * line2.c) / (line2.a * line1.b - line1.a * line2.b);

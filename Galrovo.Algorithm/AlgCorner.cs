@@ -18,7 +18,7 @@ namespace Galrovo.Algorithm
         
         public AlgCornerCfg()
         {
-            grooveType = GrooveType.corn_normal;
+            grooveType = GrooveType.Corner;
         }
     }
 
@@ -88,7 +88,7 @@ namespace Galrovo.Algorithm
             }
 
             // use y axis as default
-            axis = AxisSelection.AxisY;
+            axis = AxisSelection.XY;
             for (int i = numPrePoints; i < validPoints.Count - numPostPoints; i++)
             {
                 // if pre and post angles are init,

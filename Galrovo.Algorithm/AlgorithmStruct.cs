@@ -115,9 +115,6 @@ namespace Galrovo.Algorithm
         /// </summary>
         [Platform.EnumDescription("低台高位")]
         LowPlainHighPos = 3,
-
-        START = LowPlainPoint,
-        END = HighPlainPoint,
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ namespace Galrovo.Algorithm
         public RecogPosition recogPosition;
         public AlgLapCfg()
         {
-            grooveType = GrooveType.Laparoscopic;
+            grooveType = GrooveType.Lap;
         }
     }
 

@@ -23,7 +23,5 @@ namespace Galrovo.Algorithm
         /// </summary>
         [EnumDescription("双向")]
         TwoWay,
-
-        Right = UpToDown,
     }
 }

@@ -172,7 +172,7 @@ namespace Galrovo.DevProcess
 
         public void LoopCall(ref SYS_STA sysSta)
         {
-            if (sysSta != SYS_STA.PROCESS_FINISH)
+            if (sysSta != SYS_STA.FINISH)
             {
                 mySta = STA.IDLE;
                 return;

@@ -71,10 +71,10 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.ReadInput(InputType.STOP, ref sensState);
             if (sensState)      // 停止
             {
-                mySharePara.myExeDev.Stop(AxisType.ALL_AXIS);
+                mySharePara.myExeDev.Stop(AxisType.ALL);
                 mySharePara.myExeDev.SensorShieldOn(false);
                 mySharePara.myExeDev.FireOn(false, 0, 0);
-                sysSta = SYS_STA.READY;
+                sysSta = SYS_STA.IDLE;
                 Process.SetVirtualBtn(mySharePara.myDevId, VIRTUAL_BTN.NONE);
                 {
                     mySharePara.myLog.DBP("检测到停止按键！\r\n");                   
@@ -86,10 +86,10 @@ namespace Galrovo.DevProcess
 
             if (VIRTUAL_BTN.STOP == virtual_btn)
             {
-                mySharePara.myExeDev.Stop(AxisType.ALL_AXIS);
+                mySharePara.myExeDev.Stop(AxisType.ALL);
                 mySharePara.myExeDev.SensorShieldOn(false);
                 mySharePara.myExeDev.FireOn(false, 0, 0);
-                sysSta = SYS_STA.READY;
+                sysSta = SYS_STA.IDLE;
                 mySharePara.myLog.DBP("检测到虚拟停止按键！\r\n");
                 virtual_btn = VIRTUAL_BTN.NONE;
 
@@ -140,7 +140,7 @@ namespace Galrovo.DevProcess
             if (isFwdBtnPressed && false == myXAxisRunning)
             {
                 {
-                    if (mySharePara.myExeDev.Jog(AxisType.X_AXIS, 1000, x_jog_spd))
+                    if (mySharePara.myExeDev.Jog(AxisType.X, 1000, x_jog_spd))
                     {
                         myXAxisRunning = true;
                     }
@@ -150,7 +150,7 @@ namespace Galrovo.DevProcess
             if (isRevBtnPressed && false == myXAxisRunning)
             {
                 {
-                    if (mySharePara.myExeDev.Jog(AxisType.X_AXIS, -1000, x_jog_spd))
+                    if (mySharePara.myExeDev.Jog(AxisType.X, -1000, x_jog_spd))
                     {
                         myXAxisRunning = true;
                     }
@@ -164,7 +164,7 @@ namespace Galrovo.DevProcess
                 mySharePara.myExeDev.ReadInput(InputType.BTN_X_REV, ref isRevBtnPressed);
                 if (!isFwdBtnPressed && !isRevBtnPressed)
                 {
-                    if (mySharePara.myExeDev.Stop(AxisType.X_AXIS))
+                    if (mySharePara.myExeDev.Stop(AxisType.X))
                     {
                         myXAxisRunning = false;
                     }
@@ -173,19 +173,19 @@ namespace Galrovo.DevProcess
 
             if (VIRTUAL_BTN.X_FWD == virtual_btn)
             {
-                mySharePara.myExeDev.Jog(AxisType.X_AXIS, 1000, x_jog_spd);
+                mySharePara.myExeDev.Jog(AxisType.X, 1000, x_jog_spd);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.X_REV == virtual_btn)
             {
-                mySharePara.myExeDev.Jog(AxisType.X_AXIS, -1000, x_jog_spd);
+                mySharePara.myExeDev.Jog(AxisType.X, -1000, x_jog_spd);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.X_RELEASE == virtual_btn)
             {
-                mySharePara.myExeDev.Stop(AxisType.X_AXIS);
+                mySharePara.myExeDev.Stop(AxisType.X);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
         }
@@ -201,7 +201,7 @@ namespace Galrovo.DevProcess
             if (isFwdBtnPressed && false == myYAxisRunning)
             {
                 {
-                    if (mySharePara.myExeDev.Jog(AxisType.Y_AXIS, 1000, y_jog_spd))
+                    if (mySharePara.myExeDev.Jog(AxisType.Y, 1000, y_jog_spd))
                     {
                         myYAxisRunning = true;
                     }
@@ -212,7 +212,7 @@ namespace Galrovo.DevProcess
             if (isRevBtnPressed && false == myYAxisRunning)
             {
                 {
-                    if (mySharePara.myExeDev.Jog(AxisType.Y_AXIS, -1000, y_jog_spd))
+                    if (mySharePara.myExeDev.Jog(AxisType.Y, -1000, y_jog_spd))
                     {
                         myYAxisRunning = true;
                     }
@@ -225,7 +225,7 @@ namespace Galrovo.DevProcess
                 mySharePara.myExeDev.ReadInput(InputType.BTN_Y_REV, ref isRevBtnPressed);
                 if (!isFwdBtnPressed && !isRevBtnPressed)
                 {
-                    if (mySharePara.myExeDev.Stop(AxisType.Y_AXIS))
+                    if (mySharePara.myExeDev.Stop(AxisType.Y))
                     {
                         myYAxisRunning = false;
                     }
@@ -234,18 +234,18 @@ namespace Galrovo.DevProcess
 
             if (VIRTUAL_BTN.Y_FWD == virtual_btn)
             {
-                mySharePara.myExeDev.Jog(AxisType.Y_AXIS, 1000, y_jog_spd);
+                mySharePara.myExeDev.Jog(AxisType.Y, 1000, y_jog_spd);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Y_REV == virtual_btn)
             {
-                mySharePara.myExeDev.Jog(AxisType.Y_AXIS, -1000, y_jog_spd);
+                mySharePara.myExeDev.Jog(AxisType.Y, -1000, y_jog_spd);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
             if (VIRTUAL_BTN.Y_RELEASE == virtual_btn)
             {
-                mySharePara.myExeDev.Stop(AxisType.Y_AXIS);
+                mySharePara.myExeDev.Stop(AxisType.Y);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
@@ -267,7 +267,7 @@ namespace Galrovo.DevProcess
             if (isFwdBtnPressed && false == myZAxisRunning)
             {
                 {
-                    if (mySharePara.myExeDev.Jog(AxisType.Z_AXIS, 1000, z_jog_spd))
+                    if (mySharePara.myExeDev.Jog(AxisType.Z, 1000, z_jog_spd))
                     {
                         myZAxisRunning = true;
                     }
@@ -278,7 +278,7 @@ namespace Galrovo.DevProcess
             if (isRevBtnPressed && false == myZAxisRunning)
             {
                 {
-                    if (mySharePara.myExeDev.Jog(AxisType.Z_AXIS, -100, z_jog_spd))
+                    if (mySharePara.myExeDev.Jog(AxisType.Z, -100, z_jog_spd))
                     {
                         myZAxisRunning = true;
                     }
@@ -291,7 +291,7 @@ namespace Galrovo.DevProcess
                 mySharePara.myExeDev.ReadInput(InputType.BTN_Z_REV, ref isRevBtnPressed);
                 if (!isFwdBtnPressed && !isRevBtnPressed)
                 {
-                    if (mySharePara.myExeDev.Stop(AxisType.Z_AXIS))
+                    if (mySharePara.myExeDev.Stop(AxisType.Z))
                     {
                         myZAxisRunning = false;
                     }
@@ -301,19 +301,19 @@ namespace Galrovo.DevProcess
 
             if (VIRTUAL_BTN.Z_FWD == virtual_btn)
             {
-                mySharePara.myExeDev.Jog(AxisType.Z_AXIS, 1000, z_jog_spd);
+                mySharePara.myExeDev.Jog(AxisType.Z, 1000, z_jog_spd);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Z_REV == virtual_btn)
             {
-                mySharePara.myExeDev.Jog(AxisType.Z_AXIS, -100, z_jog_spd);
+                mySharePara.myExeDev.Jog(AxisType.Z, -100, z_jog_spd);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Z_RELEASE == virtual_btn)
             {
-                mySharePara.myExeDev.Stop(AxisType.Z_AXIS);
+                mySharePara.myExeDev.Stop(AxisType.Z);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
         }
@@ -446,24 +446,24 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.ReadInput(InputType.BTN_X_REV, ref isRevBtnPressed);
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.X_AXIS, true);
+                weldMOtion.CpEdit(AxisType.X, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.X_AXIS, false);
+                weldMOtion.CpEdit(AxisType.X, false);
             }
 
 
             if (VIRTUAL_BTN.X_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.X_AXIS, true);
+                weldMOtion.CpEdit(AxisType.X, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.X_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.X_AXIS, false);
+                weldMOtion.CpEdit(AxisType.X, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
@@ -479,23 +479,23 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.ReadInput(InputType.BTN_Y_REV, ref isRevBtnPressed);
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Y_AXIS, true);
+                weldMOtion.CpEdit(AxisType.Y, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Y_AXIS, false);
+                weldMOtion.CpEdit(AxisType.Y, false);
             }
 
             if (VIRTUAL_BTN.Y_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Y_AXIS, true);
+                weldMOtion.CpEdit(AxisType.Y, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Y_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Y_AXIS, false);
+                weldMOtion.CpEdit(AxisType.Y, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
         }
@@ -514,23 +514,23 @@ namespace Galrovo.DevProcess
 
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Z_AXIS, true);
+                weldMOtion.CpEdit(AxisType.Z, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Z_AXIS, false);
+                weldMOtion.CpEdit(AxisType.Z, false);
             }
 
             if (VIRTUAL_BTN.Z_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Z_AXIS, true);
+                weldMOtion.CpEdit(AxisType.Z, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Z_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Z_AXIS, false);
+                weldMOtion.CpEdit(AxisType.Z, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
         }
@@ -581,7 +581,7 @@ namespace Galrovo.DevProcess
         {
 
 
-            if (SYS_STA.READY == sysSta)
+            if (SYS_STA.IDLE == sysSta)
             {
                 OnStart(ref sysSta, ref virtual_btn);
                 OnReset(ref virtual_btn);
@@ -595,7 +595,7 @@ namespace Galrovo.DevProcess
                 OnClearWorkingSta(ref virtual_btn);
             }
 
-            if (SYS_STA.WAIT_CONTINUE == sysSta)
+            if (SYS_STA.WELDING_PAUSE == sysSta)
             {
                 OnCpX(ref virtual_btn, ref weldMOtion);
                 OnCpY(ref virtual_btn, ref weldMOtion);

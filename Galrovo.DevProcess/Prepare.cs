@@ -27,7 +27,7 @@ namespace Galrovo.DevProcess
 
         void OnInitOffsetWait(ref SYS_STA sysSta)
         {
-            sysSta = SYS_STA.PRE_WPDATA_CHK;
+            sysSta = SYS_STA.FIND_NEXT_ENABLED_WP;
         }
 
         public void LoopCall(ref SYS_STA sysSta)

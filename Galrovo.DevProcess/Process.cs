@@ -45,12 +45,12 @@ namespace Galrovo.DevProcess
             }
             Platform.DeviceType devType = (Platform.DeviceType)(int.Parse(reInfo["DeviceType"].ToString()));
             //处理硬件选择
-            if (devType == Platform.DeviceType.ABB_Robot)
+            if (devType == Platform.DeviceType.ABBRobot)
             {
                 AbbRobotCreator robotCreator = new AbbRobotCreator();
                 mySharePara.myExeDev = robotCreator.FactoryMethod();
             }
-            else if (devType == Platform.DeviceType.StepMotor)
+            else if (devType == Platform.DeviceType.SM_3Axis)
             {
                 SM_3Axis_Creator smCreator = new SM_3Axis_Creator();
                 mySharePara.myExeDev = smCreator.FactoryMethod();
@@ -168,7 +168,7 @@ namespace Galrovo.DevProcess
                 }
                 mySharePara.myLog.DBP("机器人连接成功！\r\n");
 
-                if (myDeviceType == Platform.DeviceType.StepMotor)
+                if (myDeviceType == Platform.DeviceType.SM_3Axis)
                 {
                     Dictionary<string, object> axisX = new Dictionary<string, object>();
                     Dictionary<string, object> axisY = new Dictionary<string, object>();
@@ -218,25 +218,25 @@ namespace Galrovo.DevProcess
         }
         private void GenerateScanNodes(ref Platform.SYS_STA sta)
         {
-            if (Platform.SYS_STA.GEN_SCAN == sta)
+            if (Platform.SYS_STA.GENERATE_SCAN_NODE == sta)
             {
                 int retCode = myScanNode.Generate(mySharePara.groupId, mySharePara.wpId, ref myScanNodeList);
                 if (Platform.ErrorCode.SUCCESS != retCode)
                 {
                     mySharePara.myLog.DBP("Generate scan node failed!!!!!!!!\r\n");
                     mySharePara.wpId++;
-                    sta = Platform.SYS_STA.FIND_EN_WP;
+                    sta = Platform.SYS_STA.FIND_NEXT_ENABLED_WP;
                     OnMessageSend(this, new Platform.MessageEventArgs(101, "生成扫描节点失败！错误码:" + retCode.ToString()));
                 }
                 else
                 {
-                    sta = Platform.SYS_STA.LOOP_RECOG;
+                    sta = Platform.SYS_STA.RECOGNIZING;
                 }
             }
         }
         private void GenerateWeldInfo(ref Platform.SYS_STA sta)
         {
-            if (Platform.SYS_STA.GEN_WELD == sta)
+            if (Platform.SYS_STA.GENERATE_WELD_PATH == sta)
             {
                 int retCode=Platform.ErrorCode.SUCCESS;
                 if (myWeldUnderNodeMode)
@@ -251,12 +251,12 @@ namespace Galrovo.DevProcess
                 {
                     mySharePara.myLog.DBP("Generate weld path failed!!!!!!!!\r\n");
                     mySharePara.wpId++;
-                    sta = Platform.SYS_STA.FIND_EN_WP;
+                    sta = Platform.SYS_STA.FIND_NEXT_ENABLED_WP;
                     OnMessageSend(this, new Platform.MessageEventArgs(101, "生成路径失败！错误码:" + retCode.ToString()));
                 }
                 else
                 {
-                    sta = Platform.SYS_STA.WELD_MOTION;
+                    sta = Platform.SYS_STA.WELDING;
                 }
             }
         }
@@ -266,14 +266,14 @@ namespace Galrovo.DevProcess
         }
         private void FindNextEnabledWp(ref Platform.SYS_STA sta)
         {
-            if (Platform.SYS_STA.FIND_EN_WP == sta)
+            if (Platform.SYS_STA.FIND_NEXT_ENABLED_WP == sta)
             {
                 mySharePara.myStorage.refreshData();
                 while (true)
                 {
                     if (mySharePara.wpId > 100)
                     {
-                        sta = Platform.SYS_STA.NO_EN_WP;
+                        sta = Platform.SYS_STA.FINISH;
                         break;
                     }
                     Dictionary<string, object> reInfo = mySharePara.myStorage.LoadWP(mySharePara.groupId, mySharePara.wpId);
@@ -288,7 +288,7 @@ namespace Galrovo.DevProcess
                         mySharePara.myLog.DBP("wp{0} is enabled...\r\n", mySharePara.wpId);
                         Platform.WPType wpTYpe = (Platform.WPType)int.Parse(reInfo["WPType"].ToString());
                         myWeldPath = PathFactory.getWeldPathByType(wpTYpe, myID);
-                        sta = Platform.SYS_STA.GEN_SCAN;
+                        sta = Platform.SYS_STA.GENERATE_SCAN_NODE;
                         break;
                     }
                     mySharePara.myLog.DBP("wp{0} is null or not enabled...\r\n", mySharePara.wpId);

@@ -151,7 +151,7 @@ namespace Galrovo.DevProcess
                     mySta = STA.IDLE;
                     mySharePara.myExeDev.SensorShieldOn(false);
                     mySharePara.myLaser.CheckConnect(true);
-                    sysSta = SYS_STA.SYS_CALI;
+                    sysSta = SYS_STA.GENERATE_WELD_PATH;
                 }
 
                 return false;
@@ -210,13 +210,13 @@ namespace Galrovo.DevProcess
             coord.rz = myScanNodeList[myScanNodeIndex].scanPose.rz;
             switch (myScanNodeList[myScanNodeIndex].moveDir)
             {
-                case MotionMidware.AxisType.X_AXIS:
+                case MotionMidware.AxisType.X:
                     coord.x += myScanNodeList[myScanNodeIndex].moveDis * myScanRetryCtr;
                     break;
-                case MotionMidware.AxisType.Y_AXIS:
+                case MotionMidware.AxisType.Y:
                     coord.y += myScanNodeList[myScanNodeIndex].moveDis * myScanRetryCtr;
                     break;
-                case MotionMidware.AxisType.Z_AXIS:
+                case MotionMidware.AxisType.Z:
                     coord.z += myScanNodeList[myScanNodeIndex].moveDis * myScanRetryCtr;
                     break;
             }
@@ -406,13 +406,13 @@ namespace Galrovo.DevProcess
                 ScanNode scanNode = new ScanNode(mySharePara.myDevId);
                 switch (myScanNodeList[myScanNodeIndex].moveDir)
                 {
-                    case MotionMidware.AxisType.X_AXIS:
+                    case MotionMidware.AxisType.X:
                         m_PosScanRetryDis.x = myScanNodeList[myScanNodeIndex].moveDis * myScanRetryCtr + myScanNodeList[myScanNodeIndex].coord.x - (int)scanNode.GetEdge(mySharePara.groupId, mySharePara.wpId, myScanNodeList[myScanNodeIndex].refID).startPt.x;
                         break;
-                    case MotionMidware.AxisType.Y_AXIS:
+                    case MotionMidware.AxisType.Y:
                         m_PosScanRetryDis.y = myScanNodeList[myScanNodeIndex].moveDis * myScanRetryCtr + myScanNodeList[myScanNodeIndex].coord.y - (int)scanNode.GetEdge(mySharePara.groupId, mySharePara.wpId, myScanNodeList[myScanNodeIndex].refID).startPt.y;
                         break;
-                    case MotionMidware.AxisType.Z_AXIS:
+                    case MotionMidware.AxisType.Z:
                         m_PosScanRetryDis.z = myScanNodeList[myScanNodeIndex].moveDis * myScanRetryCtr + myScanNodeList[myScanNodeIndex].coord.z - (int)scanNode.GetEdge(mySharePara.groupId, mySharePara.wpId, myScanNodeList[myScanNodeIndex].refID).startPt.z;
                         break;
 
@@ -438,12 +438,12 @@ namespace Galrovo.DevProcess
             float[,] newFrameData = new float[0, 0];
             if (mySharePara.myLaser.GetAfterDataFast(ref newFrameData) == true)
             {
-                if (myScanNodeList[myScanNodeIndex].algCfg.grooveType == GrooveType.LAP)
+                if (myScanNodeList[myScanNodeIndex].algCfg.grooveType == GrooveType.Lap)
                 {
                     if (myScanNodeList[myScanNodeIndex].recogNum == 1)
                     {
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        bool GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.Right);
+                        bool GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.UpToDown);
                         mySharePara.myLog.DBP("height dif={0}, step width={1}, recogPos={2}, func id:{3}, enable:{4},dir = {5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
@@ -462,10 +462,10 @@ namespace Galrovo.DevProcess
                                 vData.isPositive = scanPose.isPositive;
                                 switch (scanPose.scanDir)
                                 {
-                                    case MotionMidware.AxisType.X_AXIS:
+                                    case MotionMidware.AxisType.X:
                                         result.recPt.x = xValidPos;
                                         break;
-                                    case MotionMidware.AxisType.Y_AXIS:
+                                    case MotionMidware.AxisType.Y:
                                         result.recPt.y = xValidPos;
                                         break;
                                     default:
@@ -475,7 +475,7 @@ namespace Galrovo.DevProcess
                                 result.id = (myScanResultList.Count + 1);
                                 result.pathType = myScanNodeList[myScanNodeIndex].type;
                                 result.refID = myScanNodeList[myScanNodeIndex].refID;
-                                vData.grooveType = GrooveType.LAP;
+                                vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 result.node = myScanNodeList[myScanNodeIndex];
 
@@ -501,11 +501,11 @@ namespace Galrovo.DevProcess
                                 {
                                     switch (scanPose.scanDir)
                                     {
-                                        case MotionMidware.AxisType.X_AXIS:
+                                        case MotionMidware.AxisType.X:
                                             result.node.offSet.x = xValidPos;
                                             myRelativeOrigin.x += (int)xValidPos;
                                             break;
-                                        case MotionMidware.AxisType.Y_AXIS:
+                                        case MotionMidware.AxisType.Y:
                                             result.node.offSet.y = xValidPos;
                                             myRelativeOrigin.y += (int)xValidPos;
                                             break;
@@ -516,7 +516,7 @@ namespace Galrovo.DevProcess
                                 vData.point = result.recPt;
                                 vData.point.id = result.id;
 
-                                vData.grooveType = GrooveType.LAP;
+                                vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
                                 OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
@@ -538,7 +538,7 @@ namespace Galrovo.DevProcess
                                 vData.point = result.recPt;
                                 vData.point.id = result.id;
 
-                                vData.grooveType = GrooveType.LAP;
+                                vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
                                 OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
@@ -584,7 +584,7 @@ namespace Galrovo.DevProcess
                     else if (myScanNodeList[myScanNodeIndex].recogNum == 2)
                     {
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        bool GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.Right);
+                        bool GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.UpToDown);
                         mySharePara.myLog.DBP("Pt1: height dif={0}, step width={1}, recogPos={2}, func id:{3}, enable={4},dir={5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
@@ -592,7 +592,7 @@ namespace Galrovo.DevProcess
                             mySharePara.myLog.DBP_TransferData(algInput.dataResample, algInput.dataResampleNum);
                             ScanResult result = new ScanResult();
                             alg.CfgDataRange(mySensorRange, (int)mySharePara.myLaser.centerHeight);
-                            if (alg.Find(algInput, algCfg_wnd, ref result, RecogPosition.START, ref mySharePara.myLog) || (myScanNodeList[myScanNodeIndex].enable == false))
+                            if (alg.Find(algInput, algCfg_wnd, ref result, RecogPosition.LowPlainPoint, ref mySharePara.myLog) || (myScanNodeList[myScanNodeIndex].enable == false))
                             {
                                 xValidPos = startPosX + result.recPt.y;
                                 if (!scanPose.isPositive) xValidPos = -xValidPos;
@@ -602,10 +602,10 @@ namespace Galrovo.DevProcess
                                 vData.isPositive = scanPose.isPositive;
                                 switch (scanPose.scanDir)
                                 {
-                                    case MotionMidware.AxisType.X_AXIS:
+                                    case MotionMidware.AxisType.X:
                                         result.recPt.x = xValidPos;
                                         break;
-                                    case MotionMidware.AxisType.Y_AXIS:
+                                    case MotionMidware.AxisType.Y:
                                         result.recPt.y = xValidPos;
                                         break;
                                     default:
@@ -615,7 +615,7 @@ namespace Galrovo.DevProcess
                                 result.id = (myScanResultList.Count + 1);
                                 result.pathType = myScanNodeList[myScanNodeIndex].type;
                                 result.refID = myScanNodeList[myScanNodeIndex].refID;
-                                vData.grooveType = GrooveType.LAP;
+                                vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 result.node = myScanNodeList[myScanNodeIndex];
                                 vData.point = result.recPt;
@@ -633,7 +633,7 @@ namespace Galrovo.DevProcess
                                 vData.point = result.recPt;
                                 vData.point.id = result.id;
 
-                                vData.grooveType = GrooveType.LAP;
+                                vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
                                 OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
@@ -675,7 +675,7 @@ namespace Galrovo.DevProcess
                             return;
                         }
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.Right);
+                        GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.UpToDown);
                         mySharePara.myLog.DBP("Pt2: height dif={0}, step width={1}, recogPos={2}, func id:{3},enable:{4},dir={5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
@@ -683,7 +683,7 @@ namespace Galrovo.DevProcess
                             mySharePara.myLog.DBP_TransferData(algInput.dataResample, algInput.dataResampleNum);
                             ScanResult result = new ScanResult();
                             alg.CfgDataRange(mySensorRange, (int)mySharePara.myLaser.centerHeight);
-                            if (alg.Find(algInput, algCfg_wnd, ref result, RecogPosition.END, ref mySharePara.myLog) || (myScanNodeList[myScanNodeIndex].enable == false))
+                            if (alg.Find(algInput, algCfg_wnd, ref result, RecogPosition.HighPlainPoint, ref mySharePara.myLog) || (myScanNodeList[myScanNodeIndex].enable == false))
                             {
                                 xValidPos = startPosX + result.recPt.y;
                                 if (!scanPose.isPositive) xValidPos = -xValidPos;
@@ -693,10 +693,10 @@ namespace Galrovo.DevProcess
                                 vData.isPositive = scanPose.isPositive;
                                 switch (scanPose.scanDir)
                                 {
-                                    case MotionMidware.AxisType.X_AXIS:
+                                    case MotionMidware.AxisType.X:
                                         result.recPt.x = xValidPos;
                                         break;
-                                    case MotionMidware.AxisType.Y_AXIS:
+                                    case MotionMidware.AxisType.Y:
                                         result.recPt.y = xValidPos;
                                         break;
                                     default:
@@ -716,7 +716,7 @@ namespace Galrovo.DevProcess
                                 vData.point = result.recPt;
                                 vData.point.id = result.id;
 
-                                vData.grooveType = GrooveType.LAP;
+                                vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
 
@@ -732,7 +732,7 @@ namespace Galrovo.DevProcess
                                 vData.point = result.recPt;
                                 vData.point.id = result.id;
 
-                                vData.grooveType = GrooveType.LAP;
+                                vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
                                 OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
@@ -796,7 +796,7 @@ namespace Galrovo.DevProcess
                         mySharePara.myLog.DBP("data resample ok, num ={0}\r\n", convertData.dataNum);
                         mySharePara.myLog.DBP_Data_CSV(convertData.data);
 
-                        if (cornerAlg.Find(convertData, cornerCfg, ref result, RecogPosition.END, ref mySharePara.myLog) || (myScanNodeList[myScanNodeIndex].enable == false))
+                        if (cornerAlg.Find(convertData, cornerCfg, ref result, RecogPosition.HighPlainPoint, ref mySharePara.myLog) || (myScanNodeList[myScanNodeIndex].enable == false))
                         {
                             result.id = (myScanResultList.Count + 1);
                             result.node = myScanNodeList[myScanNodeIndex];
@@ -904,7 +904,7 @@ namespace Galrovo.DevProcess
                 mySharePara.myExeDev.SensorShieldOn(false);
                 mySharePara.myLaser.CheckConnect(true);
                 firstPosScanRetryDis = m_PosScanRetryDis;
-                sysSta = SYS_STA.SYS_CALI;
+                sysSta = SYS_STA.GENERATE_WELD_PATH;
             }
         }
 
@@ -942,12 +942,12 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.SensorShieldOn(false);
             mySharePara.wpId += 1;
             mySta = STA.IDLE;
-            sysSta = SYS_STA.SYS_IDLE;
+            sysSta = SYS_STA.IDLE;
         }
         
         public void LoopCall(ref SYS_STA sysSta, ref List<Node> nodeList, ref List<ScanResult> resultList, ref MotionMidware.Coord firstPosScanRetryDis)
         {
-            if (SYS_STA.SYS_RECOG != sysSta)
+            if (SYS_STA.RECOGNIZING != sysSta)
             {
                 mySta = STA.IDLE;
                 return;

@@ -73,7 +73,7 @@ namespace Galrovo.DevProcess
 
                 mySharePara.wpId++;
 
-                sysSta = SYS_STA.START;
+                sysSta = SYS_STA.PREPARE;
             }
         }
 
@@ -87,15 +87,15 @@ namespace Galrovo.DevProcess
 
                 mySharePara.wpId++;
 
-                sysSta = SYS_STA.START;
+                sysSta = SYS_STA.PREPARE;
             }
         }
 
         public void LoopCall(ref SYS_STA sysSta, ref List<WeldPath.Node> nodeList, ref List<WeldPath.Path> pathList, ScanPose firstScanPose, Coord firstPosScanRetryDis)
         {
-            if ((SYS_STA.MANUAL_ACTION != sysSta) &&
-                (SYS_STA.AUTO != sysSta) &&
-                (SYS_STA.TEACHING != sysSta))
+            if ((SYS_STA.WELDING_CP != sysSta) &&
+                (SYS_STA.WELDING != sysSta) &&
+                (SYS_STA.WELDING_PAUSE != sysSta))
             {
                 mySta = STA.IDLE;
                 myNodeMode.Stop();

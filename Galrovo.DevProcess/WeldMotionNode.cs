@@ -168,7 +168,7 @@ namespace Galrovo.DevProcess
             mySharePara.myLog.DBP("cp run done!\r\n");
             Process.SetVirtualBtn(mySharePara.myDevId, VIRTUAL_BTN.NONE);
 
-            sysSta = SYS_STA.POINT_SETTING;
+            sysSta = SYS_STA.WELDING_PAUSE;
 
             mySta = STA.WELD_BY_NODE;
         }
@@ -212,7 +212,7 @@ namespace Galrovo.DevProcess
             int mmDelta = 10;
 
             // JOG position X
-            mySharePara.myExeDev.ReadInput(InputType.AXIS_X_ADD, ref xAdd);
+            mySharePara.myExeDev.ReadInput(InputType.BTN_X_FWD, ref xAdd);
             if (xAdd && !myXKeyDown)
             {
                 if (mySharePara.myExeDev.Jog(AxisType.X, mmDelta, speed))
@@ -222,7 +222,7 @@ namespace Galrovo.DevProcess
                 }
             }
 
-            mySharePara.myExeDev.ReadInput(InputType.AXIS_X_MINUS, ref xMinus);
+            mySharePara.myExeDev.ReadInput(InputType.BTN_X_REV, ref xMinus);
             if (xMinus && !myXKeyDown)
             {
                 if (mySharePara.myExeDev.Jog(AxisType.X, -mmDelta, speed))
@@ -234,8 +234,8 @@ namespace Galrovo.DevProcess
 
             if (myXKeyDown)
             {
-                mySharePara.myExeDev.ReadInput(InputType.AXIS_X_ADD, ref xAdd);
-                mySharePara.myExeDev.ReadInput(InputType.AXIS_X_MINUS, ref xMinus);
+                mySharePara.myExeDev.ReadInput(InputType.BTN_X_FWD, ref xAdd);
+                mySharePara.myExeDev.ReadInput(InputType.BTN_X_REV, ref xMinus);
                 if (!xAdd && !xMinus)
                 {
                     myXKeyDown = false;
@@ -252,7 +252,7 @@ namespace Galrovo.DevProcess
             int mmDelta = 10;
 
             // JOG position Y
-            mySharePara.myExeDev.ReadInput(InputType.AXIS_Y_ADD, ref yAdd);
+            mySharePara.myExeDev.ReadInput(InputType.BTN_Y_FWD, ref yAdd);
             if (yAdd && !myYKeyDown)
             {
                 if (mySharePara.myExeDev.Jog(AxisType.Y, mmDelta, speed))
@@ -262,7 +262,7 @@ namespace Galrovo.DevProcess
                 }
             }
 
-            mySharePara.myExeDev.ReadInput(InputType.AXIS_Y_MINUS, ref yMinus);
+            mySharePara.myExeDev.ReadInput(InputType.BTN_Y_REV, ref yMinus);
             if (yMinus && !myYKeyDown)
             {
                 if (mySharePara.myExeDev.Jog(AxisType.Y, -mmDelta, speed))
@@ -274,8 +274,8 @@ namespace Galrovo.DevProcess
 
             if (myYKeyDown)
             {
-                mySharePara.myExeDev.ReadInput(InputType.AXIS_Y_ADD, ref yAdd);
-                mySharePara.myExeDev.ReadInput(InputType.AXIS_Y_MINUS, ref yMinus);
+                mySharePara.myExeDev.ReadInput(InputType.BTN_Y_FWD, ref yAdd);
+                mySharePara.myExeDev.ReadInput(InputType.BTN_Y_REV, ref yMinus);
                 if (!yAdd && !yMinus)
                 {
                     myYKeyDown = false;
@@ -292,7 +292,7 @@ namespace Galrovo.DevProcess
             int mmDelta = 10;
 
             // JOG position Z
-            mySharePara.myExeDev.ReadInput(InputType.AXIS_Z_ADD, ref zAdd);
+            mySharePara.myExeDev.ReadInput(InputType.BTN_Z_FWD, ref zAdd);
             if (zAdd && !myZKeyDown)
             {
                 if (mySharePara.myExeDev.Jog(AxisType.Z, mmDelta, speed))
@@ -302,7 +302,7 @@ namespace Galrovo.DevProcess
                 }
             }
 
-            mySharePara.myExeDev.ReadInput(InputType.AXIS_Z_MINUS, ref zMinus);
+            mySharePara.myExeDev.ReadInput(InputType.BTN_Z_REV, ref zMinus);
             if (zMinus && !myZKeyDown)
             {
                 if (mySharePara.myExeDev.Jog(AxisType.Z, -mmDelta, speed))
@@ -314,8 +314,8 @@ namespace Galrovo.DevProcess
 
             if (myZKeyDown)
             {
-                mySharePara.myExeDev.ReadInput(InputType.AXIS_Z_ADD, ref zAdd);
-                mySharePara.myExeDev.ReadInput(InputType.AXIS_Z_MINUS, ref zMinus);
+                mySharePara.myExeDev.ReadInput(InputType.BTN_Z_FWD, ref zAdd);
+                mySharePara.myExeDev.ReadInput(InputType.BTN_Z_REV, ref zMinus);
                 if (!zAdd && !zMinus)
                 {
                     myZKeyDown = false;
@@ -343,7 +343,7 @@ namespace Galrovo.DevProcess
                 mySharePara.myLog.DBP("x:{0}, y:{1}, z:{2}!\r\n", myCurCp.x, myCurCp.y, myCurCp.z);
 
                 mySharePara.myLog.DBP("cp edit finished...\r\n");
-                sysSta = SYS_STA.MOTION_INIT;
+                sysSta = SYS_STA.WELDING;
             }
         }
 
@@ -352,7 +352,7 @@ namespace Galrovo.DevProcess
 
         public void Run(ref SYS_STA sysSta)
         {
-            if (sysSta != SYS_STA.MOTION_INIT)
+            if (sysSta != SYS_STA.WELDING)
                 return;
 
             switch (mySta)

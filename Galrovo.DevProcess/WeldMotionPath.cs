@@ -201,7 +201,7 @@ namespace Galrovo.DevProcess
 
                     straightWeldParam = (Path.WeldPath.StraightWeldParam)myPathList[myWeldPathIndex].weldParam;
 
-                    if (!((PathType.WELD == myPathList[myWeldPathIndex].pathType) ))
+                    if (!((PathType.EDGE == myPathList[myWeldPathIndex].pathType) ))
                     {//CP or ARC, close fire, switch from weld to cp
                         mySharePara.myLog.DBP("not wled path, fire off first\r\n");
                         
@@ -411,7 +411,7 @@ namespace Galrovo.DevProcess
 
                 Process.SetVirtualBtn(mySharePara.myDevId, VIRTUAL_BTN.NONE);
 
-                sysSta = SYS_STA.PAUSE;
+                sysSta = SYS_STA.WELDING_PAUSE;
             }
         }
 
@@ -445,7 +445,7 @@ namespace Galrovo.DevProcess
             {
                 straightParam = (Path.WeldPath.StraightWeldParam)myPathList[myWeldPathIndex].weldParam;
 
-                if (PathType.WELD == myPathList[myWeldPathIndex].pathType )
+                if (PathType.EDGE == myPathList[myWeldPathIndex].pathType )
                 {//turn on fire, should be ensure linear interpolation 
                     FireOn(true);
                 }
@@ -557,7 +557,7 @@ namespace Galrovo.DevProcess
 
                 Process.SetVirtualBtn(mySharePara.myDevId, VIRTUAL_BTN.NONE);
 
-                sysSta = SYS_STA.PAUSE;
+                sysSta = SYS_STA.WELDING_PAUSE;
             }
             
 
@@ -782,7 +782,7 @@ namespace Galrovo.DevProcess
 
         public void Run(ref SYS_STA sysSta, Algorithm.ScanPose firstScanPose, Coord firstPosScanRetryDis)
         {
-            if (SYS_STA.RUN != sysSta)
+            if (SYS_STA.WELDING != sysSta)
             {
                 return;
             }

@@ -44,16 +44,6 @@ namespace Galrovo.MotionMidware
         Y = 1,
         Z = 2,
         ALL,
-
-        x = X,
-        y = Y,
-        X_AXIS = X,
-        Y_AXIS = Y,
-        Z_AXIS = Z,
-        ALL_AXIS = ALL,
-        AXIS_TYPE_X = X,
-        AXIS_TYPE_Y = Y,
-        AXIS_TYPE_Z = Z,
     }
 
     /// <summary>
@@ -71,13 +61,6 @@ namespace Galrovo.MotionMidware
         BTN_Y_REV,
         BTN_Z_FWD,
         BTN_Z_REV,
-
-        AXIS_X_ADD = BTN_X_FWD,
-        AXIS_X_MINUS = BTN_X_REV,
-        AXIS_Y_ADD = BTN_Y_FWD,
-        AXIS_Y_MINUS = BTN_Y_REV,
-        AXIS_Z_ADD = BTN_Z_FWD,
-        AXIS_Z_MINUS = BTN_Z_REV,
     }
 
     /// <summary>

@@ -41,9 +41,9 @@ namespace Galrovo.Path
             myLog.DBP_Line("recPt: ps1:" + ps1.ToString() + ",ps2:" + ps2.ToString());
             myLog.DBP_Line("recPt: ps3:" + scanResults[2].recPt.ToString());
             Line newLineXY1 = new Line();
-            AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.X, out newLineXY1);
+            AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XY, out newLineXY1);
             Line newLineXZ1 = new Line();
-            AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.Z, out newLineXZ1);
+            AlgCommon.FitTwoPointsToLine(ps1, ps2, AxisSelection.XZ, out newLineXZ1);
             double dy2 = AlgCommon.GetPointOnLineByValue(newLineXY1, AxisType.X, AxisType.Y, edges[1].startPt.x);
             double dz2 = AlgCommon.GetPointOnLineByValue(newLineXZ1, AxisType.X, AxisType.Z, edges[1].startPt.x);
             myLog.DBP_Line("dy2:" + dy2.ToString("F1") + ",dz2:" + dz2.ToString("F1") + ",newLineXY1:" + newLineXY1.ToString());
@@ -63,9 +63,9 @@ namespace Galrovo.Path
             myLog.DBP_Line("ps4:" + ps4.ToString() + ",ps5:" + ps5.ToString());
 
             Line newLineXY4 = new Line();
-            AlgCommon.FitTwoPointsToLine(ps4, ps5, AxisSelection.X, out newLineXY4);
+            AlgCommon.FitTwoPointsToLine(ps4, ps5, AxisSelection.XY, out newLineXY4);
             Line newLineXZ4 = new Line();
-            AlgCommon.FitTwoPointsToLine(ps4, ps5, AxisSelection.Z, out newLineXZ4);
+            AlgCommon.FitTwoPointsToLine(ps4, ps5, AxisSelection.XZ, out newLineXZ4);
             double dx4 = AlgCommon.GetPointOnLineByValue(newLineXY4, AxisType.X, AxisType.Y, edges[2].startPt.z);
             double dy4 = AlgCommon.GetPointOnLineByValue(newLineXZ4, AxisType.X, AxisType.Z, edges[2].startPt.z);
             myLog.DBP_Line("dx4:" + dx4.ToString("F1") + ",dy4:" + dy4.ToString("F1") + ",newLineXY4:" + newLineXY4.ToString());

@@ -45,12 +45,12 @@ namespace Galrovo.Path
                 node.pathType = basePaths[i].pathType;
                 switch (node.pathType)
                 {
-                    case PathType.LINE:
+                    case PathType.EDGE:
                         node.coord.x = (int)scanResults[i].recPt.x + basePaths[i].startCoord.x;
                         node.coord.y = (int)scanResults[i].recPt.y + basePaths[i].startCoord.y;
                         node.coord.z = (int)scanResults[i].recPt.z + basePaths[i].startCoord.z;
                         break;
-                    case PathType.CIRCLE_ON_LINE:
+                    case PathType.POINT:
                         node.coord.x = (int)scanResults[i].recPt.x + basePaths[i].startCoord.x;
                         node.coord.y = (int)scanResults[i].recPt.y + basePaths[i].startCoord.y;
                         node.coord.z = (int)scanResults[i].recPt.z + basePaths[i].startCoord.z;
@@ -78,11 +78,11 @@ namespace Galrovo.Path
                 node.pathType = basePaths[i].pathType;
                 switch (node.pathType)
                 {
-                    case PathType.LINE:
+                    case PathType.EDGE:
                         List<ScanResult> scanResFilter = this.getScanResultsByPath(scanResult, basePaths[i].pathType, basePaths[i].refID);
                         node = this.getActualPathByScanResult(basePaths[i], scanResFilter);
                         break;
-                    case PathType.CIRCLE_ON_LINE:
+                    case PathType.POINT:
                         node.startCoord.x = basePaths[i].startCoord.x;
                         node.startCoord.y = basePaths[i].startCoord.y;
                         node.startCoord.z = basePaths[i].startCoord.z;

@@ -77,11 +77,11 @@ namespace Galrovo.Path
                 GrooveType grooveType = (GrooveType)(!originScarNode.ContainsKey("GrooveType") ? 1: int.Parse(originScarNode["GrooveType"].ToString()));
                 switch (grooveType)
                 {
-                    case GrooveType.CORNER:
+                    case GrooveType.Corner:
                         AlgCornerCfg cornerCfg = new AlgCornerCfg();
                         node.algCfg = cornerCfg;
                         break;
-                    case GrooveType.LAP:
+                    case GrooveType.Lap:
                         AlgLapCfg lapCfg = new AlgLapCfg();
                         lapCfg.heightDif = ushort.Parse(originScarNode["HighDiff"].ToString());
                         lapCfg.stepWidth = ushort.Parse(originScarNode["StepWidth"].ToString());

@@ -30,12 +30,12 @@ namespace Galrovo.Path
 
                 switch (basicPaths[i].pathType)
                 {
-                    case PathType.TOTAL_SCAN:
+                    case PathType.EDGE:
                         actualNode.coord.x = (int)scanResultList[i].recPt.x + basicPaths[i].startCoord.x;
                         actualNode.coord.y = (int)scanResultList[i].recPt.y + basicPaths[i].startCoord.y;
                         actualNode.coord.z = (int)scanResultList[i].recPt.z + basicPaths[i].startCoord.z;
                         break;
-                    case PathType.TARGET_NODE:
+                    case PathType.POINT:
                         actualNode.coord.x = (int)scanResultList[i].recPt.x + basicPaths[i].startCoord.x;
                         actualNode.coord.y = (int)scanResultList[i].recPt.y + basicPaths[i].startCoord.y;
                         actualNode.coord.z = (int)scanResultList[i].recPt.z + basicPaths[i].startCoord.z;
@@ -69,12 +69,12 @@ namespace Galrovo.Path
                 actualPath.pathType = basicPaths[i].pathType;
                 switch (actualPath.pathType)
                 {
-                    case PathType.TOTAL_SCAN:
+                    case PathType.EDGE:
                         List<ScanResult> currentScanResuls = getScanResultsByPath(scanResult, basicPaths[i].pathType, basicPaths[i].refID);
                         actualPath = getActualPathByScanResult(basicPaths[i], currentScanResuls);
                         
                         break;
-                    case PathType.TARGET_NODE:
+                    case PathType.POINT:
                         actualPath.startCoord.x = (int)scanResult[i].recPt.x + basicPaths[i].startCoord.x;
                         actualPath.startCoord.y = (int)scanResult[i].recPt.y + basicPaths[i].startCoord.y;
                         actualPath.startCoord.z = (int)scanResult[i].recPt.z + basicPaths[i].startCoord.z;

@@ -106,9 +106,9 @@ namespace Galrovo.Path
             }
 
             Point es7_t, ee7_t, es8_t, ee8_t, es10_t, ee10_t;
-            GetEdgeEndPoints(edges[3], AxisType.y, ee8, es8, out es8_t, out ee8_t);
-            GetEdgeEndPoints(edges[5], AxisType.y, es7, ee7, out es7_t, out ee7_t);
-            GetEdgeEndPoints(edges[9], AxisType.y, es10, es9, out es10_t, out ee10_t);
+            GetEdgeEndPoints(edges[3], AxisType.Y, ee8, es8, out es8_t, out ee8_t);
+            GetEdgeEndPoints(edges[5], AxisType.Y, es7, ee7, out es7_t, out ee7_t);
+            GetEdgeEndPoints(edges[9], AxisType.Y, es10, es9, out es10_t, out ee10_t);
 
             actualPoints[0].x = ee10_t.x;
             actualPoints[0].y = es4.y;
@@ -157,7 +157,7 @@ namespace Galrovo.Path
                 z = actualPoints[0].z
             };
 
-            GetSubpoint(es4, ee2, AxisType.x, ref sub1);
+            GetSubpoint(es4, ee2, AxisType.X, ref sub1);
             actualPoints[1] = sub1;
 
             Point sub2 = new Point()
@@ -166,7 +166,7 @@ namespace Galrovo.Path
                 y = actualPoints[3].y,
                 z = actualPoints[1].z + (edgePoints[2].z - edgePoints[1].z)
             };
-            GetSubpoint(es4, ee2, AxisType.x, ref sub2);
+            GetSubpoint(es4, ee2, AxisType.X, ref sub2);
             actualPoints[2] = sub2;
 
             Point sub7 = new Point()
@@ -175,7 +175,7 @@ namespace Galrovo.Path
                 y = actualPoints[6].y,
                 z = actualPoints[6].z
             };
-            GetSubpoint(es3, ee1, AxisType.x, ref sub7);
+            GetSubpoint(es3, ee1, AxisType.X, ref sub7);
             actualPoints[7] = sub7;
 
 
@@ -185,7 +185,7 @@ namespace Galrovo.Path
                 y = actualPoints[9].y,
                 z = actualPoints[9].z
             };
-            GetSubpoint(es3, ee1, AxisType.x, ref sub8);
+            GetSubpoint(es3, ee1, AxisType.X, ref sub8);
             actualPoints[8] = sub8;
 
             if (scanResults.Count == 14)
@@ -203,7 +203,7 @@ namespace Galrovo.Path
                 }
 
                 Point es6_t, ee6_t;
-                GetEdgeEndPoints(edges[4], AxisType.x, es5, es6, out es6_t, out ee6_t);
+                GetEdgeEndPoints(edges[4], AxisType.X, es5, es6, out es6_t, out ee6_t);
 
                 actualPoints[4].y = es6_t.y;
                 actualPoints[5].y = ee6_t.y;

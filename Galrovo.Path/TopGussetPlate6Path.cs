@@ -86,16 +86,16 @@ namespace Galrovo.Path
             {
                 Point es1_t;
                 Point ee1_t;
-                this.GetEdgeEndPoints(edges[0], AxisType.x, es1, ee1, out es1_t, out ee1_t);
+                this.GetEdgeEndPoints(edges[0], AxisType.X, es1, ee1, out es1_t, out ee1_t);
                 Point es2_t;
                 Point ee2_t;
-                this.GetEdgeEndPoints(edges[1], AxisType.y, es2, ee2, out es2_t, out ee2_t);
+                this.GetEdgeEndPoints(edges[1], AxisType.Y, es2, ee2, out es2_t, out ee2_t);
                 Point es3_t;
                 Point ee3_t;
-                this.GetEdgeEndPoints(edges[2], AxisType.x, es3, ee3, out es3_t, out ee3_t);
+                this.GetEdgeEndPoints(edges[2], AxisType.X, es3, ee3, out es3_t, out ee3_t);
                 Point es8_t;
                 Point ee8_t;
-                this.GetEdgeEndPoints(edges[7], AxisType.y, es8, ee8, out es8_t, out ee8_t);
+                this.GetEdgeEndPoints(edges[7], AxisType.Y, es8, ee8, out es8_t, out ee8_t);
                 actualPoints[0].x = ee8_t.x;
                 actualPoints[0].y = es1_t.y;
                 actualPoints[0].z = es1_t.z;

@@ -70,12 +70,12 @@ namespace Galrovo.Path
             myLog.DBP_Line($"扫描2: es3h :{es3h}");
 
             Line line = default;
-            AlgCommon.FitTwoPointsToLine(scanPoints[0], scanPoints[2], AxisSelection.XOY, out line);
+            AlgCommon.FitTwoPointsToLine(scanPoints[0], scanPoints[2], AxisSelection.XY, out line);
             double startDy = AlgCommon.GetPointOnLineByValue(line, AxisType.X, AxisType.Y, edges[2].startPt.x);
             double endDy = AlgCommon.GetPointOnLineByValue(line, AxisType.X, AxisType.Y, edges[2].endPt.x);
             myLog.DBP_Line($"扫描1、2: 延伸 startDy:{startDy.ToString("F0")},endDy:{endDy.ToString("F0")}");
 
-            AlgCommon.FitTwoPointsToLine(scanPoints[0], scanPoints[2], AxisSelection.XOZ, out line);
+            AlgCommon.FitTwoPointsToLine(scanPoints[0], scanPoints[2], AxisSelection.XZ, out line);
             double startDz = AlgCommon.GetPointOnLineByValue(line, AxisType.X, AxisType.Z, edges[2].startPt.x);
             double endDz = AlgCommon.GetPointOnLineByValue(line, AxisType.X, AxisType.Z, edges[2].endPt.x);
             myLog.DBP_Line($"扫描1、2: 延伸 startDz:{startDz.ToString("F0")},endDz:{endDz.ToString("F0")}");

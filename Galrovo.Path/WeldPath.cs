@@ -43,7 +43,7 @@ namespace Galrovo.Path
 
             public StraightWeldParam() : base()
             {
-                moveType = Platform.MoveType.Straight;
+                moveType = Platform.MoveType.STRAIGHT;
             }
 
 
@@ -70,7 +70,7 @@ namespace Galrovo.Path
 
             public SwingWeldParam() : base()
             {
-                moveType = Platform.MoveType.Swing;
+                moveType = Platform.MoveType.SWING;
             }
 
             public override string ToString()
@@ -100,7 +100,7 @@ namespace Galrovo.Path
 
             public BackForthWeldParam() : base()
             {
-                moveType = Platform.MoveType.BackForth;
+                moveType = Platform.MoveType.BACK_FORTH;
             }
 
             public override string ToString()
@@ -150,7 +150,7 @@ namespace Galrovo.Path
 
             public BuildUpWeldParam() : base()
             {
-                moveType = Platform.MoveType.BuildUpWeld;
+                moveType = Platform.MoveType.BUILD_UP;
             }
 
             public override string ToString()
@@ -304,7 +304,7 @@ namespace Galrovo.Path
                     WeldParam myWeldParam = null;
                     switch (type)
                     {
-                        case Platform.MoveType.Straight:
+                        case Platform.MoveType.STRAIGHT:
                             StraightWeldParam straightWeldParam = new StraightWeldParam();
                             straightWeldParam.weldSpeed = !res.ContainsKey("Speed") ? 0 : int.Parse(res["Speed"].ToString());
                             straightWeldParam.weldAmp = !res.ContainsKey("Weldtage") ? 0 : int.Parse(res["Weldtage"].ToString());
@@ -315,7 +315,7 @@ namespace Galrovo.Path
                             path.weldParam = straightWeldParam;
 
                             break;
-                        case Platform.MoveType.Swing:
+                        case Platform.MoveType.SWING:
                             SwingWeldParam swingWeldParam = new SwingWeldParam();
                             swingWeldParam.weldAmp = !res.ContainsKey("Weldtage") ? 0 : int.Parse(res["Weldtage"].ToString());
                             swingWeldParam.weldVol = !res.ContainsKey("Weldent") ? 0 : int.Parse(res["Weldent"].ToString());
@@ -329,7 +329,7 @@ namespace Galrovo.Path
                             path.weldParam = swingWeldParam;
 
                             break;
-                        case Platform.MoveType.BackForth:
+                        case Platform.MoveType.BACK_FORTH:
                             BackForthWeldParam backForthWeldParam = new BackForthWeldParam();
                             backForthWeldParam.weldAmp = !res.ContainsKey("Weldtage") ? 0 : int.Parse(res["Weldtage"].ToString());
                             backForthWeldParam.weldVol = !res.ContainsKey("Weldent") ? 0 : int.Parse(res["Weldent"].ToString());
@@ -342,7 +342,7 @@ namespace Galrovo.Path
                             myLog.DBP_Line("get weld param: " + backForthWeldParam.ToString());
                             path.weldParam = backForthWeldParam;
                             break;
-                        case Platform.MoveType.BuildUpWeld:
+                        case Platform.MoveType.BUILD_UP:
 
                             BuildUpWeldParam buildUpWeldParam = new BuildUpWeldParam();
                             buildUpWeldParam.weldAmp = !res.ContainsKey("Weldtage") ? 0 : int.Parse(res["Weldtage"].ToString());
@@ -376,7 +376,7 @@ namespace Galrovo.Path
                     int refId = int.Parse(res["RefID"].ToString());
                     path.refID = refId;
                     var CP = myStorage.LoadCP(groupID, wpID, path.pathId);
-                    if (path.pathType == Platform.PathType.Edge)
+                    if (path.pathType == Platform.PathType.EDGE)
                     {
                         var myRes2 = myStorage.LoadWeldEdge(groupID, wpID, refId);
                         int sPtId = int.Parse(myRes2["sPtID"].ToString());
@@ -406,7 +406,7 @@ namespace Galrovo.Path
                         path.endCP.y = !CP.ContainsKey("CpEndY") ? 0 : int.Parse(CP["CpEndY"].ToString());
                         path.endCP.z = !CP.ContainsKey("CpEndZ") ? 0 : int.Parse(CP["CpEndZ"].ToString());
                     }
-                    else if (path.pathType == Platform.PathType.Spot || path.pathType == Platform.PathType.Standby)
+                    else if (path.pathType == Platform.PathType.POINT || path.pathType == Platform.PathType.TRANSIT_POINT)
                     {
                         var res_point = myStorage.LoadWeldPoint(groupID, wpID, refId);
                         path.startCoord.id = refId;
@@ -574,12 +574,12 @@ namespace Galrovo.Path
                 node.pathType = paths[i].pathType;
                 switch (paths[i].pathType)
                 {
-                    case Platform.PathType.Edge:
+                    case Platform.PathType.EDGE:
                         node.coord.x = (int)scanResultList[i].recPt.x + paths[i].startCoord.x;
                         node.coord.y = (int)scanResultList[i].recPt.y + paths[i].startCoord.y;
                         node.coord.z = (int)scanResultList[i].recPt.z + paths[i].startCoord.z;
                         break;
-                    case Platform.PathType.Spot:
+                    case Platform.PathType.POINT:
                         node.coord.x = (int)scanResultList[i].recPt.x + paths[i].startCoord.x;
                         node.coord.y = (int)scanResultList[i].recPt.y + paths[i].startCoord.y;
                         node.coord.z = (int)scanResultList[i].recPt.z + paths[i].startCoord.z;

@@ -48,10 +48,7 @@ namespace Galrovo.Platform
         [EnumDescription("3轴专机")]
         SM_3Axis =1,
         [EnumDescription("振康机器人")]
-        ZhenKangRobot = 2,
-
-        ABB_Robot = ABBRobot,
-        StepMotor = SM_3Axis,
+        ZhenKangRobot = 2
     }
 
 

@@ -5,17 +5,7 @@ namespace Galrovo.Platform
         XY,
         YZ,
         XZ,
-        XYZ,
-
-        AXIS_SELECTION_XY = XY,
-        AXIS_SELECTION_YZ = YZ,
-        AXIS_SELECTION_XZ = XZ,
-        AXIS_SELECTION_XYZ = XYZ,
-        AxisY = XY,
-        XOY = XY,
-        XOZ = XZ,
-        X = XY,
-        Z = XZ,
+        XYZ
     }
 
     public enum LineType

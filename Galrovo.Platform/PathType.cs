@@ -10,15 +10,6 @@ namespace Galrovo.Platform
         [EnumDescription("边")]
         EDGE = 1,
         [EnumDescription("过渡点")]
-        TRANSIT_POINT = 2,
-
-        Edge = EDGE,
-        Spot = POINT,
-        Standby = TRANSIT_POINT,
-        LINE = EDGE,
-        TOTAL_SCAN = EDGE,
-        TARGET_NODE = POINT,
-        WELD = EDGE,
-        CIRCLE_ON_LINE = POINT,
+        TRANSIT_POINT = 2
     }
 }

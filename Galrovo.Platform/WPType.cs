@@ -34,12 +34,7 @@ namespace Galrovo.Platform
         [EnumDescription("搭接")]
         Lap = 1,
         [EnumDescription("角接")]
-        Corner = 2,
-
-        Laparoscopic = Lap,
-        LAP = Lap,
-        corn_normal = Corner,
-        CORNER = Corner,
+        Corner = 2
     }
 
     /// <summary>
@@ -48,18 +43,13 @@ namespace Galrovo.Platform
     public enum MoveType
     {
         [EnumDescription("直线焊")]
-        STRAINGHT = 0,
+        STRAIGHT = 0,
         [EnumDescription("摆焊")]
         SWING =1,                       // 正弦摆动
         [EnumDescription("往复焊")]
         BACK_FORTH = 2,
         [EnumDescription("堆焊")]
         BUILD_UP = 3,
-
-        Straight = STRAINGHT,
-        Swing = SWING,
-        BackForth = BACK_FORTH,
-        BuildUpWeld = BUILD_UP,
     }
 
 

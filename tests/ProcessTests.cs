@@ -130,9 +130,9 @@ namespace GalrovoTests
 
                 InOrder(Out, "[ABB robot] WorkingStaOn True", "[ABB robot] SensorShieldOn True",
                     "[ABB robot] Mov TCP (2500,0,0,0,0,0)", "Recongnition Done!", "[ABB robot] SensorShieldOn False",
-                    "[ABB robot] Mov RELAT (0,50,0,0,0,0), speed 50", "[ABB robot] Jog Z_AXIS -2500, speed 40",
+                    "[ABB robot] Mov RELAT (0,50,0,0,0,0), speed 50", "[ABB robot] Jog Z -2500, speed 40",
                     "[ABB robot] FireOn True", "[ABB robot] Mov RELAT_WITH_CP (5000,50,0,0,0,0), speed 100",
-                    "[ABB robot] FireOn False", "[ABB robot] Jog Z_AXIS 500, speed 40", "wp1 is null or not enabled...",
+                    "[ABB robot] FireOn False", "[ABB robot] Jog Z 500, speed 40", "wp1 is null or not enabled...",
                     "[ABB robot] Clean station (1000,2000,500)", "[ABB robot] Reset speed 50", "reset done...");
                 Assert.Single(Directory.GetFiles("Log/0", "RecImg_*_1.bmp"));
                 Press(0, VIRTUAL_BTN.RESET, "[ABB robot] Reset speed 0");
@@ -195,8 +195,8 @@ namespace GalrovoTests
                 Assert.Contains("gun down done...", Out);
                 Assert.DoesNotContain("RELAT_WITH_CP", Out);
 
-                Press(3, VIRTUAL_BTN.X_FWD, "[ABB robot] Jog X_AXIS 10, speed 4");
-                Press(3, VIRTUAL_BTN.Y_REV, "[ABB robot] Jog Y_AXIS -10, speed 4");
+                Press(3, VIRTUAL_BTN.X_FWD, "[ABB robot] Jog X 10, speed 4");
+                Press(3, VIRTUAL_BTN.Y_REV, "[ABB robot] Jog Y -10, speed 4");
                 Press(3, VIRTUAL_BTN.START, "start cp update...");
                 WaitFor(() => Out.Contains("[ABB robot] Mov RELAT_WITH_CP (5000,50,0,0,0,0), speed 100"));
                 WaitFor(() => State(process) == SYS_STA.WELDING_PAUSE);
@@ -232,8 +232,8 @@ namespace GalrovoTests
                 Press(4, VIRTUAL_BTN.START, Started);
                 WaitFor(() => State(process) == SYS_STA.WELDING_PAUSE);
                 InOrder(Out, "Recongnition Done!", "[ABB robot] Mov WELD_NODE (0,50,0,0,0,0), speed 300",
-                    "[ABB robot] Jog Z_AXIS -3000, speed 200", "[ABB robot] Jog X_AXIS 20, speed 300", "[ABB robot] Jog Y_AXIS 30, speed 300",
-                    "[ABB robot] Jog Z_AXIS 40, speed 300", "cp run done!");
+                    "[ABB robot] Jog Z -3000, speed 200", "[ABB robot] Jog X 20, speed 300", "[ABB robot] Jog Y 30, speed 300",
+                    "[ABB robot] Jog Z 40, speed 300", "cp run done!");
 
                 int from = Out.Length;
                 Press(4, VIRTUAL_BTN.START, "检测到虚拟继续按键！");
@@ -307,9 +307,9 @@ namespace GalrovoTests
                 InOrder(Press(5, VIRTUAL_BTN.RESET, "[3-axis step motor] Reset speed 0"), "[3-axis step motor] WorkingStaOn False", "Reset speed 0");
                 string[][] presses =
                 {
-                    new[] { "X_FWD", "Jog X_AXIS 1000, speed 1000" }, new[] { "X_RELEASE", "Stop X_AXIS" }, new[] { "X_REV", "Jog X_AXIS -1000, speed 1000" },
-                    new[] { "Y_FWD", "Jog Y_AXIS 1000, speed 1000" }, new[] { "Y_RELEASE", "Stop Y_AXIS" }, new[] { "Y_REV", "Jog Y_AXIS -1000, speed 1000" },
-                    new[] { "Z_FWD", "Jog Z_AXIS 1000, speed 100" }, new[] { "Z_RELEASE", "Stop Z_AXIS" }, new[] { "Z_REV", "Jog Z_AXIS -100, speed 100" },
+                    new[] { "X_FWD", "Jog X 1000, speed 1000" }, new[] { "X_RELEASE", "Stop X" }, new[] { "X_REV", "Jog X -1000, speed 1000" },
+                    new[] { "Y_FWD", "Jog Y 1000, speed 1000" }, new[] { "Y_RELEASE", "Stop Y" }, new[] { "Y_REV", "Jog Y -1000, speed 1000" },
+                    new[] { "Z_FWD", "Jog Z 1000, speed 100" }, new[] { "Z_RELEASE", "Stop Z" }, new[] { "Z_REV", "Jog Z -100, speed 100" },
                     new[] { "FIRE_ON", "FireOn True" }, new[] { "FIRE_OFF", "FireOn False" },
                     new[] { "SHIELD_ON", "SensorShieldOn True" }, new[] { "SHIELD_OFF", "SensorShieldOn False" },
                     new[] { "PRESSOR_ON", "PressingOn True" }, new[] { "PRESSOR_OFF", "PressingOn False" },
