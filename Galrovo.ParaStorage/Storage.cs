@@ -348,14 +348,14 @@ namespace Galrovo.ParaStorage
                                 if (wp.ContainsKey("Edge"))
                                 {
                                     string data = JsonConvert.SerializeObject(wp["Edge"]);
-                                    List<Dictionary<string, object>> weldPoints = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data);
-                                    wp["Edge"] = weldPoints;
+                                    List<Dictionary<string, object>> edges = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data);
+                                    wp["Edge"] = edges;
                                 }
                                 if (wp.ContainsKey("Path"))
                                 {
                                     string data = JsonConvert.SerializeObject(wp["Path"]);
-                                    List<Dictionary<string, object>> weldPoints = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data);
-                                    wp["Path"] = weldPoints;
+                                    List<Dictionary<string, object>> paths = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data);
+                                    wp["Path"] = paths;
                                 }
                                 if (wp.ContainsKey("ScanNode"))
                                 {
@@ -456,8 +456,8 @@ namespace Galrovo.ParaStorage
                         {
                             if(wpParam.ContainsKey("ScanNode"))
                             {
-                                var scanawps = (List<Dictionary<string, object>>)wpParam["ScanNode"];
-                                return scanawps;
+                                var scanNodes = (List<Dictionary<string, object>>)wpParam["ScanNode"];
+                                return scanNodes;
                             }
                         }
                     }
@@ -580,13 +580,13 @@ namespace Galrovo.ParaStorage
                         {
                             if (wpParam.ContainsKey("ScanNode"))
                             {
-                                var weldPoints = (List<Dictionary<string, object>>)wpParam["ScanNode"];
-                                foreach (var point in weldPoints)
+                                var scanNodes = (List<Dictionary<string, object>>)wpParam["ScanNode"];
+                                foreach (var node in scanNodes)
                                 {
-                                    int pID = int.Parse(point["ScanNodeID"].ToString());
+                                    int pID = int.Parse(node["ScanNodeID"].ToString());
                                     if (pID == nodeID)
                                     {
-                                        return point;
+                                        return node;
                                     }
                                 }
                             }
@@ -933,14 +933,14 @@ namespace Galrovo.ParaStorage
                             if (wpParam.ContainsKey("Edge"))
                             {
                                 var edges = (List<Dictionary<string, object>>)wpParam["Edge"];
-                                foreach (var pt in edges)
+                                foreach (var edge in edges)
                                 {
-                                    int pID = int.Parse(pt["EdgeID"].ToString());
+                                    int pID = int.Parse(edge["EdgeID"].ToString());
                                     if (pID == edgeID)
                                     {
                                         bWorkpiece = true;
                                         bworkGroup = true;
-                                        edges.Remove(pt);
+                                        edges.Remove(edge);
                                         break;
                                     }
                                 }
@@ -1801,12 +1801,12 @@ namespace Galrovo.ParaStorage
                             if (wpParam.ContainsKey("PathCP"))
                             {
                                 var weldCPs = (List<Dictionary<string, object>>)wpParam["PathCP"];
-                                foreach (var recgptID in weldCPs)
+                                foreach (var cp in weldCPs)
                                 {
-                                    if (int.Parse(recgptID["PathId"].ToString()) == pathID)
+                                    if (int.Parse(cp["PathId"].ToString()) == pathID)
                                     {
                                         bweldPath = true;
-                                        weldCPs.Remove(recgptID);
+                                        weldCPs.Remove(cp);
                                         break;
                                     }
                                 }
@@ -2022,14 +2022,14 @@ namespace Galrovo.ParaStorage
             if (workpieceParam.ContainsKey("Edge"))
             {
                 string data1 = JsonConvert.SerializeObject(workpieceParam["Edge"]);
-                List<Dictionary<string, object>> weldPoints = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data1);
-                workpieceParam["Edge"] = weldPoints;
+                List<Dictionary<string, object>> edges = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data1);
+                workpieceParam["Edge"] = edges;
             }
             if (workpieceParam.ContainsKey("Path"))
             {
                 string data1 = JsonConvert.SerializeObject(workpieceParam["Path"]);
-                List<Dictionary<string, object>> weldPoints = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data1);
-                workpieceParam["Path"] = weldPoints;
+                List<Dictionary<string, object>> paths = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data1);
+                workpieceParam["Path"] = paths;
             }
             if (workpieceParam.ContainsKey("ScanNode"))
             {
