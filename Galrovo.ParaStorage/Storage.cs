@@ -215,9 +215,9 @@ namespace Galrovo.ParaStorage
                 var matrix = (Dictionary<string, object>)js.Deserialize(sr, typeof(Dictionary<string, object>));
                 method = !matrix.ContainsKey("HEMethod") ? 1 : int.Parse(matrix["HEMethod"].ToString());
                 dataItems = !matrix.ContainsKey("HEDataItem") ? "" : matrix["HEDataItem"].ToString();
-                string poseStringdata = JsonConvert.SerializeObject(matrix["HEMatrix"]);
+                string matrixStringdata = JsonConvert.SerializeObject(matrix["HEMatrix"]);
 
-                var data = JsonConvert.DeserializeObject<double[]>(poseStringdata);
+                var data = JsonConvert.DeserializeObject<double[]>(matrixStringdata);
                 if (data == null) return false;
                 Ts = DenseMatrix.OfArray(new double[,]
                 {
@@ -323,13 +323,13 @@ namespace Galrovo.ParaStorage
                     JsonSerializer js = new JsonSerializer();
                     _wpGroupParams = (List<Dictionary<string, object>>)js.Deserialize(sr, typeof(List<Dictionary<string, object>>));
 
-                    foreach (var _wpGroupParam in _wpGroupParams)
+                    foreach (var groupParams in _wpGroupParams)
                     {
-                        if (_wpGroupParam.ContainsKey("WP"))
+                        if (groupParams.ContainsKey("WP"))
                         {
-                            string poseStringdata = JsonConvert.SerializeObject(_wpGroupParam["WP"]);
-                            List<Dictionary<string, object>> workpieceParam = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(poseStringdata);
-                            _wpGroupParam["WP"] = workpieceParam;
+                            string wpStringdata = JsonConvert.SerializeObject(groupParams["WP"]);
+                            List<Dictionary<string, object>> workpieceParam = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(wpStringdata);
+                            groupParams["WP"] = workpieceParam;
 
                             foreach (var wp in workpieceParam)
                             {
@@ -2004,8 +2004,8 @@ namespace Galrovo.ParaStorage
                 ReadWorkpieceParams();
             }
 
-            string poseStringdata = JsonConvert.SerializeObject(oldWorkpieceParam);
-            Dictionary<string, object> workpieceParam = JsonConvert.DeserializeObject<Dictionary<string, object>>(poseStringdata);
+            string wpStringdata = JsonConvert.SerializeObject(oldWorkpieceParam);
+            Dictionary<string, object> workpieceParam = JsonConvert.DeserializeObject<Dictionary<string, object>>(wpStringdata);
 
             if (workpieceParam.ContainsKey("PathCP"))
             {
