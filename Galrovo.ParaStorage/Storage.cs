@@ -249,8 +249,7 @@ namespace Galrovo.ParaStorage
                 using (StreamReader sr = File.OpenText(CommonParamFile))
                 {
                     JsonSerializer js = new JsonSerializer();
-                    var wpDefine = (WPTypeDefine)js.Deserialize(sr, typeof(WPTypeDefine));
-                    return wpDefine;
+                    return (WPTypeDefine)js.Deserialize(sr, typeof(WPTypeDefine));
                 }
             }
             catch (Exception ex)
@@ -425,8 +424,7 @@ namespace Galrovo.ParaStorage
                         {
                             if (wpParam.ContainsKey("PathCP"))
                             {
-                                var pathCPs = (List<Dictionary<string, object>>)wpParam["PathCP"];
-                                return pathCPs;
+                                return (List<Dictionary<string, object>>)wpParam["PathCP"];
                             }
                         }
                     }
@@ -456,8 +454,7 @@ namespace Galrovo.ParaStorage
                         {
                             if(wpParam.ContainsKey("ScanNode"))
                             {
-                                var scanNodes = (List<Dictionary<string, object>>)wpParam["ScanNode"];
-                                return scanNodes;
+                                return (List<Dictionary<string, object>>)wpParam["ScanNode"];
                             }
                         }
                     }
@@ -487,8 +484,7 @@ namespace Galrovo.ParaStorage
                         {
                             if (wpParam.ContainsKey("Pt"))
                             {
-                                var weldPoints = (List<Dictionary<string, object>>)wpParam["Pt"];
-                                return weldPoints;
+                                return (List<Dictionary<string, object>>)wpParam["Pt"];
                             }
                         }
                     }
@@ -518,8 +514,7 @@ namespace Galrovo.ParaStorage
                         {
                             if (wpParam.ContainsKey("Edge"))
                             {
-                                var weldEdges = (List<Dictionary<string, object>>)wpParam["Edge"];
-                                return weldEdges;
+                                return (List<Dictionary<string, object>>)wpParam["Edge"];
                             }
                         }
                     }
@@ -549,8 +544,7 @@ namespace Galrovo.ParaStorage
                         {
                             if(wpParam.ContainsKey("Path"))
                             {
-                                var weldPaths = (List<Dictionary<string, object>>)wpParam["Path"];
-                                return weldPaths;
+                                return (List<Dictionary<string, object>>)wpParam["Path"];
                             }
                         }
                     }
@@ -1242,8 +1236,7 @@ namespace Galrovo.ParaStorage
             {
                 if (groupParams.ContainsKey("WpGroupID") && int.Parse(groupParams["WpGroupID"].ToString()) == groupID && groupParams.ContainsKey("WP"))
                 {
-                    var wp = (List<Dictionary<string, object>>)groupParams["WP"];
-                    return wp;
+                    return (List<Dictionary<string, object>>)groupParams["WP"];
                 }
             }
             return null;
@@ -1426,8 +1419,7 @@ namespace Galrovo.ParaStorage
             {
                 if (workPara.ContainsKey("WorkPose"))
                 {
-                    var workposes = (List<Dictionary<string, object>>)workPara["WorkPose"];
-                    return workposes;
+                    return (List<Dictionary<string, object>>)workPara["WorkPose"];
                 }
                 else
                 {
