@@ -215,9 +215,9 @@ namespace Galrovo.ParaStorage
                 var matrix = (Dictionary<string, object>)js.Deserialize(sr, typeof(Dictionary<string, object>));
                 method = !matrix.ContainsKey("HEMethod") ? 1 : int.Parse(matrix["HEMethod"].ToString());
                 dataItems = !matrix.ContainsKey("HEDataItem") ? "" : matrix["HEDataItem"].ToString();
-                string poseStringdata = JsonConvert.SerializeObject(matrix["HEMatrix"]);
+                string matrixStringdata = JsonConvert.SerializeObject(matrix["HEMatrix"]);
 
-                var data = JsonConvert.DeserializeObject<double[]>(poseStringdata);
+                var data = JsonConvert.DeserializeObject<double[]>(matrixStringdata);
                 if (data == null) return false;
                 Ts = DenseMatrix.OfArray(new double[,]
                 {
@@ -249,8 +249,7 @@ namespace Galrovo.ParaStorage
                 using (StreamReader sr = File.OpenText(CommonParamFile))
                 {
                     JsonSerializer js = new JsonSerializer();
-                    var wpDefine = (WPTypeDefine)js.Deserialize(sr, typeof(WPTypeDefine));
-                    return wpDefine;
+                    return (WPTypeDefine)js.Deserialize(sr, typeof(WPTypeDefine));
                 }
             }
             catch (Exception ex)
@@ -323,13 +322,13 @@ namespace Galrovo.ParaStorage
                     JsonSerializer js = new JsonSerializer();
                     _wpGroupParams = (List<Dictionary<string, object>>)js.Deserialize(sr, typeof(List<Dictionary<string, object>>));
 
-                    foreach (var _wpGroupParam in _wpGroupParams)
+                    foreach (var groupParams in _wpGroupParams)
                     {
-                        if (_wpGroupParam.ContainsKey("WP"))
+                        if (groupParams.ContainsKey("WP"))
                         {
-                            string poseStringdata = JsonConvert.SerializeObject(_wpGroupParam["WP"]);
-                            List<Dictionary<string, object>> workpieceParam = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(poseStringdata);
-                            _wpGroupParam["WP"] = workpieceParam;
+                            string wpStringdata = JsonConvert.SerializeObject(groupParams["WP"]);
+                            List<Dictionary<string, object>> workpieceParam = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(wpStringdata);
+                            groupParams["WP"] = workpieceParam;
 
                             foreach (var wp in workpieceParam)
                             {
@@ -348,14 +347,14 @@ namespace Galrovo.ParaStorage
                                 if (wp.ContainsKey("Edge"))
                                 {
                                     string data = JsonConvert.SerializeObject(wp["Edge"]);
-                                    List<Dictionary<string, object>> weldPoints = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data);
-                                    wp["Edge"] = weldPoints;
+                                    List<Dictionary<string, object>> edges = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data);
+                                    wp["Edge"] = edges;
                                 }
                                 if (wp.ContainsKey("Path"))
                                 {
                                     string data = JsonConvert.SerializeObject(wp["Path"]);
-                                    List<Dictionary<string, object>> weldPoints = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data);
-                                    wp["Path"] = weldPoints;
+                                    List<Dictionary<string, object>> paths = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data);
+                                    wp["Path"] = paths;
                                 }
                                 if (wp.ContainsKey("ScanNode"))
                                 {
@@ -425,8 +424,7 @@ namespace Galrovo.ParaStorage
                         {
                             if (wpParam.ContainsKey("PathCP"))
                             {
-                                var pathCPs = (List<Dictionary<string, object>>)wpParam["PathCP"];
-                                return pathCPs;
+                                return (List<Dictionary<string, object>>)wpParam["PathCP"];
                             }
                         }
                     }
@@ -456,8 +454,7 @@ namespace Galrovo.ParaStorage
                         {
                             if(wpParam.ContainsKey("ScanNode"))
                             {
-                                var scanawps = (List<Dictionary<string, object>>)wpParam["ScanNode"];
-                                return scanawps;
+                                return (List<Dictionary<string, object>>)wpParam["ScanNode"];
                             }
                         }
                     }
@@ -487,8 +484,7 @@ namespace Galrovo.ParaStorage
                         {
                             if (wpParam.ContainsKey("Pt"))
                             {
-                                var weldPoints = (List<Dictionary<string, object>>)wpParam["Pt"];
-                                return weldPoints;
+                                return (List<Dictionary<string, object>>)wpParam["Pt"];
                             }
                         }
                     }
@@ -518,8 +514,7 @@ namespace Galrovo.ParaStorage
                         {
                             if (wpParam.ContainsKey("Edge"))
                             {
-                                var weldEdges = (List<Dictionary<string, object>>)wpParam["Edge"];
-                                return weldEdges;
+                                return (List<Dictionary<string, object>>)wpParam["Edge"];
                             }
                         }
                     }
@@ -549,8 +544,7 @@ namespace Galrovo.ParaStorage
                         {
                             if(wpParam.ContainsKey("Path"))
                             {
-                                var weldPaths = (List<Dictionary<string, object>>)wpParam["Path"];
-                                return weldPaths;
+                                return (List<Dictionary<string, object>>)wpParam["Path"];
                             }
                         }
                     }
@@ -580,13 +574,13 @@ namespace Galrovo.ParaStorage
                         {
                             if (wpParam.ContainsKey("ScanNode"))
                             {
-                                var weldPoints = (List<Dictionary<string, object>>)wpParam["ScanNode"];
-                                foreach (var point in weldPoints)
+                                var scanNodes = (List<Dictionary<string, object>>)wpParam["ScanNode"];
+                                foreach (var node in scanNodes)
                                 {
-                                    int pID = int.Parse(point["ScanNodeID"].ToString());
+                                    int pID = int.Parse(node["ScanNodeID"].ToString());
                                     if (pID == nodeID)
                                     {
-                                        return point;
+                                        return node;
                                     }
                                 }
                             }
@@ -933,14 +927,14 @@ namespace Galrovo.ParaStorage
                             if (wpParam.ContainsKey("Edge"))
                             {
                                 var edges = (List<Dictionary<string, object>>)wpParam["Edge"];
-                                foreach (var pt in edges)
+                                foreach (var edge in edges)
                                 {
-                                    int pID = int.Parse(pt["EdgeID"].ToString());
+                                    int pID = int.Parse(edge["EdgeID"].ToString());
                                     if (pID == edgeID)
                                     {
                                         bWorkpiece = true;
                                         bworkGroup = true;
-                                        edges.Remove(pt);
+                                        edges.Remove(edge);
                                         break;
                                     }
                                 }
@@ -1242,8 +1236,7 @@ namespace Galrovo.ParaStorage
             {
                 if (groupParams.ContainsKey("WpGroupID") && int.Parse(groupParams["WpGroupID"].ToString()) == groupID && groupParams.ContainsKey("WP"))
                 {
-                    var wp = (List<Dictionary<string, object>>)groupParams["WP"];
-                    return wp;
+                    return (List<Dictionary<string, object>>)groupParams["WP"];
                 }
             }
             return null;
@@ -1426,8 +1419,7 @@ namespace Galrovo.ParaStorage
             {
                 if (workPara.ContainsKey("WorkPose"))
                 {
-                    var workposes = (List<Dictionary<string, object>>)workPara["WorkPose"];
-                    return workposes;
+                    return (List<Dictionary<string, object>>)workPara["WorkPose"];
                 }
                 else
                 {
@@ -1801,12 +1793,12 @@ namespace Galrovo.ParaStorage
                             if (wpParam.ContainsKey("PathCP"))
                             {
                                 var weldCPs = (List<Dictionary<string, object>>)wpParam["PathCP"];
-                                foreach (var recgptID in weldCPs)
+                                foreach (var cp in weldCPs)
                                 {
-                                    if (int.Parse(recgptID["PathId"].ToString()) == pathID)
+                                    if (int.Parse(cp["PathId"].ToString()) == pathID)
                                     {
                                         bweldPath = true;
-                                        weldCPs.Remove(recgptID);
+                                        weldCPs.Remove(cp);
                                         break;
                                     }
                                 }
@@ -2004,8 +1996,8 @@ namespace Galrovo.ParaStorage
                 ReadWorkpieceParams();
             }
 
-            string poseStringdata = JsonConvert.SerializeObject(oldWorkpieceParam);
-            Dictionary<string, object> workpieceParam = JsonConvert.DeserializeObject<Dictionary<string, object>>(poseStringdata);
+            string wpStringdata = JsonConvert.SerializeObject(oldWorkpieceParam);
+            Dictionary<string, object> workpieceParam = JsonConvert.DeserializeObject<Dictionary<string, object>>(wpStringdata);
 
             if (workpieceParam.ContainsKey("PathCP"))
             {
@@ -2022,14 +2014,14 @@ namespace Galrovo.ParaStorage
             if (workpieceParam.ContainsKey("Edge"))
             {
                 string data1 = JsonConvert.SerializeObject(workpieceParam["Edge"]);
-                List<Dictionary<string, object>> weldPoints = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data1);
-                workpieceParam["Edge"] = weldPoints;
+                List<Dictionary<string, object>> edges = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data1);
+                workpieceParam["Edge"] = edges;
             }
             if (workpieceParam.ContainsKey("Path"))
             {
                 string data1 = JsonConvert.SerializeObject(workpieceParam["Path"]);
-                List<Dictionary<string, object>> weldPoints = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data1);
-                workpieceParam["Path"] = weldPoints;
+                List<Dictionary<string, object>> paths = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(data1);
+                workpieceParam["Path"] = paths;
             }
             if (workpieceParam.ContainsKey("ScanNode"))
             {
