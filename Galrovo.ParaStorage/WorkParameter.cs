@@ -34,7 +34,7 @@ namespace Galrovo.ParaStorage
         /// <summary>
         /// 割炬是否角度校准
         /// </summary>
-        public const string BP_WK_GUN_ADJUTST = "GunAdjust";
+        public const string BP_WK_GUN_ADJUST = "GunAdjust";
 
         public const string BP_WORK_AUTO_FIRE = "AutoFire";
 
@@ -235,7 +235,7 @@ namespace Galrovo.ParaStorage
         /// <summary>
         /// 喷雾时割炬 Z轴对工件的距离（0~200 mm） 50
         /// </summary>
-        public const string BP_TRM_SPRAY_DOWN_Dis = "TrmSprDownDis";
+        public const string BP_TRM_SPRAY_DOWN_DIS = "TrmSprDownDis";
 
         /// <summary>
         /// 割炬快速移动时的速度 mm/s 3000
@@ -339,7 +339,7 @@ namespace Galrovo.ParaStorage
         /// <summary>
         /// 本地端口 6008 ---本地端口为给相机供电和通讯网口的端口，使用的是此端口，
         /// </summary>
-        public const string BP_DEV_LOCAL_IP = "LocalPort";
+        public const string BP_DEV_LOCAL_PORT = "LocalPort";
 
         /// <summary>
         /// 视觉扫描模式 2
@@ -369,9 +369,9 @@ namespace Galrovo.ParaStorage
         /// <summary>
         /// 手眼标定模式
         /// </summary>
-        public const string BP_HEAD_EYE_METHOD = "HEMethod";
-        public const string BP_HEAD_EYE_DATA_ITEM = "HEDataItem";
-        public const string BP_HEAD_EYE_MATRIX = "HEMatrix";
+        public const string BP_HAND_EYE_METHOD = "HEMethod";
+        public const string BP_HAND_EYE_DATA_ITEM = "HEDataItem";
+        public const string BP_HAND_EYE_MATRIX = "HEMatrix";
 
         public const string BP_RESET_POS_X = "ResetPosX";
         public const string BP_RESET_POS_Y = "ResetPosY";
@@ -718,7 +718,7 @@ namespace Galrovo.ParaStorage
         /// <summary>
         /// 摆动防风
         /// </summary>
-        public const string WP_PATH_SW_INTERAVAL = "swInterval";
+        public const string WP_PATH_SW_INTERVAL = "swInterval";
 
         /// <summary>
         /// 摆动角度
