@@ -134,9 +134,9 @@ namespace Galrovo.Path
                 myLog.DBP_Line("scanResults.Count " + scanResults.Count.ToString() + "< 3");
                 return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
-            if (this.calibMathod == CalibMathod.DIS_ANGLE)
+            if (this.calibMethod == CalibMethod.DIS_ANGLE)
                 return this.GeneratePathByDisAngle(groupID, wpID, scanResults, ref actualPaths);
-            if (this.calibMathod == CalibMathod.HAND_EYE)
+            if (this.calibMethod == CalibMethod.HAND_EYE)
                 return this.GeneratePathByHandEye(groupID, wpID, scanResults, ref actualPaths);
             else return ErrorCode.SUCCESS;
 

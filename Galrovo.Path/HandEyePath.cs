@@ -14,11 +14,11 @@ namespace Galrovo.Path
 
         public HandEyePath(int devID) : base(devID)
         {
-            this.calibMathod = CalibMathod.HAND_EYE;
+            this.calibMethod = CalibMethod.HAND_EYE;
             myStorage.LoadHandEyeMatrix(ref this.Ts, ref this.Rs, ref this.heMethod, ref this.heDataItems);
         }
 
-        protected CalibMathod calibMathod;
+        protected CalibMethod calibMethod;
 
         //將掃描得到的數據轉爲手眼矩陣計算的值,useAbsPos:true用絕對位置，false用相對位置
         public bool GetFinalResultByHandEye(int groupId, int wpId,

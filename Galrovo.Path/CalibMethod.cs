@@ -3,7 +3,7 @@ namespace Galrovo.Path
     /// <summary>
     /// Specifies the calibration mathematical method to be used in robotic path calibration.
     /// </summary>
-    public enum CalibMathod
+    public enum CalibMethod
     {
         /// <summary>
         /// Calibration using distance-angle method
