@@ -26,17 +26,17 @@ namespace Galrovo.Path
         {
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + " generate paths.");
             List<Edge> edges = getEdges(groupID, wpID);
-            List<Point> pointss = getPoints(groupID, wpID);
-            if (pointss == null)
+            List<Point> points = getPoints(groupID, wpID);
+            if (points == null)
             {
                 return 2002;
             }
 
-            List<Point> pointOffsets = new List<Point>(pointss.Count);
-            for (int i = 0; i < pointss.Count; i++)
+            List<Point> pointOffsets = new List<Point>(points.Count);
+            for (int i = 0; i < points.Count; i++)
             {
                 Point point = new Point();
-                point.id = pointss[i].id;
+                point.id = points[i].id;
                 pointOffsets.Add(point);
             }
 

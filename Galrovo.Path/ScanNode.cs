@@ -58,23 +58,23 @@ namespace Galrovo.Path
 
             var orderScanNodes = GetOrderScanNodes(originScanNodes);
             
-            foreach (var originScarNode in orderScanNodes)
+            foreach (var originScanNode in orderScanNodes)
             {
                 
                 Node node = new Node();
-                node.id = int.Parse(originScarNode["ScanNodeID"].ToString());
-                node.coord.x = int.Parse(originScarNode["ScanPosX"].ToString());
-                node.coord.y = int.Parse(originScarNode["ScanPosY"].ToString());
-                node.coord.z = int.Parse(originScarNode["ScanPosZ"].ToString());
+                node.id = int.Parse(originScanNode["ScanNodeID"].ToString());
+                node.coord.x = int.Parse(originScanNode["ScanPosX"].ToString());
+                node.coord.y = int.Parse(originScanNode["ScanPosY"].ToString());
+                node.coord.z = int.Parse(originScanNode["ScanPosZ"].ToString());
 
-                node.scanType = (ScanType)(!originScarNode.ContainsKey("ScanType")? 1 :Convert.ToInt32(originScarNode["ScanType"]));
-                node.recogNum = !originScarNode.ContainsKey("RecogPtNum") ? 1: int.Parse(originScarNode["RecogPtNum"].ToString());
-                node.retryTimes = !originScarNode.ContainsKey("retryTimes") ? 0 : int.Parse(originScarNode["retryTimes"].ToString());
-                node.moveDir = (AxisType)(!originScarNode.ContainsKey("moveDir") ? 0 : int.Parse(originScarNode["moveDir"].ToString()));
-                node.moveDis = !originScarNode.ContainsKey("moveDis") ? 0 : int.Parse(originScarNode["moveDis"].ToString());
-                node.enable = !originScarNode.ContainsKey("Enable") ? true : bool.Parse(originScarNode["Enable"].ToString());
+                node.scanType = (ScanType)(!originScanNode.ContainsKey("ScanType")? 1 :Convert.ToInt32(originScanNode["ScanType"]));
+                node.recogNum = !originScanNode.ContainsKey("RecogPtNum") ? 1: int.Parse(originScanNode["RecogPtNum"].ToString());
+                node.retryTimes = !originScanNode.ContainsKey("retryTimes") ? 0 : int.Parse(originScanNode["retryTimes"].ToString());
+                node.moveDir = (AxisType)(!originScanNode.ContainsKey("moveDir") ? 0 : int.Parse(originScanNode["moveDir"].ToString()));
+                node.moveDis = !originScanNode.ContainsKey("moveDis") ? 0 : int.Parse(originScanNode["moveDis"].ToString());
+                node.enable = !originScanNode.ContainsKey("Enable") ? true : bool.Parse(originScanNode["Enable"].ToString());
 
-                GrooveType grooveType = (GrooveType)(!originScarNode.ContainsKey("GrooveType") ? 1: int.Parse(originScarNode["GrooveType"].ToString()));
+                GrooveType grooveType = (GrooveType)(!originScanNode.ContainsKey("GrooveType") ? 1: int.Parse(originScanNode["GrooveType"].ToString()));
                 switch (grooveType)
                 {
                     case GrooveType.CORNER:
@@ -83,11 +83,11 @@ namespace Galrovo.Path
                         break;
                     case GrooveType.LAP:
                         AlgLapCfg lapCfg = new AlgLapCfg();
-                        lapCfg.heightDif = ushort.Parse(originScarNode["HighDiff"].ToString());
-                        lapCfg.stepWidth = ushort.Parse(originScarNode["StepWidth"].ToString());
-                        lapCfg.searchDir = (SearchDirection)int.Parse(originScarNode["UpToDown"].ToString());
-                        lapCfg.funcType =(AlgLapFuncType) (originScarNode.ContainsKey("LapType")?int.Parse(originScarNode["LapType"].ToString()):0);
-                        lapCfg.recogPosition =(RecogPosition) (originScarNode.ContainsKey("RecogPos") ? int.Parse(originScarNode["RecogPos"].ToString()) : (int)RecogPosition.LowPlainPoint);
+                        lapCfg.heightDif = ushort.Parse(originScanNode["HighDiff"].ToString());
+                        lapCfg.stepWidth = ushort.Parse(originScanNode["StepWidth"].ToString());
+                        lapCfg.searchDir = (SearchDirection)int.Parse(originScanNode["UpToDown"].ToString());
+                        lapCfg.funcType =(AlgLapFuncType) (originScanNode.ContainsKey("LapType")?int.Parse(originScanNode["LapType"].ToString()):0);
+                        lapCfg.recogPosition =(RecogPosition) (originScanNode.ContainsKey("RecogPos") ? int.Parse(originScanNode["RecogPos"].ToString()) : (int)RecogPosition.LowPlainPoint);
                         node.algCfg = lapCfg;
                         break;
                     default:
@@ -95,10 +95,10 @@ namespace Galrovo.Path
                         break;
                 }
 
-                node.type = (PathType)int.Parse(originScarNode["PathType"].ToString());
-                node.refID = int.Parse(originScarNode["RefID"].ToString());
+                node.type = (PathType)int.Parse(originScanNode["PathType"].ToString());
+                node.refID = int.Parse(originScanNode["RefID"].ToString());
 
-                int wpPosID = int.Parse(originScarNode["WorkPoseID"].ToString());
+                int wpPosID = int.Parse(originScanNode["WorkPoseID"].ToString());
                 foreach (var pose in posList)
                 {
                     if(int.Parse(pose["WorkPoseID"].ToString()) == wpPosID)

@@ -70,8 +70,8 @@ namespace Galrovo.Path
                 switch (actualPath.pathType)
                 {
                     case PathType.TOTAL_SCAN:
-                        List<ScanResult> currentScanResuls = getScanResultsByPath(scanResult, basicPaths[i].pathType, basicPaths[i].refID);
-                        actualPath = getActualPathByScanResult(basicPaths[i], currentScanResuls);
+                        List<ScanResult> currentScanResults = getScanResultsByPath(scanResult, basicPaths[i].pathType, basicPaths[i].refID);
+                        actualPath = getActualPathByScanResult(basicPaths[i], currentScanResults);
                         
                         break;
                     case PathType.TARGET_NODE:
