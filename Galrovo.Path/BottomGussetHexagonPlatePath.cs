@@ -27,7 +27,7 @@ namespace Galrovo.Path
             List<Edge> edgesPv;
             List<Point> ptOffsetsOut, ptOffsets;
             int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out ptOffsetsOut, out ptOffsets);
-            if (result != 1000)
+            if (result != ErrorCode.SUCCESS)
                 return result;
 
             Point recPtScan1 = GetScanPointOffset(scanResults[0].recPt, scanResults[0].scanPos, edgesPv[8].startPt);
@@ -42,20 +42,20 @@ namespace Galrovo.Path
             //Edge1 , Edge2, z值相同
             if (Math.Abs(recPtScan2.y - recPtScan3.y) > 200)
             {
-                myLog.DBP_Line("edge 1 Generate path error:" + "2001" + ",es1.y :" + recPtScan2.y.ToString() + ",ee2.y:" + recPtScan3.y.ToString());
-                return 2001;
+                myLog.DBP_Line("edge 1 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es1.y :" + recPtScan2.y.ToString() + ",ee2.y:" + recPtScan3.y.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             if (Math.Abs(recPtScan2.z - recPtScan3.z) > 600)
             {
-                myLog.DBP_Line("edge 1 Generate path error:" + "2001" + ",es1.z:" + recPtScan2.z.ToString() + ",ee2.z:" + recPtScan3.z.ToString());
-                return 2001;
+                myLog.DBP_Line("edge 1 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es1.z:" + recPtScan2.z.ToString() + ",ee2.z:" + recPtScan3.z.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
             //Edge5 , Edge7, y值相同
             if (Math.Abs(recPtScan4.y - recPtScan6.y) > 600)
             {
-                myLog.DBP_Line("edge 5 Generate path error:" + "2001" + ",es5l.y:" + recPtScan4.y.ToString() + ",ee7l.y:" + recPtScan6.y.ToString());
-                return 2001;
+                myLog.DBP_Line("edge 5 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es5l.y:" + recPtScan4.y.ToString() + ",ee7l.y:" + recPtScan6.y.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
 

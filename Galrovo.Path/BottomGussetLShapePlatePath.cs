@@ -33,7 +33,7 @@ namespace Galrovo.Path
 
             List<Point> actualPoints;
             getActualPoints(ptOffsetsOut, ptOffsets, out actualPoints);
-            if (result != 1000)
+            if (result != ErrorCode.SUCCESS)
                 return result;
 
             Point recPtScan1 = scanResults[0].recPt;
@@ -46,15 +46,15 @@ namespace Galrovo.Path
             //Edge3 , Edge7, z值相同
             if (Math.Abs(recPtScan3.x - recPtScan4.x) > 200 || Math.Abs(recPtScan3.z - recPtScan4.z) > 200)
             {
-                myLog.DBP_Line("edge 7 Generate path error:" + "2001" + ",es7:" + recPtScan3.ToString() + ",ee7:" + recPtScan4.ToString());
-                return 2001;
+                myLog.DBP_Line("edge 7 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es7:" + recPtScan3.ToString() + ",ee7:" + recPtScan4.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
             //Edge4 , Edge6, x值相同
             if (Math.Abs(recPtScan5.x - recPtScan6.x) > 200 || Math.Abs(recPtScan5.z - recPtScan6.z) > 200)
             {
-                myLog.DBP_Line("edge 4 Generate path error:" + "2001" + ",es4:" + recPtScan5.ToString() + ",ee4:" + recPtScan6.ToString());
-                return 2001;
+                myLog.DBP_Line("edge 4 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es4:" + recPtScan5.ToString() + ",ee4:" + recPtScan6.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
             //累加偏移量

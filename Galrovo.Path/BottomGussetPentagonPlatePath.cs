@@ -27,7 +27,7 @@ namespace Galrovo.Path
             List<Edge> edgesPv;
             List<Point> ptOffsetsOut, ptOffsets;
             int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out ptOffsetsOut, out ptOffsets);
-            if (result != 1000)
+            if (result != ErrorCode.SUCCESS)
                 return result;
 
             Point recPtScan1 = GetScanPointOffset(scanResults[0].recPt, scanResults[0].scanPos, edgesPv[7].startPt);

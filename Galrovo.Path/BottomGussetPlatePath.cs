@@ -29,7 +29,7 @@ namespace Galrovo.Path
             List<Point> points = getPoints(groupID, wpID);
             if (points == null)
             {
-                return 2002;
+                return ErrorCode.PATH_NO_BASIC_PATH;
             }
 
             List<Point> pointOffsets = new List<Point>(points.Count);
@@ -42,14 +42,14 @@ namespace Galrovo.Path
 
             if (scanResults.Count < this.scanNum)
             {
-                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + 1002.ToString());
-                return 1002;
+                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + ErrorCode.SCAN_RESULT_NOT_ENOUGH.ToString());
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
 
             if (edges.Count < this.edgeNum)
             {
-                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + 2003.ToString());
-                return 2003;
+                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ErrorCode.PATH_NO_ENOUGH_EDGE.ToString());
+                return ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
 
             if(scanResults.Count == 4)
@@ -64,8 +64,8 @@ namespace Galrovo.Path
                 //edge1
                 if (Math.Abs(dsy1 - dsy2) > 200 || Math.Abs(dsz1 - dsz2) > 200)
                 {
-                    myLog.DBP_Line("Generate path error:" + 2001.ToString());
-                    return 2001;
+                    myLog.DBP_Line("Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
+                    return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
 
                 var dsy3 = scanResults[2].recPt.y + scanResults[2].scanPos.y - edges[3].startPt.y;
@@ -140,8 +140,8 @@ namespace Galrovo.Path
                 //edge1
                 if (Math.Abs(dsy1 - dsy2) > 200 || Math.Abs(dsz1 - dsz2) > 200)
                 {
-                    myLog.DBP_Line("Generate path error:" + 2001.ToString());
-                    return 2001;
+                    myLog.DBP_Line("Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
+                    return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
                 //edge4
                 var dsy3 = scanResults[2].recPt.y + scanResults[2].scanPos.y - edges[3].startPt.y;
@@ -153,8 +153,8 @@ namespace Galrovo.Path
 
                 if (Math.Abs(dsy3 - dsy4) > 200 || Math.Abs(dsz3 - dsz4) > 200)
                 {
-                    myLog.DBP_Line("Generate path edges4 >" + 200 + ", error:" + 2001.ToString());
-                    return 2001;
+                    myLog.DBP_Line("Generate path edges4 >" + 200 + ", error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
+                    return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
 
                 var dsx6 = scanResults[4].recPt.x + scanResults[4].scanPos.x - edges[5].startPt.x;

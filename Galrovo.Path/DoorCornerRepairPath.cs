@@ -23,7 +23,7 @@ namespace Galrovo.Path
             myLog.DBP_Line("生成路径:"+ wpType.ToDescription() + "-" + groupID + "-" + wpID);
             int ret = getPointEdges(groupID, wpID, scanResults, out List<Edge> edges,
                 out List<Point> pointsNominal, out List<Point> pointOffsets);
-            if (ret != 1000) {
+            if (ret != ErrorCode.SUCCESS) {
                 return ret;
             }
             int e2dx = (int)scanResults[0].recPt.x
@@ -105,7 +105,7 @@ namespace Galrovo.Path
             } else {
                 myLog.DBP_Line("扫描结果不够: scanResults.Count:"+ scanResults.Count);
 
-                return 1002;
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
 
             #region 1, 2, ..., 9分别映射到各个pointOffsets[]

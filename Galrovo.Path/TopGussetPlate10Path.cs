@@ -23,7 +23,7 @@ namespace Galrovo.Path
             int ret = getPointEdges(groupID, wpID, scanResults, out List<Edge> edges,
                 out List<Point> pointsNominal, out List<Point> pointOffsets);
             getActualPoints(pointsNominal, pointOffsets, out List<Point> actualPoints);
-            if (ret != 1000)
+            if (ret != ErrorCode.SUCCESS)
             {
                 return ret;
             }
@@ -68,17 +68,17 @@ namespace Galrovo.Path
             if (scanResults[6].node.enable && (Math.Abs(es4.x - ee4.x) > 200
                 || Math.Abs(es4.z - ee4.z) > 200))
             {
-                myLog.DBP_Line("edge 4 Generate path error:" + 2001.ToString()
+                myLog.DBP_Line("edge 4 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                         + ",es4:" + es4.ToString() + ",ee4:" + ee4.ToString());
-                return 2001;
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             else if (scanResults[8].node.enable && scanResults[9].node.enable
                 && (Math.Abs(es12.x - ee12.x) > 200
                 || Math.Abs(es12.z - ee12.z) > 200))
             {
-                myLog.DBP_Line("edge 12 Generate path error:" + 2001.ToString()
+                myLog.DBP_Line("edge 12 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                         + ",es12:" + es12.ToString() + ",ee12:" + ee12.ToString());
-                return 2001;
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             GetEdgeEndPoints(edges[3], AxisType.Y,
                 es4, ee4, out Point es3, out Point ee3_new);
@@ -172,9 +172,9 @@ namespace Galrovo.Path
                 // 补充一个失败条件：如果两次扫描点ee5差别很大。
                 if (scanResults[5].node.enable && (Math.Abs(es5.y - ee5.y) > 200
                         || Math.Abs(es5.z - ee5.z) > 200)) {
-                    myLog.DBP_Line("edge 5 Generate path error:" + 2001.ToString()
+                    myLog.DBP_Line("edge 5 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                             + ",es5:" + es5.ToString() + ",ee5:" + ee5.ToString());
-                    return 2001;
+                    return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
 
                 GetEdgeEndPoints(edges[4], AxisType.X,

@@ -23,7 +23,7 @@ namespace Galrovo.Path
             int ret = getPointEdges(groupID, wpID, scanResults, out List<Edge> edges,
                 out List<Point> pointsNominal, out List<Point> pointOffsets);
             getActualPoints(pointsNominal, pointOffsets, out List<Point> actualPoints);
-            if (ret != 1000)
+            if (ret != ErrorCode.SUCCESS)
             {
                 return ret;
             }
@@ -91,33 +91,33 @@ namespace Galrovo.Path
             myLog.DBP_Line("es6:" + ee6.ToString());
             if (scanResults[4].node.enable && (Math.Abs(es3.y - ee3.y) > 200 || Math.Abs(es3.z - ee3.z) > 200))
             {
-                myLog.DBP_Line("edge 1 Generate path error:" + 2001.ToString()
+                myLog.DBP_Line("edge 1 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                      + ",es1:" + es3.ToString() + ",ee1:" + ee3.ToString());
-                return 2001;
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             else if (scanResults[10].node.enable && (Math.Abs(ee2.x - es2.x) > 200 || Math.Abs(ee2.z - es2.z) > 200))
             {
-                myLog.DBP_Line("edge 2 Generate path error:" + 2001.ToString()
+                myLog.DBP_Line("edge 2 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                     + ",es2:" + ee2.ToString() + ",ee2:" + es2.ToString());
-                return 2001;
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             else if (scanResults[8].node.enable && (Math.Abs(es12.x - ee12.x) > 200 || Math.Abs(es12.z - ee12.z) > 200))
             {
-                myLog.DBP_Line("edge 4 Generate path error:" + 2001.ToString()
+                myLog.DBP_Line("edge 4 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                         + ",es4:" + es12.ToString() + ",ee4:" + ee12.ToString());
-                return 2001;
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             else if (scanResults[2].node.enable && (Math.Abs(es1.y - ee1.y) > 200 || Math.Abs(es1.z - ee1.z) > 200))
             {
-                myLog.DBP_Line("edge 5 Generate path error:" + 2001.ToString()
+                myLog.DBP_Line("edge 5 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                      + ",es5:" + es1.ToString() + ",ee5:" + ee1.ToString());
-                return 2001;
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             else if (scanResults[12].node.enable && (Math.Abs(ee6.x - es6.x) > 200 || Math.Abs(ee6.z - es6.z) > 200))
             {
-                myLog.DBP_Line("edge 6 Generate path error:" + 2001.ToString()
+                myLog.DBP_Line("edge 6 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                         + ",es6:" + ee6.ToString() + ",ee6:" + es6.ToString());
-                return 2001;
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             GetEdgeEndPoints(edges[0], AxisType.X,
                 es3, ee3, out Point es21, out Point ee21);

@@ -23,18 +23,18 @@ namespace Galrovo.Path
             List<Point> points = getPoints(groupID, wpID);
             if (points == null)
             {
-                return 2002;
+                return ErrorCode.PATH_NO_BASIC_PATH;
             }
 
             if (scanResults.Count < scanNum)
             {
-                myLog.DBP_Line("generate path failed:scanResults.Count < " + scanNum + ",code:" + 1002);
-                return 1002;
+                myLog.DBP_Line("generate path failed:scanResults.Count < " + scanNum + ",code:" + ErrorCode.SCAN_RESULT_NOT_ENOUGH);
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
             if (edges.Count < edgeNum)
             {
-                myLog.DBP_Line("generate path failed:edges.Count < " + edgeNum + ",code:" + 2003);
-                return 2003;
+                myLog.DBP_Line("generate path failed:edges.Count < " + edgeNum + ",code:" + ErrorCode.PATH_NO_ENOUGH_EDGE);
+                return ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
 
             List<Point> pointOffsets = new List<Point>(points.Count);

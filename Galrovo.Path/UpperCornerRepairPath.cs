@@ -19,7 +19,7 @@ namespace Galrovo.Path
             myLog.DBP_Line("生成路径:" + wpType.ToDescription() + "-" + groupID + "-" + wpID);
 
             int err = getPointEdges(groupID, wpID, scanResults, out var edges, out var points, out var pointOffsets);
-            if (err != 1000)
+            if (err != ErrorCode.SUCCESS)
             {
                 return err;
             }

@@ -554,7 +554,7 @@ namespace Galrovo.Path
                 endPt.z = edge.endPt.z;
                 myLog.DBP_Line("endPt:" + endPt.ToString() + ",newLineXZ1:" + newLineXZ3.ToString());
             }
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
 
@@ -588,7 +588,7 @@ namespace Galrovo.Path
                 actualPathsList.Add(node);
             }
 
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         public List<Algorithm.ScanResult> getScanResultsByPath(List<Algorithm.ScanResult> scanResultsList, Platform.PathType pathType, int refID)
@@ -606,7 +606,7 @@ namespace Galrovo.Path
 
         public virtual int Generate(int devID, int groupID, int wpID, List<Algorithm.ScanResult> scanResultList, ref List<Path> actualPathsList)
         {
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         public int GetEdgeEndPoints(Platform.Edge edge, MotionMidware.AxisType extendAxis, Algorithm.ScanResult scanResult1, Algorithm.ScanResult scanResult2, out Platform.Point startPt, out Platform.Point endPt)
@@ -686,7 +686,7 @@ namespace Galrovo.Path
                 endPt.z = edge.endPt.z;
                 myLog.DBP_Line("endPt:" + endPt.ToString() + ",newLineXZ1:" + newLineXZ3.ToString());
             }
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         public int GetSubpoint(Platform.Point start, Platform.Point end, MotionMidware.AxisType extendAxis, ref Platform.Point target)
@@ -729,7 +729,7 @@ namespace Galrovo.Path
                 myLog.DBP_Line("Subpoint:" + target.ToString() + ",newLine:" + newLineXZ.ToString());
             }
 
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         public int GetEdgeEndPoints(Platform.Edge edge, MotionMidware.AxisType extendAxis, Platform.Point middlePt1, Platform.Point middlePt2, out Platform.Point startPt, out Platform.Point endPt)
@@ -848,7 +848,7 @@ namespace Galrovo.Path
 
                 myLog.DBP_Line("endPt:" + endPt.ToString() + ",newLineXZ1:" + newLineXZ3.ToString());
             }
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         public void Intersection(Platform.Point line1Start, Platform.Point line1End, Platform.Point line2Start, Platform.Point line2End, out Platform.Point3D intersection)
@@ -979,7 +979,7 @@ namespace Galrovo.Path
                 myLog.DBP_Line("generate path failed:edges.Count < " + edgeNum.ToString() + ",code:" + ((int)Platform.ErrorCode.PATH_NO_ENOUGH_EDGE).ToString());
                 return (int)Platform.ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         public Platform.Point GetScanTargetPoint(Platform.Point recPt, MotionMidware.Coord scanPos)
@@ -1008,7 +1008,7 @@ namespace Galrovo.Path
             actualPoint.x = basePoint.x + pointOffset.x;
             actualPoint.y = basePoint.y + pointOffset.y;
             actualPoint.z = basePoint.z + pointOffset.z;
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         // 点偏置值 = 实际点 - 基准点
@@ -1026,7 +1026,7 @@ namespace Galrovo.Path
                 myLog.DBP_Line("base:" + basePoints[i].ToString() + ", act:" + actualPoints[i].ToString() + " --> , off:" + offset.ToString());
                 pointOffsets.Add(offset);
             }
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         // 实际点 = 基准点 + 点偏置值
@@ -1045,7 +1045,7 @@ namespace Galrovo.Path
                 myLog.DBP_Line("base:" + basePoints[i].ToString() + ", off:" + pointOffsets[i].ToString() + " --> " + actual.ToString());
                 actualPoints.Add(actual);
             }
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
         public int getActualPath(int groupID, int wpID, List<Platform.Point> pointOffsets, ref List<Path> actualPaths)
@@ -1084,7 +1084,7 @@ namespace Galrovo.Path
                 actualPaths.Add(myPath);
                 myLog.DBP_Line("actualPath:" + myPath.ToString());
             }
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
          public int getActualPathByPoints(int groupID, int wpID, List<Platform.Point> actualPoints,ref List<Path> actualPaths)
@@ -1119,7 +1119,7 @@ namespace Galrovo.Path
                 actualPaths.Add(myPath);
                 myLog.DBP_Line("actualPath:" + myPath.ToString());
             }
-            return 1000;
+            return Platform.ErrorCode.SUCCESS;
         }
 
 
