@@ -563,7 +563,7 @@ namespace Galrovo.Path
             List<Path> paths = getBasePath(groupID, wpID);
             if (paths == null)
             {
-                return (int)Platform.ErrorCode.PATH_NO_BASIC_PATH;
+                return Platform.ErrorCode.PATH_NO_BASIC_PATH;
             }
             
 
@@ -957,7 +957,7 @@ namespace Galrovo.Path
             {
                 points = new List<Platform.Point>();
                 pointOffsets = new List<Platform.Point>();
-                return (int)Platform.ErrorCode.PATH_NO_BASIC_PATH;
+                return Platform.ErrorCode.PATH_NO_BASIC_PATH;
             }
             pointOffsets = new List<Platform.Point>(points.Count);
             for (int i = 0; i < points.Count; i++)
@@ -971,13 +971,13 @@ namespace Galrovo.Path
             }
             if (scanResults.Count < scanNum)
             {
-                myLog.DBP_Line("generate path failed:scanResults.Count < " + scanNum.ToString() + ",code:" + ((int)Platform.ErrorCode.SCAN_RESULT_NOT_ENOUGH).ToString());
-                return (int)Platform.ErrorCode.SCAN_RESULT_NOT_ENOUGH;
+                myLog.DBP_Line("generate path failed:scanResults.Count < " + scanNum.ToString() + ",code:" + Platform.ErrorCode.SCAN_RESULT_NOT_ENOUGH.ToString());
+                return Platform.ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
             if (edges == null || edges.Count < edgeNum)
             {
-                myLog.DBP_Line("generate path failed:edges.Count < " + edgeNum.ToString() + ",code:" + ((int)Platform.ErrorCode.PATH_NO_ENOUGH_EDGE).ToString());
-                return (int)Platform.ErrorCode.PATH_NO_ENOUGH_EDGE;
+                myLog.DBP_Line("generate path failed:edges.Count < " + edgeNum.ToString() + ",code:" + Platform.ErrorCode.PATH_NO_ENOUGH_EDGE.ToString());
+                return Platform.ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
             return Platform.ErrorCode.SUCCESS;
         }
@@ -1058,8 +1058,8 @@ namespace Galrovo.Path
 
             if (paths == null)
             {
-                myLog.DBP_Line("Get base path failed:" + ((int)Platform.ErrorCode.PATH_NO_BASIC_PATH).ToString());
-                return (int)Platform.ErrorCode.PATH_NO_BASIC_PATH;
+                myLog.DBP_Line("Get base path failed:" + Platform.ErrorCode.PATH_NO_BASIC_PATH.ToString());
+                return Platform.ErrorCode.PATH_NO_BASIC_PATH;
             }
 
             actualPaths.Clear();
@@ -1093,8 +1093,8 @@ namespace Galrovo.Path
 
             if (paths == null)
             {
-                myLog.DBP_Line("Get base path failed:" + ((int)Platform.ErrorCode.PATH_NO_BASIC_PATH).ToString());
-                return (int)Platform.ErrorCode.PATH_NO_BASIC_PATH;
+                myLog.DBP_Line("Get base path failed:" + Platform.ErrorCode.PATH_NO_BASIC_PATH.ToString());
+                return Platform.ErrorCode.PATH_NO_BASIC_PATH;
             }
 
             actualPaths.Clear();
