@@ -40,7 +40,7 @@ namespace Galrovo.Path
 
 
             //Edge1 , Edge2, z值相同
-            if (Math.Abs(recPtScan2.y - recPtScan3.y) > 200)
+            if (Math.Abs(recPtScan2.y - recPtScan3.y) > MAX_PATH_POINTS_DEVIATION)
             {
                 myLog.DBP_Line("edge 1 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es1.y :" + recPtScan2.y.ToString() + ",ee2.y:" + recPtScan3.y.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;

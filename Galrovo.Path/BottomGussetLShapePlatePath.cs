@@ -44,14 +44,14 @@ namespace Galrovo.Path
             Point recPtScan6 = scanResults[5].recPt;
 
             //Edge3 , Edge7, z值相同
-            if (Math.Abs(recPtScan3.x - recPtScan4.x) > 200 || Math.Abs(recPtScan3.z - recPtScan4.z) > 200)
+            if (Math.Abs(recPtScan3.x - recPtScan4.x) > MAX_PATH_POINTS_DEVIATION || Math.Abs(recPtScan3.z - recPtScan4.z) > MAX_PATH_POINTS_DEVIATION)
             {
                 myLog.DBP_Line("edge 7 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es7:" + recPtScan3.ToString() + ",ee7:" + recPtScan4.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
             //Edge4 , Edge6, x值相同
-            if (Math.Abs(recPtScan5.x - recPtScan6.x) > 200 || Math.Abs(recPtScan5.z - recPtScan6.z) > 200)
+            if (Math.Abs(recPtScan5.x - recPtScan6.x) > MAX_PATH_POINTS_DEVIATION || Math.Abs(recPtScan5.z - recPtScan6.z) > MAX_PATH_POINTS_DEVIATION)
             {
                 myLog.DBP_Line("edge 4 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es4:" + recPtScan5.ToString() + ",ee4:" + recPtScan6.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;

@@ -62,7 +62,7 @@ namespace Galrovo.Path
                 myLog.DBP_Line("edge1: dsy2:" + dsy2 + ",dsz2:" + dsz2);
 
                 //edge1
-                if (Math.Abs(dsy1 - dsy2) > 200 || Math.Abs(dsz1 - dsz2) > 200)
+                if (Math.Abs(dsy1 - dsy2) > MAX_PATH_POINTS_DEVIATION || Math.Abs(dsz1 - dsz2) > MAX_PATH_POINTS_DEVIATION)
                 {
                     myLog.DBP_Line("Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
                     return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
@@ -138,7 +138,7 @@ namespace Galrovo.Path
                 myLog.DBP_Line("recPt: dsy1:" + dsy1 + ",dsz1:" + dsz1 + ",dsy2:" + dsy2 + ",dsz2:" + dsz2);
 
                 //edge1
-                if (Math.Abs(dsy1 - dsy2) > 200 || Math.Abs(dsz1 - dsz2) > 200)
+                if (Math.Abs(dsy1 - dsy2) > MAX_PATH_POINTS_DEVIATION || Math.Abs(dsz1 - dsz2) > MAX_PATH_POINTS_DEVIATION)
                 {
                     myLog.DBP_Line("Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
                     return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
@@ -151,9 +151,9 @@ namespace Galrovo.Path
                 myLog.DBP_Line("edge4: dsy3:" + dsy3 + ",dsz3:" + dsz3);
                 myLog.DBP_Line("edge4: dsy4:" + dsy4 + ",dsz4:" + dsz4);
 
-                if (Math.Abs(dsy3 - dsy4) > 200 || Math.Abs(dsz3 - dsz4) > 200)
+                if (Math.Abs(dsy3 - dsy4) > MAX_PATH_POINTS_DEVIATION || Math.Abs(dsz3 - dsz4) > MAX_PATH_POINTS_DEVIATION)
                 {
-                    myLog.DBP_Line("Generate path edges4 >" + 200 + ", error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
+                    myLog.DBP_Line("Generate path edges4 >" + MAX_PATH_POINTS_DEVIATION + ", error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
                     return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
 

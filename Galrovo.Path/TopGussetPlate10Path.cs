@@ -65,16 +65,16 @@ namespace Galrovo.Path
             es12.y = scanResults[9].scanPos.y;
             myLog.DBP_Line(string.Format("es12 = {0}, recPt = {1}, offset = {2}, scanPos = {3}", es12, scanResults[9].recPt, scanResults[0].node.offSet, scanResults[9].scanPos));
 
-            if (scanResults[6].node.enable && (Math.Abs(es4.x - ee4.x) > 200
-                || Math.Abs(es4.z - ee4.z) > 200))
+            if (scanResults[6].node.enable && (Math.Abs(es4.x - ee4.x) > MAX_PATH_POINTS_DEVIATION
+                || Math.Abs(es4.z - ee4.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 4 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                         + ",es4:" + es4.ToString() + ",ee4:" + ee4.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             else if (scanResults[8].node.enable && scanResults[9].node.enable
-                && (Math.Abs(es12.x - ee12.x) > 200
-                || Math.Abs(es12.z - ee12.z) > 200))
+                && (Math.Abs(es12.x - ee12.x) > MAX_PATH_POINTS_DEVIATION
+                || Math.Abs(es12.z - ee12.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 12 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                         + ",es12:" + es12.ToString() + ",ee12:" + ee12.ToString());
@@ -170,8 +170,8 @@ namespace Galrovo.Path
                 ee5.x = scanResults[5].scanPos.x;
                 myLog.DBP_Line(string.Format("ee5 = {0}, recPt = {1}, offset = {2}, scanPos = {3}", ee5, scanResults[5].recPt, scanResults[1].node.offSet, scanResults[5].scanPos));
                 // 补充一个失败条件：如果两次扫描点ee5差别很大。
-                if (scanResults[5].node.enable && (Math.Abs(es5.y - ee5.y) > 200
-                        || Math.Abs(es5.z - ee5.z) > 200)) {
+                if (scanResults[5].node.enable && (Math.Abs(es5.y - ee5.y) > MAX_PATH_POINTS_DEVIATION
+                        || Math.Abs(es5.z - ee5.z) > MAX_PATH_POINTS_DEVIATION)) {
                     myLog.DBP_Line("edge 5 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                             + ",es5:" + es5.ToString() + ",ee5:" + ee5.ToString());
                     return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;

@@ -85,21 +85,21 @@ namespace Galrovo.Path
             es10.y = scanResults[13].scanPos.y;
 
 
-            if (scanResults[10].node.enable == true && ((Math.Abs(es8.x - ee8.x) > 200) ||
-                (Math.Abs(es8.z - ee8.z) > 200)))
+            if (scanResults[10].node.enable == true && ((Math.Abs(es8.x - ee8.x) > MAX_PATH_POINTS_DEVIATION) ||
+                (Math.Abs(es8.z - ee8.z) > MAX_PATH_POINTS_DEVIATION)))
             {
                 myLog.DBP_Line("edge 4 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()+",es4:"+ee8.ToString()+",ee4:"+es8.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
-            if ((Math.Abs(es7.x - ee7.x) > 200) || (Math.Abs(es7.z - ee7.z) > 200))
+            if ((Math.Abs(es7.x - ee7.x) > MAX_PATH_POINTS_DEVIATION) || (Math.Abs(es7.z - ee7.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 6 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()+",es6:"+es7.ToString()+",ee6:"+ee7.ToString()) ;
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
-            if (scanResults[12].node.enable == true && scanResults[13].node.enable == true && ((Math.Abs(es10.x - es9.x) > 200) ||
-                (Math.Abs(es10.z - es9.z) > 200)))
+            if (scanResults[12].node.enable == true && scanResults[13].node.enable == true && ((Math.Abs(es10.x - es9.x) > MAX_PATH_POINTS_DEVIATION) ||
+                (Math.Abs(es10.z - es9.z) > MAX_PATH_POINTS_DEVIATION)))
             {
                 myLog.DBP_Line("edge 10 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()+",es10:"+es10.ToString()+",ee10:"+es9.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
@@ -195,8 +195,8 @@ namespace Galrovo.Path
                 es6.y = es6.y + scanResults[7].scanPos.y;
                 es6.x = scanResults[7].scanPos.x;
 
-                if (scanResults[7].node.enable == true && ((Math.Abs(es5.y - es6.y) > 200) ||
-                    (Math.Abs(es5.z - es6.z) > 200)))
+                if (scanResults[7].node.enable == true && ((Math.Abs(es5.y - es6.y) > MAX_PATH_POINTS_DEVIATION) ||
+                    (Math.Abs(es5.z - es6.z) > MAX_PATH_POINTS_DEVIATION)))
                 {
                     myLog.DBP_Line("edge 5 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString() + ",es5:" + es5.ToString() + ",ee5:" + es6.ToString());
                     return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;

@@ -67,17 +67,17 @@ namespace Galrovo.Path
             es8.x += scanResults[9].scanPos.x;
             es8.y = scanResults[9].scanPos.y;
             myLog.DBP_Line("es8:" + es8.ToString());
-            if (scanResults[2].node.enable && (Math.Abs(es1.y - ee1.y) > 200f || Math.Abs(es1.z - ee1.z) > 200f))
+            if (scanResults[2].node.enable && (Math.Abs(es1.y - ee1.y) > MAX_PATH_POINTS_DEVIATION || Math.Abs(es1.z - ee1.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 1 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString() + ",es1:" + es1.ToString() + ",ee1:" + ee1.ToString());
                 ret = ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
-            else if (scanResults[6].node.enable && (Math.Abs(es2.x - ee2.x) > 200f || Math.Abs(es2.z - ee2.z) > 200f))
+            else if (scanResults[6].node.enable && (Math.Abs(es2.x - ee2.x) > MAX_PATH_POINTS_DEVIATION || Math.Abs(es2.z - ee2.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 2 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString() + ",es2:" + es2.ToString() + ",ee2:" + ee2.ToString());
                 ret = ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
-            else if (scanResults[8].node.enable && scanResults[9].node.enable && (Math.Abs(es8.x - ee8.x) > 200f || Math.Abs(es8.z - ee8.z) > 200f))
+            else if (scanResults[8].node.enable && scanResults[9].node.enable && (Math.Abs(es8.x - ee8.x) > MAX_PATH_POINTS_DEVIATION || Math.Abs(es8.z - ee8.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 8 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString() + ",es8:" + es8.ToString() + ",ee8:" + ee8.ToString());
                 ret = ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;

@@ -89,31 +89,31 @@ namespace Galrovo.Path
             ee6.y = scanResults[13].scanPos.y;
             ee6.z += scanResults[13].scanPos.z;
             myLog.DBP_Line("es6:" + ee6.ToString());
-            if (scanResults[4].node.enable && (Math.Abs(es3.y - ee3.y) > 200 || Math.Abs(es3.z - ee3.z) > 200))
+            if (scanResults[4].node.enable && (Math.Abs(es3.y - ee3.y) > MAX_PATH_POINTS_DEVIATION || Math.Abs(es3.z - ee3.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 1 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                      + ",es1:" + es3.ToString() + ",ee1:" + ee3.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
-            else if (scanResults[10].node.enable && (Math.Abs(ee2.x - es2.x) > 200 || Math.Abs(ee2.z - es2.z) > 200))
+            else if (scanResults[10].node.enable && (Math.Abs(ee2.x - es2.x) > MAX_PATH_POINTS_DEVIATION || Math.Abs(ee2.z - es2.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 2 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                     + ",es2:" + ee2.ToString() + ",ee2:" + es2.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
-            else if (scanResults[8].node.enable && (Math.Abs(es12.x - ee12.x) > 200 || Math.Abs(es12.z - ee12.z) > 200))
+            else if (scanResults[8].node.enable && (Math.Abs(es12.x - ee12.x) > MAX_PATH_POINTS_DEVIATION || Math.Abs(es12.z - ee12.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 4 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                         + ",es4:" + es12.ToString() + ",ee4:" + ee12.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
-            else if (scanResults[2].node.enable && (Math.Abs(es1.y - ee1.y) > 200 || Math.Abs(es1.z - ee1.z) > 200))
+            else if (scanResults[2].node.enable && (Math.Abs(es1.y - ee1.y) > MAX_PATH_POINTS_DEVIATION || Math.Abs(es1.z - ee1.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 5 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                      + ",es5:" + es1.ToString() + ",ee5:" + ee1.ToString());
                 return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
-            else if (scanResults[12].node.enable && (Math.Abs(ee6.x - es6.x) > 200 || Math.Abs(ee6.z - es6.z) > 200))
+            else if (scanResults[12].node.enable && (Math.Abs(ee6.x - es6.x) > MAX_PATH_POINTS_DEVIATION || Math.Abs(ee6.z - es6.z) > MAX_PATH_POINTS_DEVIATION))
             {
                 myLog.DBP_Line("edge 6 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString()
                         + ",es6:" + ee6.ToString() + ",ee6:" + es6.ToString());
