@@ -28,11 +28,11 @@ namespace Galrovo.Path
         {
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + "生成路径:" + this.wpType.ToDescription());
             List<Edge> edgesPv;
-            List<Point> ptOffsetsOut, ptOffsets;
-            int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out ptOffsetsOut, out ptOffsets);
+            List<Point> basePoints, ptOffsets;
+            int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out basePoints, out ptOffsets);
 
             List<Point> actualPoints;
-            getActualPoints(ptOffsetsOut, ptOffsets, out actualPoints);
+            getActualPoints(basePoints, ptOffsets, out actualPoints);
             if (result != ErrorCode.SUCCESS)
                 return result;
 
@@ -66,13 +66,13 @@ namespace Galrovo.Path
             actualPoints[1].y = actualPoints[0].y;
             actualPoints[1].z = recPtScan5.z;
 
-            actualPoints[2].x = actualPoints[1].x + (ptOffsetsOut[2].x - ptOffsetsOut[1].x);
+            actualPoints[2].x = actualPoints[1].x + (basePoints[2].x - basePoints[1].x);
             actualPoints[2].y = actualPoints[1].y;
-            actualPoints[2].z = actualPoints[1].z + (ptOffsetsOut[2].z - ptOffsetsOut[1].z);
+            actualPoints[2].z = actualPoints[1].z + (basePoints[2].z - basePoints[1].z);
 
-            actualPoints[3].x = actualPoints[2].x + (ptOffsetsOut[3].x - ptOffsetsOut[2].x);
+            actualPoints[3].x = actualPoints[2].x + (basePoints[3].x - basePoints[2].x);
             actualPoints[3].y = actualPoints[2].y;
-            actualPoints[3].z = actualPoints[2].z + (ptOffsetsOut[3].z - ptOffsetsOut[2].z);
+            actualPoints[3].z = actualPoints[2].z + (basePoints[3].z - basePoints[2].z);
 
             actualPoints[5].x = scanResults[5].scanPos.x + recPtScan6.x;
             actualPoints[5].y = scanResults[1].scanPos.y + scanResults[0].node.offSet.y + recPtScan2.y;
@@ -82,15 +82,15 @@ namespace Galrovo.Path
             actualPoints[6].y = actualPoints[5].y;
             actualPoints[6].z = actualPoints[5].z;
 
-            actualPoints[4].x = actualPoints[5].x + (ptOffsetsOut[4].x - ptOffsetsOut[5].x);
+            actualPoints[4].x = actualPoints[5].x + (basePoints[4].x - basePoints[5].x);
             actualPoints[4].y = actualPoints[5].y;
-            actualPoints[4].z = recPtScan6.z + (ptOffsetsOut[4].z - ptOffsetsOut[5].z);
+            actualPoints[4].z = recPtScan6.z + (basePoints[4].z - basePoints[5].z);
 
             actualPoints[7].x = actualPoints[0].x;
             actualPoints[7].y = actualPoints[0].y;
             actualPoints[7].z = recPtScan4.z;
 
-            getPointOffsets(ptOffsetsOut, actualPoints, out ptOffsets);
+            getPointOffsets(basePoints, actualPoints, out ptOffsets);
 
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + " Finish path generation.");
 

@@ -25,8 +25,8 @@ namespace Galrovo.Path
         {
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + "生成路径:" + this.wpType.ToDescription());
             List<Edge> edgesPv;
-            List<Point> ptOffsetsOut, ptOffsets;
-            int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out ptOffsetsOut, out ptOffsets);
+            List<Point> basePoints, ptOffsets;
+            int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out basePoints, out ptOffsets);
             if (result != ErrorCode.SUCCESS)
                 return result;
 
@@ -69,7 +69,7 @@ namespace Galrovo.Path
 
             List<Point> actualPoints;
             //累加偏移量
-            getActualPoints(ptOffsetsOut, ptOffsets, out actualPoints);
+            getActualPoints(basePoints, ptOffsets, out actualPoints);
 
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + " Finish path generation.");
 
