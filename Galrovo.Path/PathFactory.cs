@@ -9,8 +9,7 @@ namespace Galrovo.Path
 
         public static string getWorkpieceNameByType(WPType wpType)
         {
-            string name = wpType.ToDescription();
-            return name;
+            return wpType.ToDescription();
         }
 
         public static WeldPath getWeldPathByType(WPType wpType, int devID)
