@@ -378,9 +378,9 @@ namespace Galrovo.Path
                     var CP = myStorage.LoadCP(groupID, wpID, path.pathId);
                     if (path.pathType == Platform.PathType.Edge)
                     {
-                        var myRes2 = myStorage.LoadWeldEdge(groupID, wpID, refId);
-                        int sPtId = int.Parse(myRes2["sPtID"].ToString());
-                        int ePtId = int.Parse(myRes2["ePtID"].ToString());
+                        var weldEdge = myStorage.LoadWeldEdge(groupID, wpID, refId);
+                        int sPtId = int.Parse(weldEdge["sPtID"].ToString());
+                        int ePtId = int.Parse(weldEdge["ePtID"].ToString());
                         var res_start = myStorage.LoadWeldPoint(groupID, wpID, sPtId);
                         path.startCoord.id = sPtId;
                         path.startCoord.x = !res_start.ContainsKey("PtX") ? 0 : int.Parse(res_start["PtX"].ToString());
