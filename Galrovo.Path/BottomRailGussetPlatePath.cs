@@ -25,8 +25,8 @@ namespace Galrovo.Path
         private int GeneratePathByOffset(int groupID, int wpID, List<ScanResult> scanResults, ref List<Path> actualPaths)
         {
             List<Edge> edges;
-            List<Point> pointEdges, pointOffsets;
-            int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out pointEdges, out pointOffsets);
+            List<Point> basePoints, pointOffsets;
+            int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out basePoints, out pointOffsets);
             if (iRes != ErrorCode.SUCCESS) return iRes;
             Point3D ps1 = new Point3D();
             ps1.x = scanResults[0].scanPos.x;

@@ -25,8 +25,8 @@ namespace Galrovo.Path
             //实际偏移
             List<Edge> edges = this.getEdges(groupID, wpID);
             //设定的工件点位
-            List<Point> pointEdges = this.getPoints(groupID, wpID);
-            if (pointEdges == null)
+            List<Point> basePoints = this.getPoints(groupID, wpID);
+            if (basePoints == null)
             {
                 return ErrorCode.PATH_NO_BASIC_PATH;
             }
@@ -42,11 +42,11 @@ namespace Galrovo.Path
                 myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ErrorCode.PATH_NO_ENOUGH_EDGE);
                 return ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
-            List<Point> pointOffsets = new List<Point>(pointEdges.Count);
-            for (int i = 0; i < pointEdges.Count; i++)
+            List<Point> pointOffsets = new List<Point>(basePoints.Count);
+            for (int i = 0; i < basePoints.Count; i++)
             {
                 Point point = new Point();
-                point.id = pointEdges[i].id;
+                point.id = basePoints[i].id;
                 pointOffsets.Add(point);
             }
 
@@ -80,7 +80,7 @@ namespace Galrovo.Path
             myLog.DBP_Line("pointOffsets:" + pointOffsets[2].ToString());
 
             List<Point> newActualPoints;
-            this.getActualPoints(pointEdges, pointOffsets, out newActualPoints);
+            this.getActualPoints(basePoints, pointOffsets, out newActualPoints);
             //重置路径
             return this.getActualPathByPoints(groupID, wpID, newActualPoints, ref actualPaths);
         }

@@ -24,8 +24,8 @@ namespace Galrovo.Path
         {
             myLog.DBP_Line("生成路径:" + devID.ToString() + "-" + groupID.ToString() + "-" + wpID.ToString() + "," + this.wpType.ToDescription());
             List<Edge> edges;
-            List<Point> pointEdges, pointOffsets;
-            int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out pointEdges, out pointOffsets);
+            List<Point> basePoints, pointOffsets;
+            int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out basePoints, out pointOffsets);
 
             if (iRes != ErrorCode.SUCCESS) return iRes;
             //从3D相机识别出来的点作为参考点
@@ -64,7 +64,7 @@ namespace Galrovo.Path
             pointOffsets[4].z = p3dz2;
 
             List<Point> newActualPoints;
-            this.getActualPoints(pointEdges, pointOffsets, out newActualPoints);
+            this.getActualPoints(basePoints, pointOffsets, out newActualPoints);
             return this.getActualPathByPoints(groupID, wpID, newActualPoints, ref actualPaths);
         }
     }

@@ -27,8 +27,8 @@ namespace Galrovo.Path
             GetFinalResultByHandEye(groupID, wpID, ref scanResults, true);
 
             List<Edge> edges;
-            List<Point> pointEdges, pointOffsets;
-            int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out pointEdges, out pointOffsets);
+            List<Point> basePoints, pointOffsets;
+            int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out basePoints, out pointOffsets);
             if (iRes != ErrorCode.SUCCESS) return iRes;
 
             int p3dx = (int)scanResults[0].recPt.x;

@@ -21,16 +21,16 @@ namespace Galrovo.Path
             ref List<Path> actualPaths)
         {
             List<Edge> edges = this.getEdges(groupID, wpID);
-            List<Point> pointEdges = this.getPoints(groupID, wpID);
-            if (pointEdges == null)
+            List<Point> basePoints = this.getPoints(groupID, wpID);
+            if (basePoints == null)
             {
                 return ErrorCode.PATH_NO_BASIC_PATH;
             }
-            List<Point> pointOffsets = new List<Point>(pointEdges.Count);
-            for (int i = 0; i < pointEdges.Count; i++)
+            List<Point> pointOffsets = new List<Point>(basePoints.Count);
+            for (int i = 0; i < basePoints.Count; i++)
             {
                 Point point = new Point();
-                point.id = pointEdges[i].id;
+                point.id = basePoints[i].id;
                 pointOffsets.Add(point);
             }
             //判断扫描结果数与寻位是
