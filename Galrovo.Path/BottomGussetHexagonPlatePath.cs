@@ -25,9 +25,9 @@ namespace Galrovo.Path
         {
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + "生成路径:" + this.wpType.ToDescription());
             List<Edge> edgesPv;
-            List<Point> ptOffsetsOut, ptOffsets;
-            int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out ptOffsetsOut, out ptOffsets);
-            if (result != 1000)
+            List<Point> basePoints, ptOffsets;
+            int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out basePoints, out ptOffsets);
+            if (result != ErrorCode.SUCCESS)
                 return result;
 
             Point recPtScan1 = GetScanPointOffset(scanResults[0].recPt, scanResults[0].scanPos, edgesPv[8].startPt);
@@ -40,22 +40,22 @@ namespace Galrovo.Path
 
 
             //Edge1 , Edge2, z值相同
-            if (Math.Abs(recPtScan2.y - recPtScan3.y) > 200)
+            if (Math.Abs(recPtScan2.y - recPtScan3.y) > MAX_PATH_POINTS_DEVIATION)
             {
-                myLog.DBP_Line("edge 1 Generate path error:" + "2001" + ",es1.y :" + recPtScan2.y.ToString() + ",ee2.y:" + recPtScan3.y.ToString());
-                return 2001;
+                myLog.DBP_Line("edge 1 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es1.y :" + recPtScan2.y.ToString() + ",ee2.y:" + recPtScan3.y.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
             if (Math.Abs(recPtScan2.z - recPtScan3.z) > 600)
             {
-                myLog.DBP_Line("edge 1 Generate path error:" + "2001" + ",es1.z:" + recPtScan2.z.ToString() + ",ee2.z:" + recPtScan3.z.ToString());
-                return 2001;
+                myLog.DBP_Line("edge 1 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es1.z:" + recPtScan2.z.ToString() + ",ee2.z:" + recPtScan3.z.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
             //Edge5 , Edge7, y值相同
             if (Math.Abs(recPtScan4.y - recPtScan6.y) > 600)
             {
-                myLog.DBP_Line("edge 5 Generate path error:" + "2001" + ",es5l.y:" + recPtScan4.y.ToString() + ",ee7l.y:" + recPtScan6.y.ToString());
-                return 2001;
+                myLog.DBP_Line("edge 5 Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION + ",es5l.y:" + recPtScan4.y.ToString() + ",ee7l.y:" + recPtScan6.y.ToString());
+                return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
             }
 
 
@@ -98,7 +98,7 @@ namespace Galrovo.Path
 
             List<Point> actualPoints;
             //累加偏移量
-            getActualPoints(ptOffsetsOut, ptOffsets, out actualPoints);
+            getActualPoints(basePoints, ptOffsets, out actualPoints);
 
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + " Finish path generation.");
 

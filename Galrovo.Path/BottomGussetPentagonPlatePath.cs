@@ -25,9 +25,9 @@ namespace Galrovo.Path
         {
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + "生成路径:" + this.wpType.ToDescription());
             List<Edge> edgesPv;
-            List<Point> ptOffsetsOut, ptOffsets;
-            int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out ptOffsetsOut, out ptOffsets);
-            if (result != 1000)
+            List<Point> basePoints, ptOffsets;
+            int result = getPointEdges(groupID, wpID, scanResults, out edgesPv, out basePoints, out ptOffsets);
+            if (result != ErrorCode.SUCCESS)
                 return result;
 
             Point recPtScan1 = GetScanPointOffset(scanResults[0].recPt, scanResults[0].scanPos, edgesPv[7].startPt);
@@ -69,7 +69,7 @@ namespace Galrovo.Path
 
             List<Point> actualPoints;
             //累加偏移量
-            getActualPoints(ptOffsetsOut, ptOffsets, out actualPoints);
+            getActualPoints(basePoints, ptOffsets, out actualPoints);
 
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + " Finish path generation.");
 

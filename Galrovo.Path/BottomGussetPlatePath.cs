@@ -26,30 +26,30 @@ namespace Galrovo.Path
         {
             myLog.DBP_Line(DateTime.Now.ToString("yyyyMMdd HH:mm:ss fff") + " generate paths.");
             List<Edge> edges = getEdges(groupID, wpID);
-            List<Point> pointss = getPoints(groupID, wpID);
-            if (pointss == null)
+            List<Point> points = getPoints(groupID, wpID);
+            if (points == null)
             {
-                return 2002;
+                return ErrorCode.PATH_NO_BASIC_PATH;
             }
 
-            List<Point> pointOffsets = new List<Point>(pointss.Count);
-            for (int i = 0; i < pointss.Count; i++)
+            List<Point> pointOffsets = new List<Point>(points.Count);
+            for (int i = 0; i < points.Count; i++)
             {
                 Point point = new Point();
-                point.id = pointss[i].id;
+                point.id = points[i].id;
                 pointOffsets.Add(point);
             }
 
             if (scanResults.Count < this.scanNum)
             {
-                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + 1002.ToString());
-                return 1002;
+                myLog.DBP_Line("scanResults.Count < " + this.scanNum.ToString() + "，errorcode:" + ErrorCode.SCAN_RESULT_NOT_ENOUGH.ToString());
+                return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
 
             if (edges.Count < this.edgeNum)
             {
-                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + 2003.ToString());
-                return 2003;
+                myLog.DBP_Line("generate path failed: edge num:<" + this.edgeNum.ToString() + ",errorcode:" + ErrorCode.PATH_NO_ENOUGH_EDGE.ToString());
+                return ErrorCode.PATH_NO_ENOUGH_EDGE;
             }
 
             if(scanResults.Count == 4)
@@ -62,10 +62,10 @@ namespace Galrovo.Path
                 myLog.DBP_Line("edge1: dsy2:" + dsy2 + ",dsz2:" + dsz2);
 
                 //edge1
-                if (Math.Abs(dsy1 - dsy2) > 200 || Math.Abs(dsz1 - dsz2) > 200)
+                if (Math.Abs(dsy1 - dsy2) > MAX_PATH_POINTS_DEVIATION || Math.Abs(dsz1 - dsz2) > MAX_PATH_POINTS_DEVIATION)
                 {
-                    myLog.DBP_Line("Generate path error:" + 2001.ToString());
-                    return 2001;
+                    myLog.DBP_Line("Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
+                    return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
 
                 var dsy3 = scanResults[2].recPt.y + scanResults[2].scanPos.y - edges[3].startPt.y;
@@ -138,10 +138,10 @@ namespace Galrovo.Path
                 myLog.DBP_Line("recPt: dsy1:" + dsy1 + ",dsz1:" + dsz1 + ",dsy2:" + dsy2 + ",dsz2:" + dsz2);
 
                 //edge1
-                if (Math.Abs(dsy1 - dsy2) > 200 || Math.Abs(dsz1 - dsz2) > 200)
+                if (Math.Abs(dsy1 - dsy2) > MAX_PATH_POINTS_DEVIATION || Math.Abs(dsz1 - dsz2) > MAX_PATH_POINTS_DEVIATION)
                 {
-                    myLog.DBP_Line("Generate path error:" + 2001.ToString());
-                    return 2001;
+                    myLog.DBP_Line("Generate path error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
+                    return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
                 //edge4
                 var dsy3 = scanResults[2].recPt.y + scanResults[2].scanPos.y - edges[3].startPt.y;
@@ -151,10 +151,10 @@ namespace Galrovo.Path
                 myLog.DBP_Line("edge4: dsy3:" + dsy3 + ",dsz3:" + dsz3);
                 myLog.DBP_Line("edge4: dsy4:" + dsy4 + ",dsz4:" + dsz4);
 
-                if (Math.Abs(dsy3 - dsy4) > 200 || Math.Abs(dsz3 - dsz4) > 200)
+                if (Math.Abs(dsy3 - dsy4) > MAX_PATH_POINTS_DEVIATION || Math.Abs(dsz3 - dsz4) > MAX_PATH_POINTS_DEVIATION)
                 {
-                    myLog.DBP_Line("Generate path edges4 >" + 200 + ", error:" + 2001.ToString());
-                    return 2001;
+                    myLog.DBP_Line("Generate path edges4 >" + MAX_PATH_POINTS_DEVIATION + ", error:" + ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION.ToString());
+                    return ErrorCode.PATH_EXCEED_MAX_POINTS_DEVIATION;
                 }
 
                 var dsx6 = scanResults[4].recPt.x + scanResults[4].scanPos.x - edges[5].startPt.x;

@@ -25,8 +25,8 @@ namespace Galrovo.Path
         private int GeneratePathByOffset(int groupID, int wpID, List<ScanResult> scanResults, ref List<Path> actualPaths)
         {
             List<Edge> edges;
-            List<Point> pointEdges, pointOffsets;
-            int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out pointEdges, out pointOffsets);
+            List<Point> basePoints, pointOffsets;
+            int iRes = this.getPointEdges(groupID, wpID, scanResults, out edges, out basePoints, out pointOffsets);
             if (iRes != ErrorCode.SUCCESS) return iRes;
             Point3D ps1 = new Point3D();
             ps1.x = scanResults[0].scanPos.x;
@@ -134,9 +134,9 @@ namespace Galrovo.Path
                 myLog.DBP_Line("scanResults.Count " + scanResults.Count.ToString() + "< 3");
                 return ErrorCode.SCAN_RESULT_NOT_ENOUGH;
             }
-            if (this.calibMathod == CalibMathod.DIS_ANGLE)
+            if (this.calibMethod == CalibMethod.DIS_ANGLE)
                 return this.GeneratePathByDisAngle(groupID, wpID, scanResults, ref actualPaths);
-            if (this.calibMathod == CalibMathod.HAND_EYE)
+            if (this.calibMethod == CalibMethod.HAND_EYE)
                 return this.GeneratePathByHandEye(groupID, wpID, scanResults, ref actualPaths);
             else return ErrorCode.SUCCESS;
 
