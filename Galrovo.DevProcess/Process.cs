@@ -226,7 +226,7 @@ namespace Galrovo.DevProcess
                     mySharePara.myLog.DBP("Generate scan node failed!!!!!!!!\r\n");
                     mySharePara.wpId++;
                     sta = Platform.SYS_STA.FIND_EN_WP;
-                    OnMessageSend(this, new Platform.MessageEventArgs(101, "生成扫描节点失败！错误码:" + retCode.ToString()));
+                    OnMessageSend(this, new Platform.MessageEventArgs(Platform.GalroVoMessageType.SHOW_POPUP_MESSAGE, "生成扫描节点失败！错误码:" + retCode.ToString()));
                 }
                 else
                 {
@@ -252,7 +252,7 @@ namespace Galrovo.DevProcess
                     mySharePara.myLog.DBP("Generate weld path failed!!!!!!!!\r\n");
                     mySharePara.wpId++;
                     sta = Platform.SYS_STA.FIND_EN_WP;
-                    OnMessageSend(this, new Platform.MessageEventArgs(101, "生成路径失败！错误码:" + retCode.ToString()));
+                    OnMessageSend(this, new Platform.MessageEventArgs(Platform.GalroVoMessageType.SHOW_POPUP_MESSAGE, "生成路径失败！错误码:" + retCode.ToString()));
                 }
                 else
                 {

@@ -275,8 +275,8 @@ namespace Galrovo.DevProcess
 
                 mySharePara.myLog.DBP("{0} goto start pos:{1}...\r\n",  DateTime.Now.ToString("yyMMdd HH:mm:ss fff"), startPos.ToString());
                 mySharePara.myExeDev.Mov(CoordType.RELAT, startPos, myGotoStartPosSpeed);
-                OnMessageSend(this, new MessageEventArgs(101, "路径"+path.pathId + "-" + path.refID + "起点:" + startPos.ToString()));
-                OnMessageSend(this, new MessageEventArgs(103, path));
+                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.SHOW_POPUP_MESSAGE, "路径"+path.pathId + "-" + path.refID + "起点:" + startPos.ToString()));
+                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_ROUTE_LINE, path));
             }
             else
             {//not first run, cp is not changed by first pos scan
@@ -290,8 +290,8 @@ namespace Galrovo.DevProcess
                 mySharePara.myLog.DBP("start cp:{0}...\r\n", cp.ToString());
                 mySharePara.myLog.DBP("goto start pos with cp:{0}...\r\n", startPos.ToString());
                 mySharePara.myExeDev.Mov(CoordType.RELAT_WITH_CP, startPos, myGotoStartPosSpeed);
-                OnMessageSend(this, new MessageEventArgs(101, "路径"+path.pathId + "-" + path.refID + "起点:" + startPos.ToString()));
-                OnMessageSend(this, new MessageEventArgs(103, path));
+                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.SHOW_POPUP_MESSAGE, "路径"+path.pathId + "-" + path.refID + "起点:" + startPos.ToString()));
+                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_ROUTE_LINE, path));
             }
 
             mySta = STA.GOTO_START_POS_WAIT;
@@ -373,7 +373,7 @@ namespace Galrovo.DevProcess
 
                 mySharePara.myLog.DBP("gun down:{0}, speed:{1}...\r\n", gunDownDis, myGunDownSpeed);
 
-                OnMessageSend(this, new MessageEventArgs(101, "下枪: d:" + gunDownDis + ",v:" + myGunDownSpeed));
+                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.SHOW_POPUP_MESSAGE, "下枪: d:" + gunDownDis + ",v:" + myGunDownSpeed));
             }
 
             mySta = STA.GUN_DOWN_WAIT;
@@ -495,7 +495,7 @@ namespace Galrovo.DevProcess
                 mySharePara.myLog.DBP("weld to:{0}, type:{1}, fwDis:{2}, fwSpeed:{3}, revDis{4}, revSpeed:{5}, holdTime:{6}, stopTime{7}, wAxis:{8}, wRange{9}, wSpeed{10}...\r\n", endPos.ToString(), buidUpParam.moveType, buidUpParam.stwFwDis, buidUpParam.stwFwSpeed, buidUpParam.stwRevDis, buidUpParam.stwRevSpeed, buidUpParam.stwHoldTime, buidUpParam.stwStopTime, buidUpParam.stwWaveAxis, buidUpParam.stwWaveRange, buidUpParam.stwWaveSpeed);
             }
 
-            OnMessageSend(this, new MessageEventArgs(101, "路径"+startPath.pathId + "-" + startPath.refID + "终点:" + endPos.ToString()));
+            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.SHOW_POPUP_MESSAGE, "路径"+startPath.pathId + "-" + startPath.refID + "终点:" + endPos.ToString()));
 
             mySta = STA.WELD_WAIT;
         }
@@ -541,7 +541,7 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.GetAbsPos(ref absPos);
 
             mySharePara.myLog.DBP("weld done..., abs pos: " + absPos.ToString() + "\r\n");
-            OnMessageSend(this, new MessageEventArgs(101, "路径" + endPath.pathId + "-" + endPath.refID + "焊接完成"));
+            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.SHOW_POPUP_MESSAGE, "路径" + endPath.pathId + "-" + endPath.refID + "焊接完成"));
         }
 
         void EndCpEditWait( ref SYS_STA sysSta)
