@@ -173,37 +173,37 @@ namespace Galrovo.DevProcess
                     Dictionary<string, object> axisX = new Dictionary<string, object>();
                     Dictionary<string, object> axisY = new Dictionary<string, object>();
                     Dictionary<string, object> axisZ = new Dictionary<string, object>();
-                    axisX.Add("singleCirclePulseNum", (object)(allPara["SglCirPusX"].ToString()));
-                    axisX.Add("singleCirceDis", (object)(allPara["SglCirDisX"].ToString()));
-                    axisX.Add("resetDir", (object)(allPara["ResetDirX"].ToString()));
-                    axisX.Add("resetDirIsForward", (object)(allPara["ResetDirFwdX"].ToString()));
-                    axisX.Add("totalDis", (object)(allPara["TotalDisX"].ToString()));
-                    axisX.Add("resetPosCoord", (object)(allPara["ResetPosX"].ToString()));
-                    axisX.Add("jogSpeed", (object)(allPara["JogSpdX"].ToString()));
-                    axisX.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpX"].ToString()));
-                    axisX.Add("resetSpeed", (object)(allPara["ResetSpdX"].ToString()));
+                    axisX.Add("singleCirclePulseNum", allPara["SglCirPusX"].ToString());
+                    axisX.Add("singleCirceDis", allPara["SglCirDisX"].ToString());
+                    axisX.Add("resetDir", allPara["ResetDirX"].ToString());
+                    axisX.Add("resetDirIsForward", allPara["ResetDirFwdX"].ToString());
+                    axisX.Add("totalDis", allPara["TotalDisX"].ToString());
+                    axisX.Add("resetPosCoord", allPara["ResetPosX"].ToString());
+                    axisX.Add("jogSpeed", allPara["JogSpdX"].ToString());
+                    axisX.Add("leaveLmtStepDis", allPara["AwyLmtStpX"].ToString());
+                    axisX.Add("resetSpeed", allPara["ResetSpdX"].ToString());
 
 
-                    axisY.Add("singleCirclePulseNum", (object)(allPara["SglCirPusY"].ToString()));
-                    axisY.Add("singleCirceDis", (object)(allPara["SglCirDisY"].ToString()));
-                    axisY.Add("resetDir", (object)(allPara["ResetDirY"].ToString()));
-                    axisY.Add("resetDirIsForward", (object)(allPara["ResetDirFwdY"].ToString()));
-                    axisY.Add("totalDis", (object)(allPara["TotalDisY"].ToString()));
-                    axisY.Add("resetPosCoord", (object)(allPara["ResetPosY"].ToString()));
-                    axisY.Add("jogSpeed", (object)(allPara["JogSpdY"].ToString()));
-                    axisY.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpY"].ToString()));
-                    axisY.Add("resetSpeed", (object)(allPara["ResetSpdY"].ToString()));
+                    axisY.Add("singleCirclePulseNum", allPara["SglCirPusY"].ToString());
+                    axisY.Add("singleCirceDis", allPara["SglCirDisY"].ToString());
+                    axisY.Add("resetDir", allPara["ResetDirY"].ToString());
+                    axisY.Add("resetDirIsForward", allPara["ResetDirFwdY"].ToString());
+                    axisY.Add("totalDis", allPara["TotalDisY"].ToString());
+                    axisY.Add("resetPosCoord", allPara["ResetPosY"].ToString());
+                    axisY.Add("jogSpeed", allPara["JogSpdY"].ToString());
+                    axisY.Add("leaveLmtStepDis", allPara["AwyLmtStpY"].ToString());
+                    axisY.Add("resetSpeed", allPara["ResetSpdY"].ToString());
 
 
-                    axisZ.Add("singleCirclePulseNum", (object)(allPara["SglCirPusZ"].ToString()));
-                    axisZ.Add("singleCirceDis", (object)(allPara["SglCirDisZ"].ToString()));
-                    axisZ.Add("resetDir", (object)(allPara["ResetDirZ"].ToString()));
-                    axisZ.Add("resetDirIsForward", (object)(allPara["ResetDirFwdZ"].ToString()));
-                    axisZ.Add("totalDis", (object)(allPara["TotalDisZ"].ToString()));
-                    axisZ.Add("resetPosCoord", (object)(allPara["ResetPosZ"].ToString()));
-                    axisZ.Add("jogSpeed", (object)(allPara["JogSpdZ"].ToString()));
-                    axisZ.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpZ"].ToString()));
-                    axisZ.Add("resetSpeed", (object)(allPara["ResetSpdZ"].ToString()));
+                    axisZ.Add("singleCirclePulseNum", allPara["SglCirPusZ"].ToString());
+                    axisZ.Add("singleCirceDis", allPara["SglCirDisZ"].ToString());
+                    axisZ.Add("resetDir", allPara["ResetDirZ"].ToString());
+                    axisZ.Add("resetDirIsForward", allPara["ResetDirFwdZ"].ToString());
+                    axisZ.Add("totalDis", allPara["TotalDisZ"].ToString());
+                    axisZ.Add("resetPosCoord", allPara["ResetPosZ"].ToString());
+                    axisZ.Add("jogSpeed", allPara["JogSpdZ"].ToString());
+                    axisZ.Add("leaveLmtStepDis", allPara["AwyLmtStpZ"].ToString());
+                    axisZ.Add("resetSpeed", allPara["ResetSpdZ"].ToString());
                     if (!mySharePara.myExeDev.SetPara(0, axisX) || !mySharePara.myExeDev.SetPara(1, axisY) || !mySharePara.myExeDev.SetPara(2, axisZ))
                     {
                         mySharePara.myLog.DBP("设置电机参数失败！\r\n");

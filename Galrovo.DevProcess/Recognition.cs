@@ -50,7 +50,7 @@ namespace Galrovo.DevProcess
 
             var basicDataItem = mySharePara.myStorage.LoadWP((mySharePara.groupId), mySharePara.wpId);
             WPType wpType = (WPType)int.Parse(basicDataItem["WPType"].ToString());
-            MessageSend?.Invoke(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_NORMAL, "开始工作，工件编号: " + mySharePara.groupId.ToString() + "-" + mySharePara.wpId.ToString()));
+            MessageSend?.Invoke(this, new MessageEventArgs(GalroVoMessageType.STATUS_NORMAL, "开始工作，工件编号: " + mySharePara.groupId.ToString() + "-" + mySharePara.wpId.ToString()));
             mySharePara.myLog.DBP_Line("------------------------------------------------------------------------------------------------------------------------------");
             mySharePara.myLog.DBP_Line("开始工件初始偏移... ,编号:" + mySharePara.groupId.ToString() + "-" + mySharePara.wpId.ToString() + " " + wpType.ToDescription());
             coord.x = 0;
@@ -519,7 +519,7 @@ namespace Galrovo.DevProcess
                                 vData.grooveType = GrooveType.LAP;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
                                 bitImage.ConvertAtinyRawDataToBitmap(vData);
 
@@ -541,7 +541,7 @@ namespace Galrovo.DevProcess
                                 vData.grooveType = GrooveType.LAP;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
                                 bitImage.ConvertAtinyRawDataToBitmap(vData);
@@ -555,7 +555,7 @@ namespace Galrovo.DevProcess
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");
 
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "，无法找到焊缝!"));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "，无法找到焊缝!"));
 
                                 if (NeedRetry())
                                 {
@@ -636,7 +636,7 @@ namespace Galrovo.DevProcess
                                 vData.grooveType = GrooveType.LAP;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
                                 bitImage.ConvertAtinyRawDataToBitmap(vData);
@@ -649,7 +649,7 @@ namespace Galrovo.DevProcess
                                 mySharePara.myLog.DBP_Line("Save image:" + fileToSave);
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "-1，无法找到焊缝!"));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "-1，无法找到焊缝!"));
 
                                 if (NeedRetry())
                                 {
@@ -722,7 +722,7 @@ namespace Galrovo.DevProcess
 
                                 mySharePara.myLog.DBP_Line("send message GalroVoMessageType.DISPLAY_LASER_FRAME");
 
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
                             }
                             else
                             {
@@ -735,7 +735,7 @@ namespace Galrovo.DevProcess
                                 vData.grooveType = GrooveType.LAP;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
                                 bitImage.ConvertAtinyRawDataToBitmap(vData);
@@ -749,7 +749,7 @@ namespace Galrovo.DevProcess
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");
 
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "-2，无法找到焊缝!"));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "-2，无法找到焊缝!"));
                                 if (NeedRetry())
                                 {
                                     mySta = STA.GOTO_SCAN_START_POS;
@@ -763,7 +763,7 @@ namespace Galrovo.DevProcess
                         }
                         else
                         {
-                            OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "数据采样失败!"));
+                            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "数据采样失败!"));
                             if (NeedRetry())
                             {
                                 mySta = STA.GOTO_SCAN_START_POS;
@@ -812,7 +812,7 @@ namespace Galrovo.DevProcess
                             mySharePara.myLog.DBP("Find corner:" + vData.point.ToString());
                             mySharePara.myLog.DBP_Data_CSV(vData.point.ToString());
                             mySharePara.myLog.DBP_Line("send message GalroVoMessageType.DISPLAY_LASER_FRAME");
-                            OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
                         }
                         else
                         {
@@ -824,9 +824,9 @@ namespace Galrovo.DevProcess
 
                             vData.grooveType = GrooveType.Corner;
                             vData.centerHeight = mySharePara.myLaser.centerHeight;
-                            OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
-                            OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "，无法找到焊缝!"));
+                            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "，无法找到焊缝!"));
 
                             mySharePara.myLog.DBP("can not find Corner....\r\n");
 
