@@ -37,9 +37,8 @@ namespace Galrovo.DevProcess
                 string dateTimeNum = "---------------------------" + System.DateTime.Now.ToString() + "----------------------------------------------";
                 /******版本信息*****/
                 System.Configuration.Configuration cfa = System.Configuration.ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                string v = System.Configuration.ConfigurationManager.AppSettings["InterVersion"];
-                string m_chBasisForestSaveRasterPath = v;
-                mySharePara.myLog.DBP_Line("------------------- Version:" + m_chBasisForestSaveRasterPath + "--------------------------");
+                string version = System.Configuration.ConfigurationManager.AppSettings["InterVersion"];
+                mySharePara.myLog.DBP_Line("------------------- Version:" + version + "--------------------------");
                 mySharePara.wpId = 0;
                 sysSta = SYS_STA.PREPARE;
                 mySharePara.myLog.DBP("检测到开始按键！\r\n");
