@@ -436,7 +436,7 @@ namespace Galrovo.DevProcess
             }
         }
 
-        private void OnCpX(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        private void OnCpX(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
             bool isFwdBtnPressed = false;
             bool isRevBtnPressed = false;
@@ -445,31 +445,31 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.ReadInput(InputType.BTN_X_REV, ref isRevBtnPressed);
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.X_AXIS, true);
+                weldMotion.CpEdit(AxisType.X_AXIS, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.X_AXIS, false);
+                weldMotion.CpEdit(AxisType.X_AXIS, false);
             }
 
 
             if (VIRTUAL_BTN.X_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.X_AXIS, true);
+                weldMotion.CpEdit(AxisType.X_AXIS, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.X_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.X_AXIS, false);
+                weldMotion.CpEdit(AxisType.X_AXIS, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
         }
 
 
-        private void OnCpY(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        private void OnCpY(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
             bool isFwdBtnPressed = false;
             bool isRevBtnPressed = false;
@@ -478,29 +478,29 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.ReadInput(InputType.BTN_Y_REV, ref isRevBtnPressed);
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Y_AXIS, true);
+                weldMotion.CpEdit(AxisType.Y_AXIS, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Y_AXIS, false);
+                weldMotion.CpEdit(AxisType.Y_AXIS, false);
             }
 
             if (VIRTUAL_BTN.Y_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Y_AXIS, true);
+                weldMotion.CpEdit(AxisType.Y_AXIS, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Y_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Y_AXIS, false);
+                weldMotion.CpEdit(AxisType.Y_AXIS, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
         }
 
 
-        private void OnCpZ(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        private void OnCpZ(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
             bool isFwdBtnPressed = false;
             bool isRevBtnPressed = false;
@@ -513,30 +513,30 @@ namespace Galrovo.DevProcess
 
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Z_AXIS, true);
+                weldMotion.CpEdit(AxisType.Z_AXIS, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Z_AXIS, false);
+                weldMotion.CpEdit(AxisType.Z_AXIS, false);
             }
 
             if (VIRTUAL_BTN.Z_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Z_AXIS, true);
+                weldMotion.CpEdit(AxisType.Z_AXIS, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Z_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Z_AXIS, false);
+                weldMotion.CpEdit(AxisType.Z_AXIS, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
         }
 
 
 
-        private void OnContinue(ref SYS_STA sysSta, ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        private void OnContinue(ref SYS_STA sysSta, ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
             bool sensState = false;
 
@@ -545,13 +545,13 @@ namespace Galrovo.DevProcess
 
             if (sensState)      //继续
             {
-                weldMOtion.UpdateCp();
+                weldMotion.UpdateCp();
                 sysSta = SYS_STA.WELDING;
                 mySharePara.myLog.DBP("检测到继续按键！\r\n");
             }
             if (VIRTUAL_BTN.START == virtual_btn)
             {
-                weldMOtion.UpdateCp();
+                weldMotion.UpdateCp();
                 sysSta = SYS_STA.WELDING;
                 mySharePara.myLog.DBP("检测到虚拟继续按键！\r\n");
                 virtual_btn = VIRTUAL_BTN.NONE;
@@ -575,8 +575,8 @@ namespace Galrovo.DevProcess
         /// </summary>
         /// <param name="sysSta"></param>
         /// <param name="virtual_btn"></param>
-        /// <param name="weldMOtion"></param>
-        public void LoopCall(ref SYS_STA sysSta, ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        /// <param name="weldMotion"></param>
+        public void LoopCall(ref SYS_STA sysSta, ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
 
 
@@ -596,10 +596,10 @@ namespace Galrovo.DevProcess
 
             if (SYS_STA.WAIT_CONTINUE == sysSta)
             {
-                OnCpX(ref virtual_btn, ref weldMOtion);
-                OnCpY(ref virtual_btn, ref weldMOtion);
-                OnCpZ(ref virtual_btn, ref weldMOtion);
-                OnContinue(ref sysSta, ref virtual_btn, ref weldMOtion);
+                OnCpX(ref virtual_btn, ref weldMotion);
+                OnCpY(ref virtual_btn, ref weldMotion);
+                OnCpZ(ref virtual_btn, ref weldMotion);
+                OnContinue(ref sysSta, ref virtual_btn, ref weldMotion);
             }
 
             OnStop(ref sysSta, ref virtual_btn);
