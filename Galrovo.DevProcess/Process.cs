@@ -286,8 +286,8 @@ namespace Galrovo.DevProcess
                     if (reInfo.ContainsKey("WPEnable") && bool.Parse(reInfo["WPEnable"].ToString()))
                     {
                         mySharePara.myLog.DBP("wp{0} is enabled...\r\n", mySharePara.wpId);
-                        Platform.WPType wpTYpe = (Platform.WPType)int.Parse(reInfo["WPType"].ToString());
-                        myWeldPath = PathFactory.getWeldPathByType(wpTYpe, myID);
+                        Platform.WPType wpType = (Platform.WPType)int.Parse(reInfo["WPType"].ToString());
+                        myWeldPath = PathFactory.getWeldPathByType(wpType, myID);
                         sta = Platform.SYS_STA.GEN_SCAN;
                         break;
                     }

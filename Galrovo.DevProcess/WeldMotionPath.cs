@@ -428,7 +428,7 @@ namespace Galrovo.DevProcess
             Path.WeldPath.StraightWeldParam straightParam = new Path.WeldPath.StraightWeldParam();
             Path.WeldPath.SwingWeldParam swingParam = new Path.WeldPath.SwingWeldParam();
             Path.WeldPath.BackForthWeldParam backForthParam = new Path.WeldPath.BackForthWeldParam();
-            Path.WeldPath.BuildUpWeldParam buidUpParam = new Path.WeldPath.BuildUpWeldParam();
+            Path.WeldPath.BuildUpWeldParam buildUpParam = new Path.WeldPath.BuildUpWeldParam();
 
             startPos = GetStartPos(out startPath);
 
@@ -476,23 +476,23 @@ namespace Galrovo.DevProcess
 
             if (typeof(Path.WeldPath.BuildUpWeldParam) == myPathList[myWeldPathIndex].weldParam.GetType())
             {
-                buidUpParam = (Path.WeldPath.BuildUpWeldParam)myPathList[myWeldPathIndex].weldParam;
+                buildUpParam = (Path.WeldPath.BuildUpWeldParam)myPathList[myWeldPathIndex].weldParam;
                 mySharePara.weldActual = true;
 
                 FireOn(false);
 
-                mySharePara.myExeDev.MovStack(endPos, buidUpParam.stwFwDis, 
-                                                    buidUpParam.stwFwSpeed, 
-                                                    buidUpParam.stwRevDis, 
-                                                    buidUpParam.stwRevSpeed, 
-                                                    buidUpParam.stwHoldTime, 
-                                                    buidUpParam.stwStopTime, 
-                                                    (int)buidUpParam.stwWaveAxis, 
-                                                    buidUpParam.stwWaveRange, 
-                                                    buidUpParam.stwWaveSpeed,
+                mySharePara.myExeDev.MovStack(endPos, buildUpParam.stwFwDis, 
+                                                    buildUpParam.stwFwSpeed, 
+                                                    buildUpParam.stwRevDis, 
+                                                    buildUpParam.stwRevSpeed, 
+                                                    buildUpParam.stwHoldTime, 
+                                                    buildUpParam.stwStopTime, 
+                                                    (int)buildUpParam.stwWaveAxis, 
+                                                    buildUpParam.stwWaveRange, 
+                                                    buildUpParam.stwWaveSpeed,
                                                     Convert.ToInt32(myAutoFireOn)
                                                     );
-                mySharePara.myLog.DBP("weld to:{0}, type:{1}, fwDis:{2}, fwSpeed:{3}, revDis{4}, revSpeed:{5}, holdTime:{6}, stopTime{7}, wAxis:{8}, wRange{9}, wSpeed{10}...\r\n", endPos.ToString(), buidUpParam.moveType, buidUpParam.stwFwDis, buidUpParam.stwFwSpeed, buidUpParam.stwRevDis, buidUpParam.stwRevSpeed, buidUpParam.stwHoldTime, buidUpParam.stwStopTime, buidUpParam.stwWaveAxis, buidUpParam.stwWaveRange, buidUpParam.stwWaveSpeed);
+                mySharePara.myLog.DBP("weld to:{0}, type:{1}, fwDis:{2}, fwSpeed:{3}, revDis{4}, revSpeed:{5}, holdTime:{6}, stopTime{7}, wAxis:{8}, wRange{9}, wSpeed{10}...\r\n", endPos.ToString(), buildUpParam.moveType, buildUpParam.stwFwDis, buildUpParam.stwFwSpeed, buildUpParam.stwRevDis, buildUpParam.stwRevSpeed, buildUpParam.stwHoldTime, buildUpParam.stwStopTime, buildUpParam.stwWaveAxis, buildUpParam.stwWaveRange, buildUpParam.stwWaveSpeed);
             }
 
             OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.SHOW_POPUP_MESSAGE, "路径"+startPath.pathId + "-" + startPath.refID + "终点:" + endPos.ToString()));
