@@ -31,12 +31,12 @@ namespace Galrovo.DevProcess
             mySharePara.myLog.TurnLogOn(true);
             mySharePara.myLaser = SensorFactory.GetSensor(devID);
             mySharePara.myStorage = StorageFactory.getStorage(devID);
-            int wpId = 0;
-            if (!mySharePara.myStorage.GetEnableWorkGroup(out wpId))
+            int groupId = 0;
+            if (!mySharePara.myStorage.GetEnableWorkGroup(out groupId))
             {
                 mySharePara.myLog.DBP_Line("Cannot get Enable work group");
             }
-            mySharePara.groupId = wpId;
+            mySharePara.groupId = groupId;
             Dictionary<string, object> reInfo = mySharePara.myStorage.LoadBasicParam();
             if (reInfo == null)
             {

@@ -110,15 +110,15 @@ namespace Galrovo.DevProcess
             int reDown = 3000;   //调整microjet和焊枪之间差
             int speed = 200;
 
-            int deltaX = myNodeList[0].coord.z - reDown;
-            if (deltaX > 0)
+            int deltaZ = myNodeList[0].coord.z - reDown;
+            if (deltaZ > 0)
             {
                 mySharePara.myLog.DBP("gun down distance error!\r\n");
                 Stop();
                 return;
             }
 
-            if (!mySharePara.myExeDev.Jog(AxisType.Z, deltaX, speed))
+            if (!mySharePara.myExeDev.Jog(AxisType.Z, deltaZ, speed))
                 return;
 
             mySharePara.myLog.DBP("gun down!\r\n");
