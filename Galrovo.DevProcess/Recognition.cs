@@ -443,7 +443,6 @@ namespace Galrovo.DevProcess
                     if (myScanNodeList[myScanNodeIndex].recogNum == 1)
                     {
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        bool GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.Right);
                         mySharePara.myLog.DBP("height dif={0}, step width={1}, recogPos={2}, func id:{3}, enable:{4},dir = {5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
@@ -584,7 +583,6 @@ namespace Galrovo.DevProcess
                     else if (myScanNodeList[myScanNodeIndex].recogNum == 2)
                     {
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        bool GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.Right);
                         mySharePara.myLog.DBP("Pt1: height dif={0}, step width={1}, recogPos={2}, func id:{3}, enable={4},dir={5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
@@ -675,7 +673,6 @@ namespace Galrovo.DevProcess
                             return;
                         }
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.Right);
                         mySharePara.myLog.DBP("Pt2: height dif={0}, step width={1}, recogPos={2}, func id:{3},enable:{4},dir={5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
