@@ -159,8 +159,8 @@ namespace Galrovo.DevProcess
                 while (!mySharePara.myExeDev.IsOnline())
                 {
                     DateTime curT = DateTime.Now;
-                    TimeSpan SpareT = curT - srtT;
-                    if (SpareT.Seconds >= 5)
+                    TimeSpan elapsedT = curT - srtT;
+                    if (elapsedT.Seconds >= 5)
                     {
                         mySharePara.myLog.DBP("机器人连接超时！\r\n");
                         return false;
