@@ -37,9 +37,8 @@ namespace Galrovo.DevProcess
                 string dateTimeNum = "---------------------------" + System.DateTime.Now.ToString() + "----------------------------------------------";
                 /******版本信息*****/
                 System.Configuration.Configuration cfa = System.Configuration.ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                string v = System.Configuration.ConfigurationManager.AppSettings["InterVersion"];
-                string m_chBasisForestSaveRasterPath = v;
-                mySharePara.myLog.DBP_Line("------------------- Version:" + m_chBasisForestSaveRasterPath + "--------------------------");
+                string version = System.Configuration.ConfigurationManager.AppSettings["InterVersion"];
+                mySharePara.myLog.DBP_Line("------------------- Version:" + version + "--------------------------");
                 mySharePara.wpId = 0;
                 sysSta = SYS_STA.PREPARE;
                 mySharePara.myLog.DBP("检测到开始按键！\r\n");
@@ -437,7 +436,7 @@ namespace Galrovo.DevProcess
             }
         }
 
-        private void OnCpX(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        private void OnCpX(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
             bool isFwdBtnPressed = false;
             bool isRevBtnPressed = false;
@@ -446,31 +445,31 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.ReadInput(InputType.BTN_X_REV, ref isRevBtnPressed);
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.X, true);
+                weldMotion.CpEdit(AxisType.X, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.X, false);
+                weldMotion.CpEdit(AxisType.X, false);
             }
 
 
             if (VIRTUAL_BTN.X_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.X, true);
+                weldMotion.CpEdit(AxisType.X, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.X_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.X, false);
+                weldMotion.CpEdit(AxisType.X, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
         }
 
 
-        private void OnCpY(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        private void OnCpY(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
             bool isFwdBtnPressed = false;
             bool isRevBtnPressed = false;
@@ -479,29 +478,29 @@ namespace Galrovo.DevProcess
             mySharePara.myExeDev.ReadInput(InputType.BTN_Y_REV, ref isRevBtnPressed);
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Y, true);
+                weldMotion.CpEdit(AxisType.Y, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Y, false);
+                weldMotion.CpEdit(AxisType.Y, false);
             }
 
             if (VIRTUAL_BTN.Y_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Y, true);
+                weldMotion.CpEdit(AxisType.Y, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Y_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Y, false);
+                weldMotion.CpEdit(AxisType.Y, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
         }
 
 
-        private void OnCpZ(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        private void OnCpZ(ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
             bool isFwdBtnPressed = false;
             bool isRevBtnPressed = false;
@@ -514,30 +513,30 @@ namespace Galrovo.DevProcess
 
             if (isFwdBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Z, true);
+                weldMotion.CpEdit(AxisType.Z, true);
             }
 
             if (isRevBtnPressed)
             {
-                weldMOtion.CpEdit(AxisType.Z, false);
+                weldMotion.CpEdit(AxisType.Z, false);
             }
 
             if (VIRTUAL_BTN.Z_FWD == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Z, true);
+                weldMotion.CpEdit(AxisType.Z, true);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
 
             if (VIRTUAL_BTN.Z_REV == virtual_btn)
             {
-                weldMOtion.CpEdit(AxisType.Z, false);
+                weldMotion.CpEdit(AxisType.Z, false);
                 virtual_btn = VIRTUAL_BTN.NONE;
             }
         }
 
 
 
-        private void OnContinue(ref SYS_STA sysSta, ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        private void OnContinue(ref SYS_STA sysSta, ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
             bool sensState = false;
 
@@ -546,13 +545,13 @@ namespace Galrovo.DevProcess
 
             if (sensState)      //继续
             {
-                weldMOtion.UpdateCp();
+                weldMotion.UpdateCp();
                 sysSta = SYS_STA.WELDING;
                 mySharePara.myLog.DBP("检测到继续按键！\r\n");
             }
             if (VIRTUAL_BTN.START == virtual_btn)
             {
-                weldMOtion.UpdateCp();
+                weldMotion.UpdateCp();
                 sysSta = SYS_STA.WELDING;
                 mySharePara.myLog.DBP("检测到虚拟继续按键！\r\n");
                 virtual_btn = VIRTUAL_BTN.NONE;
@@ -576,8 +575,8 @@ namespace Galrovo.DevProcess
         /// </summary>
         /// <param name="sysSta"></param>
         /// <param name="virtual_btn"></param>
-        /// <param name="weldMOtion"></param>
-        public void LoopCall(ref SYS_STA sysSta, ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMOtion)
+        /// <param name="weldMotion"></param>
+        public void LoopCall(ref SYS_STA sysSta, ref VIRTUAL_BTN virtual_btn, ref WeldMotion weldMotion)
         {
 
 
@@ -597,10 +596,10 @@ namespace Galrovo.DevProcess
 
             if (SYS_STA.WELDING_PAUSE == sysSta)
             {
-                OnCpX(ref virtual_btn, ref weldMOtion);
-                OnCpY(ref virtual_btn, ref weldMOtion);
-                OnCpZ(ref virtual_btn, ref weldMOtion);
-                OnContinue(ref sysSta, ref virtual_btn, ref weldMOtion);
+                OnCpX(ref virtual_btn, ref weldMotion);
+                OnCpY(ref virtual_btn, ref weldMotion);
+                OnCpZ(ref virtual_btn, ref weldMotion);
+                OnContinue(ref sysSta, ref virtual_btn, ref weldMotion);
             }
 
             OnStop(ref sysSta, ref virtual_btn);

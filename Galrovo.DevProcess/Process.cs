@@ -31,12 +31,12 @@ namespace Galrovo.DevProcess
             mySharePara.myLog.TurnLogOn(true);
             mySharePara.myLaser = SensorFactory.GetSensor(devID);
             mySharePara.myStorage = StorageFactory.getStorage(devID);
-            int wpId = 0;
-            if (!mySharePara.myStorage.GetEnableWorkGroup(out wpId))
+            int groupId = 0;
+            if (!mySharePara.myStorage.GetEnableWorkGroup(out groupId))
             {
                 mySharePara.myLog.DBP_Line("Cannot get Enable work group");
             }
-            mySharePara.groupId = wpId;
+            mySharePara.groupId = groupId;
             Dictionary<string, object> reInfo = mySharePara.myStorage.LoadBasicParam();
             if (reInfo == null)
             {
@@ -159,8 +159,8 @@ namespace Galrovo.DevProcess
                 while (!mySharePara.myExeDev.IsOnline())
                 {
                     DateTime curT = DateTime.Now;
-                    TimeSpan SpareT = curT - srtT;
-                    if (SpareT.Seconds >= 5)
+                    TimeSpan elapsedT = curT - srtT;
+                    if (elapsedT.Seconds >= 5)
                     {
                         mySharePara.myLog.DBP("机器人连接超时！\r\n");
                         return false;
@@ -173,37 +173,37 @@ namespace Galrovo.DevProcess
                     Dictionary<string, object> axisX = new Dictionary<string, object>();
                     Dictionary<string, object> axisY = new Dictionary<string, object>();
                     Dictionary<string, object> axisZ = new Dictionary<string, object>();
-                    axisX.Add("singleCirclePulseNum", (object)(allPara["SglCirPusX"].ToString()));
-                    axisX.Add("singleCirceDis", (object)(allPara["SglCirDisX"].ToString()));
-                    axisX.Add("resetDir", (object)(allPara["ResetDirX"].ToString()));
-                    axisX.Add("resetDirIsForward", (object)(allPara["ResetDirFwdX"].ToString()));
-                    axisX.Add("totalDis", (object)(allPara["TotalDisX"].ToString()));
-                    axisX.Add("resetPosCoord", (object)(allPara["ResetPosX"].ToString()));
-                    axisX.Add("jogSpeed", (object)(allPara["JogSpdX"].ToString()));
-                    axisX.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpX"].ToString()));
-                    axisX.Add("resetSpeed", (object)(allPara["ResetSpdX"].ToString()));
+                    axisX.Add("singleCirclePulseNum", allPara["SglCirPusX"].ToString());
+                    axisX.Add("singleCirceDis", allPara["SglCirDisX"].ToString());
+                    axisX.Add("resetDir", allPara["ResetDirX"].ToString());
+                    axisX.Add("resetDirIsForward", allPara["ResetDirFwdX"].ToString());
+                    axisX.Add("totalDis", allPara["TotalDisX"].ToString());
+                    axisX.Add("resetPosCoord", allPara["ResetPosX"].ToString());
+                    axisX.Add("jogSpeed", allPara["JogSpdX"].ToString());
+                    axisX.Add("leaveLmtStepDis", allPara["AwyLmtStpX"].ToString());
+                    axisX.Add("resetSpeed", allPara["ResetSpdX"].ToString());
 
 
-                    axisY.Add("singleCirclePulseNum", (object)(allPara["SglCirPusY"].ToString()));
-                    axisY.Add("singleCirceDis", (object)(allPara["SglCirDisY"].ToString()));
-                    axisY.Add("resetDir", (object)(allPara["ResetDirY"].ToString()));
-                    axisY.Add("resetDirIsForward", (object)(allPara["ResetDirFwdY"].ToString()));
-                    axisY.Add("totalDis", (object)(allPara["TotalDisY"].ToString()));
-                    axisY.Add("resetPosCoord", (object)(allPara["ResetPosY"].ToString()));
-                    axisY.Add("jogSpeed", (object)(allPara["JogSpdY"].ToString()));
-                    axisY.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpY"].ToString()));
-                    axisY.Add("resetSpeed", (object)(allPara["ResetSpdY"].ToString()));
+                    axisY.Add("singleCirclePulseNum", allPara["SglCirPusY"].ToString());
+                    axisY.Add("singleCirceDis", allPara["SglCirDisY"].ToString());
+                    axisY.Add("resetDir", allPara["ResetDirY"].ToString());
+                    axisY.Add("resetDirIsForward", allPara["ResetDirFwdY"].ToString());
+                    axisY.Add("totalDis", allPara["TotalDisY"].ToString());
+                    axisY.Add("resetPosCoord", allPara["ResetPosY"].ToString());
+                    axisY.Add("jogSpeed", allPara["JogSpdY"].ToString());
+                    axisY.Add("leaveLmtStepDis", allPara["AwyLmtStpY"].ToString());
+                    axisY.Add("resetSpeed", allPara["ResetSpdY"].ToString());
 
 
-                    axisZ.Add("singleCirclePulseNum", (object)(allPara["SglCirPusZ"].ToString()));
-                    axisZ.Add("singleCirceDis", (object)(allPara["SglCirDisZ"].ToString()));
-                    axisZ.Add("resetDir", (object)(allPara["ResetDirZ"].ToString()));
-                    axisZ.Add("resetDirIsForward", (object)(allPara["ResetDirFwdZ"].ToString()));
-                    axisZ.Add("totalDis", (object)(allPara["TotalDisZ"].ToString()));
-                    axisZ.Add("resetPosCoord", (object)(allPara["ResetPosZ"].ToString()));
-                    axisZ.Add("jogSpeed", (object)(allPara["JogSpdZ"].ToString()));
-                    axisZ.Add("leaveLmtStepDis", (object)(allPara["AwyLmtStpZ"].ToString()));
-                    axisZ.Add("resetSpeed", (object)(allPara["ResetSpdZ"].ToString()));
+                    axisZ.Add("singleCirclePulseNum", allPara["SglCirPusZ"].ToString());
+                    axisZ.Add("singleCirceDis", allPara["SglCirDisZ"].ToString());
+                    axisZ.Add("resetDir", allPara["ResetDirZ"].ToString());
+                    axisZ.Add("resetDirIsForward", allPara["ResetDirFwdZ"].ToString());
+                    axisZ.Add("totalDis", allPara["TotalDisZ"].ToString());
+                    axisZ.Add("resetPosCoord", allPara["ResetPosZ"].ToString());
+                    axisZ.Add("jogSpeed", allPara["JogSpdZ"].ToString());
+                    axisZ.Add("leaveLmtStepDis", allPara["AwyLmtStpZ"].ToString());
+                    axisZ.Add("resetSpeed", allPara["ResetSpdZ"].ToString());
                     if (!mySharePara.myExeDev.SetPara(0, axisX) || !mySharePara.myExeDev.SetPara(1, axisY) || !mySharePara.myExeDev.SetPara(2, axisZ))
                     {
                         mySharePara.myLog.DBP("设置电机参数失败！\r\n");
@@ -226,7 +226,7 @@ namespace Galrovo.DevProcess
                     mySharePara.myLog.DBP("Generate scan node failed!!!!!!!!\r\n");
                     mySharePara.wpId++;
                     sta = Platform.SYS_STA.FIND_NEXT_ENABLED_WP;
-                    OnMessageSend(this, new Platform.MessageEventArgs(101, "生成扫描节点失败！错误码:" + retCode.ToString()));
+                    OnMessageSend(this, new Platform.MessageEventArgs(Platform.GalroVoMessageType.SHOW_POPUP_MESSAGE, "生成扫描节点失败！错误码:" + retCode.ToString()));
                 }
                 else
                 {
@@ -252,7 +252,7 @@ namespace Galrovo.DevProcess
                     mySharePara.myLog.DBP("Generate weld path failed!!!!!!!!\r\n");
                     mySharePara.wpId++;
                     sta = Platform.SYS_STA.FIND_NEXT_ENABLED_WP;
-                    OnMessageSend(this, new Platform.MessageEventArgs(101, "生成路径失败！错误码:" + retCode.ToString()));
+                    OnMessageSend(this, new Platform.MessageEventArgs(Platform.GalroVoMessageType.SHOW_POPUP_MESSAGE, "生成路径失败！错误码:" + retCode.ToString()));
                 }
                 else
                 {
@@ -286,8 +286,8 @@ namespace Galrovo.DevProcess
                     if (reInfo.ContainsKey("WPEnable") && bool.Parse(reInfo["WPEnable"].ToString()))
                     {
                         mySharePara.myLog.DBP("wp{0} is enabled...\r\n", mySharePara.wpId);
-                        Platform.WPType wpTYpe = (Platform.WPType)int.Parse(reInfo["WPType"].ToString());
-                        myWeldPath = PathFactory.getWeldPathByType(wpTYpe, myID);
+                        Platform.WPType wpType = (Platform.WPType)int.Parse(reInfo["WPType"].ToString());
+                        myWeldPath = PathFactory.getWeldPathByType(wpType, myID);
                         sta = Platform.SYS_STA.GENERATE_SCAN_NODE;
                         break;
                     }

@@ -50,7 +50,7 @@ namespace Galrovo.DevProcess
 
             var basicDataItem = mySharePara.myStorage.LoadWP((mySharePara.groupId), mySharePara.wpId);
             WPType wpType = (WPType)int.Parse(basicDataItem["WPType"].ToString());
-            MessageSend?.Invoke(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_NORMAL, "开始工作，工件编号: " + mySharePara.groupId.ToString() + "-" + mySharePara.wpId.ToString()));
+            MessageSend?.Invoke(this, new MessageEventArgs(GalroVoMessageType.STATUS_NORMAL, "开始工作，工件编号: " + mySharePara.groupId.ToString() + "-" + mySharePara.wpId.ToString()));
             mySharePara.myLog.DBP_Line("------------------------------------------------------------------------------------------------------------------------------");
             mySharePara.myLog.DBP_Line("开始工件初始偏移... ,编号:" + mySharePara.groupId.ToString() + "-" + mySharePara.wpId.ToString() + " " + wpType.ToDescription());
             coord.x = 0;
@@ -443,7 +443,6 @@ namespace Galrovo.DevProcess
                     if (myScanNodeList[myScanNodeIndex].recogNum == 1)
                     {
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        bool GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.UpToDown);
                         mySharePara.myLog.DBP("height dif={0}, step width={1}, recogPos={2}, func id:{3}, enable:{4},dir = {5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
@@ -519,7 +518,7 @@ namespace Galrovo.DevProcess
                                 vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
                                 bitImage.ConvertAtinyRawDataToBitmap(vData);
 
@@ -541,7 +540,7 @@ namespace Galrovo.DevProcess
                                 vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
                                 bitImage.ConvertAtinyRawDataToBitmap(vData);
@@ -555,7 +554,7 @@ namespace Galrovo.DevProcess
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");
 
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "，无法找到焊缝!"));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "，无法找到焊缝!"));
 
                                 if (NeedRetry())
                                 {
@@ -584,7 +583,6 @@ namespace Galrovo.DevProcess
                     else if (myScanNodeList[myScanNodeIndex].recogNum == 2)
                     {
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        bool GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.UpToDown);
                         mySharePara.myLog.DBP("Pt1: height dif={0}, step width={1}, recogPos={2}, func id:{3}, enable={4},dir={5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
@@ -636,7 +634,7 @@ namespace Galrovo.DevProcess
                                 vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
                                 bitImage.ConvertAtinyRawDataToBitmap(vData);
@@ -649,7 +647,7 @@ namespace Galrovo.DevProcess
                                 mySharePara.myLog.DBP_Line("Save image:" + fileToSave);
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "-1，无法找到焊缝!"));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "-1，无法找到焊缝!"));
 
                                 if (NeedRetry())
                                 {
@@ -675,7 +673,6 @@ namespace Galrovo.DevProcess
                             return;
                         }
                         algCfg_wnd = (AlgLapCfg)myScanNodeList[myScanNodeIndex].algCfg;
-                        GrooveType_singleStep_left = (algCfg_wnd.searchDir == SearchDirection.UpToDown);
                         mySharePara.myLog.DBP("Pt2: height dif={0}, step width={1}, recogPos={2}, func id:{3},enable:{4},dir={5}\r\n", algCfg_wnd.heightDif, algCfg_wnd.stepWidth, algCfg_wnd.recogPosition, algCfg_wnd.funcType, myScanNodeList[myScanNodeIndex].enable, algCfg_wnd.searchDir);
                         if (ResampleEx(newFrameData, ref algInput.dataResample, ref algInput.dataResampleNum, algCfg_wnd.stepWidth, ref startPosX, mySensorRange, mySharePara.myLaser.centerHeight, mySharePara.myLaser.revertHeight, mySharePara.myLog) == true)
                         {
@@ -722,7 +719,7 @@ namespace Galrovo.DevProcess
 
                                 mySharePara.myLog.DBP_Line("send message GalroVoMessageType.DISPLAY_LASER_FRAME");
 
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
                             }
                             else
                             {
@@ -735,7 +732,7 @@ namespace Galrovo.DevProcess
                                 vData.grooveType = GrooveType.Lap;
                                 vData.algLapFuncType = algCfg_wnd.funcType;
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
                                 bitImage.ConvertAtinyRawDataToBitmap(vData);
@@ -749,7 +746,7 @@ namespace Galrovo.DevProcess
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");
 
-                                OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "-2，无法找到焊缝!"));
+                                OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "-2，无法找到焊缝!"));
                                 if (NeedRetry())
                                 {
                                     mySta = STA.GOTO_SCAN_START_POS;
@@ -763,7 +760,7 @@ namespace Galrovo.DevProcess
                         }
                         else
                         {
-                            OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "数据采样失败!"));
+                            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "数据采样失败!"));
                             if (NeedRetry())
                             {
                                 mySta = STA.GOTO_SCAN_START_POS;
@@ -812,7 +809,7 @@ namespace Galrovo.DevProcess
                             mySharePara.myLog.DBP("Find corner:" + vData.point.ToString());
                             mySharePara.myLog.DBP_Data_CSV(vData.point.ToString());
                             mySharePara.myLog.DBP_Line("send message GalroVoMessageType.DISPLAY_LASER_FRAME");
-                            OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
                         }
                         else
                         {
@@ -824,9 +821,9 @@ namespace Galrovo.DevProcess
 
                             vData.grooveType = GrooveType.Corner;
                             vData.centerHeight = mySharePara.myLaser.centerHeight;
-                            OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
+                            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
-                            OnMessageSend(this, new MessageEventArgs((int)GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "，无法找到焊缝!"));
+                            OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.STATUS_WARNING, "扫描" + (myScanNodeIndex + 1).ToString() + "，无法找到焊缝!"));
 
                             mySharePara.myLog.DBP("can not find Corner....\r\n");
 
