@@ -520,7 +520,7 @@ namespace Galrovo.DevProcess
                                 vData.centerHeight = mySharePara.myLaser.centerHeight;
                                 OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
-                                bitImage.ConvertAtinyRawDataToBitmap(vData);
+                                bitImage.ConvertRawDataToBitmap(vData);
 
                                 int num = (vData.point == null) ? 0 
                                                                 : vData.point.id;
@@ -543,7 +543,7 @@ namespace Galrovo.DevProcess
                                 OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
-                                bitImage.ConvertAtinyRawDataToBitmap(vData);
+                                bitImage.ConvertRawDataToBitmap(vData);
 
                                 int num = (vData.point == null) ? 0
                                                                 : vData.point.id;
@@ -637,7 +637,7 @@ namespace Galrovo.DevProcess
                                 OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
-                                bitImage.ConvertAtinyRawDataToBitmap(vData);
+                                bitImage.ConvertRawDataToBitmap(vData);
 
                                 int num = (vData.point == null) ? 0
                                                                 : vData.point.id;
@@ -735,7 +735,7 @@ namespace Galrovo.DevProcess
                                 OnMessageSend(this, new MessageEventArgs(GalroVoMessageType.DISPLAY_LASER_FRAME, vData));
 
                                 DirectBitmap bitImage = new DirectBitmap(300, 300);
-                                bitImage.ConvertAtinyRawDataToBitmap(vData);
+                                bitImage.ConvertRawDataToBitmap(vData);
 
                                 int num = (vData.point == null) ? 0
                                                                 : vData.point.id;

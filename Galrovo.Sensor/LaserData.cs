@@ -33,7 +33,7 @@ namespace Galrovo.Sensor
             Bitmap = new Bitmap(width, height);
         }
 
-        public void ConvertAtinyRawDataToBitmap(LaserData data)
+        public void ConvertRawDataToBitmap(LaserData data)
         {
             int rows = data.frame.GetLength(0);
             float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
