@@ -21,7 +21,7 @@ namespace Galrovo.Algorithm
             _E_ST_SIZE
         }
 
-        public struct T_Coordnate
+        public struct T_Coordinate
         {
             long l_x;			//X位置，单位：1/100mm,即 1=10um
             long l_y;			//Y位置，单位：1/100mm,即 1=10um
@@ -95,8 +95,8 @@ namespace Galrovo.Algorithm
         public class T_Scan_Para
         {
             public E_SCAN_TYPE e_scan_type;//扫描类型
-            public T_Coordnate t_start;//开始位置
-            public T_Coordnate t_end;//结束位置
+            public T_Coordinate t_start;//开始位置
+            public T_Coordinate t_end;//结束位置
             public UInt16 wWeldLineLength;	//焊缝长度
             public UInt16 wHeightDif; //焊缝高度差
             public UInt16 wScanWidth; //扫描宽度
@@ -114,8 +114,8 @@ namespace Galrovo.Algorithm
             public UInt16 wTriedTimes;//已经尝试找中间线的次数
 
 
-            public T_Coordnate[] tPointPosScanned = new T_Coordnate[30];//现在扫描到的点的位置
-            public T_Coordnate tBoxSidePos;//箱边的位置
+            public T_Coordinate[] tPointPosScanned = new T_Coordinate[30];//现在扫描到的点的位置
+            public T_Coordinate tBoxSidePos;//箱边的位置
             public UInt16 wTempScanResCountForNewHL = 0;//临时记录找线结果的个数
             public T_SCAN_RESULT[] tTempScanResForNewHL = new T_SCAN_RESULT[10];//临时记录找线的结果的个数
             public UInt16 wYAngleCoe=0;
@@ -126,7 +126,7 @@ namespace Galrovo.Algorithm
         public class T_Weld_Para
         {
             UInt16 wWeldPointNum;//焊缝上总的点数
-            T_Coordnate[] tWeldPoints = new T_Coordnate[30];//焊缝点的位置，马步坐标
+            T_Coordinate[] tWeldPoints = new T_Coordinate[30];//焊缝点的位置，马步坐标
         }
 
         public class T_ALG_CMD_DETAILS
