@@ -102,7 +102,7 @@ namespace Galrovo.Algorithm
             public UInt16 wScanWidth; //扫描宽度
             public UInt16 w_Scan_Step;//扫描间隔
             public UInt16 w_Dis_LR_LIMIT;//左右极限
-            public Boolean bIsLeftTroch;//是否是左焊枪工作
+            public Boolean bIsLeftTorch;//是否是左焊枪工作
             public Boolean bIsWorkInTwoTorchModel;//是否2枪并联模式
             public UInt16 wDisLaserToBoxSideForLReset;//润色传感器和箱边的距离，左
             public UInt16 wDisLaserToBoxSideForRReset;//润色传感器和箱边的距离，右
