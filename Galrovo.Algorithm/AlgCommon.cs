@@ -121,15 +121,15 @@ namespace Galrovo.Algorithm
             y = val;
         }
 
-        public static void ConvertToRealVal(ref double y, float centerHeight, int sensorRange, bool reverHeight)
+        public static void ConvertToRealVal(ref double y, float centerHeight, int sensorRange, bool revertHeight)
         {
-            int revertSign = reverHeight ? -1 : 1;
+            int revertSign = revertHeight ? -1 : 1;
             float baseVal = sensorRange * 2;
             double val = (y / 10.0 - baseVal) / revertSign + centerHeight;
             y = val; 
         }
 
-        public static void ConverToRealPoint(ScanPose scanPose, ref Point point)
+        public static void ConvertToRealPoint(ScanPose scanPose, ref Point point)
         {
             if (scanPose.scanDir == AxisType.AXIS_TYPE_X)
             {
@@ -304,7 +304,7 @@ namespace Galrovo.Algorithm
             return true;
         }
 
-        public static void CovertToVirtualVal(ref double y)
+        public static void ConvertToVirtualVal(ref double y)
         {
             float centerHeight = 200;
             ushort baseVal = 4000;

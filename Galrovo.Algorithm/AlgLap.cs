@@ -2555,13 +2555,13 @@ namespace Galrovo.Algorithm
                 out couplePoint,
                 myLog))
             {
-                AlgCommon.CovertToVirtualVal(ref kneePoint.y);
+                AlgCommon.ConvertToVirtualVal(ref kneePoint.y);
                 ptScanRes.bGotResult = true;
                 ptScanRes.wLinePosIn100UM = (UInt16)(kneePoint.x * 10 + pOriginAD.Length / 2 * wWeldStepWidth);
                 ptScanRes.wLinePosInP = (UInt16)(kneePoint.index + 1);
                 ptScanRes.wLowPlainHeightIn100UM = (UInt16)kneePoint.y;
 
-                AlgCommon.CovertToVirtualVal(ref couplePoint.y);
+                AlgCommon.ConvertToVirtualVal(ref couplePoint.y);
                 ptScanRes.wHighPlainHeightIn100UM = (UInt16)couplePoint.y;
 
                 DBP("Got scan result: wLinePosIn100UM = {0}  wHighPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wHighPlainHeightIn100UM);

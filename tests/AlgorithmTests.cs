@@ -147,8 +147,8 @@ namespace GalrovoTests
             Point alongX = new Point(0, 400, 0, 2650);
             Point alongY = new Point(0, 0, 400, 2650);
 
-            AlgCommon.ConverToRealPoint(new ScanPose { scanDir = AxisType.X, isPositive = true }, ref alongX);
-            AlgCommon.ConverToRealPoint(new ScanPose { scanDir = AxisType.Y, isPositive = true }, ref alongY);
+            AlgCommon.ConvertToRealPoint(new ScanPose { scanDir = AxisType.X, isPositive = true }, ref alongX);
+            AlgCommon.ConvertToRealPoint(new ScanPose { scanDir = AxisType.Y, isPositive = true }, ref alongY);
 
             Assert.Equal(40, alongX.x, 3);
             Assert.Equal(40, alongY.x, 3);
