@@ -60,7 +60,7 @@ namespace Galrovo.Algorithm
             switch (rotate)
             {
                 case (int)PoseDsp.Qty:
-                    Rf = GetMatrixByQuaternary(input[3], input[4], input[5], input[6]);
+                    Rf = GetMatrixByQuaternion(input[3], input[4], input[5], input[6]);
                     break;
                 case (int)PoseDsp.Euler:
                     Rf = GetMatrixByEuler(input[3], input[4], input[5]);
@@ -213,7 +213,7 @@ namespace Galrovo.Algorithm
             switch (rotate)
             {
                 case (int)PoseDsp.Qty:
-                    Rf = GetMatrixByQuaternary(input[3], input[4], input[5], input[6]);
+                    Rf = GetMatrixByQuaternion(input[3], input[4], input[5], input[6]);
                     break;
                 case (int)PoseDsp.Euler:
                     Rf = GetMatrixByEuler(input[3], input[4], input[5]);
@@ -233,7 +233,7 @@ namespace Galrovo.Algorithm
         /// <param name="y">四元数四则</param>
         /// <param name="z">四元数四则</param>
         /// <returns>旋转矩阵</returns>
-        public static DenseMatrix GetMatrixByQuaternary(double w, double x, double y, double z)
+        public static DenseMatrix GetMatrixByQuaternion(double w, double x, double y, double z)
         {
             DenseMatrix R = new DenseMatrix(3, 3);
             R[0, 0] = 1 - 2 * y * y - 2 * z * z;
@@ -256,7 +256,7 @@ namespace Galrovo.Algorithm
         /// <param name="q3">旋转轴Y</param>
         /// <param name="q4">旋转轴Z</param>
         /// <returns>旋转矩阵</returns>
-        public static DenseMatrix GetMatrixByQuaternary2(double q1, double q2, double q3, double q4)
+        public static DenseMatrix GetMatrixByAxisAngle(double q1, double q2, double q3, double q4)
         {
             double angle = q1;
             double X = q2;
@@ -277,7 +277,7 @@ namespace Galrovo.Algorithm
         /// <param name="q3">四元数四则</param>
         /// <param name="q4">四元数四则</param>
         /// <returns>旋转矩阵</returns>
-        public static DenseMatrix GetMatrixByQuaternary3(double q1, double q2, double q3, double q4)
+        public static DenseMatrix GetMatrixByQuaternion3(double q1, double q2, double q3, double q4)
         {
             double w = q1;
             double x = q2;

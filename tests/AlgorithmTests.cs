@@ -238,7 +238,7 @@ namespace GalrovoTests
             double ex, ey, ez, ax, ay, az;
             AlgCalib.QtyToEuler(0.8, 0.2, 0.4, 0.4, out ex, out ey, out ez);
             DenseMatrix byEuler = AlgCalib.GetMatrixByEuler(ex, ey, ez);
-            DenseMatrix byQuaternion = AlgCalib.GetMatrixByQuaternary3(0.8, 0.2, 0.4, 0.4);
+            DenseMatrix byQuaternion = AlgCalib.GetMatrixByQuaternion3(0.8, 0.2, 0.4, 0.4);
             for (int i = 0; i < 3; i++)
             {
                 for (int j = 0; j < 3; j++)
