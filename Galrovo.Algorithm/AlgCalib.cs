@@ -31,7 +31,7 @@ namespace Galrovo.Algorithm
                 DenseVector Tf;
                 DenseMatrix Rf;
                 double[] Xs;
-                ParseRow(singleData, 2, out Tf, out Rf, out Xs);
+                ParseRow(singleData, (int)PoseDsp.Euler, out Tf, out Rf, out Xs);
                 GenAb2(Tf, Rf, Xs, Tdemand, ref A, ref b);
             }
 
@@ -118,7 +118,7 @@ namespace Galrovo.Algorithm
                         DenseMatrix Rf;
                         double[] Xs;
                         DenseVector Xb;
-                        ParseRow(singleData, 2, out Tf, out Rf, out Xb, out Xs);
+                        ParseRow(singleData, (int)PoseDsp.Euler, out Tf, out Rf, out Xb, out Xs);
                         GenAb3(Tf, Rf, Xs, Xb, ref A, ref b);
                     }
                 }
@@ -495,7 +495,7 @@ namespace Galrovo.Algorithm
             DenseVector Tf;
             DenseMatrix Rf;
             double[] Xs;
-            ParseRow(laser, 2, out Tf, out Rf, out Xs);    //获取平移矩阵、旋转矩阵和激光数据
+            ParseRow(laser, (int)PoseDsp.Euler, out Tf, out Rf, out Xs);    //获取平移矩阵、旋转矩阵和激光数据
             DenseMatrix result = (DenseMatrix)Rf.Multiply(Xs[0]).Multiply(Rs1).Add((DenseMatrix)Rf.Multiply(Xs[1]).Multiply(Rs2)).Add((DenseMatrix)Rf.Multiply(Xs[2]).Multiply(Rs3)).Add((DenseMatrix)Rf.Multiply(Ts)).Add(Tf.ToColumnMatrix());
             position = new double[] { result[0, 0], result[1, 0], result[2, 0] };
         }
