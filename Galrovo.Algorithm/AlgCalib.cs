@@ -88,7 +88,7 @@ namespace Galrovo.Algorithm
             A = A == null ? tempA : (DenseMatrix)A.Stack(tempA);
             DenseVector tempb = Xb - Tf;
             DenseMatrix tempbm = (DenseMatrix)tempb.ToColumnMatrix();
-            b = b == null ? (DenseMatrix)tempbm : (DenseMatrix)b.Stack(tempbm);
+            b = b == null ? tempbm : (DenseMatrix)b.Stack(tempbm);
         }
 
         /// <summary>
@@ -171,28 +171,28 @@ namespace Galrovo.Algorithm
         /// <param name="Rs3"></param>
         public static void SplitMatrix3(DenseMatrix x, out DenseMatrix Ts, out DenseMatrix Rs, out DenseMatrix Rs1, out DenseMatrix Rs2, out DenseMatrix Rs3)
         {
-            Ts = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Ts = DenseMatrix.OfArray(new double[,] {
             { x[6,0]},
             { x[7,0]},
             { x[8,0]},
             });
-            Rs = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Rs = DenseMatrix.OfArray(new double[,] {
             { 0 , x[0,0], x[3,0]},
             { 0 , x[1,0], x[4,0]},
             { 0 , x[2,0], x[5,0]},
             });
-            Rs1 = (DenseMatrix)DenseMatrix.OfArray(new double[3, 1]  {
+            Rs1 = DenseMatrix.OfArray(new double[3, 1]  {
             {0 },
             {0 },
             {0 },
             });
 
-            Rs2 = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Rs2 = DenseMatrix.OfArray(new double[,] {
             { x[0,0]},
             { x[1,0]},
             { x[2,0]},
             });
-            Rs3 = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Rs3 = DenseMatrix.OfArray(new double[,] {
             { x[3,0]},
             { x[4,0]},
             { x[5,0]},
@@ -262,7 +262,7 @@ namespace Galrovo.Algorithm
             double X = q2;
             double Y = q3;
             double Z = q4;
-            return (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            return DenseMatrix.OfArray(new double[,] {
             { X*X*(1 - Math.Cos(angle)) + Math.Cos(angle), X*Y*(1 - Math.Cos(angle)) - Z*Math.Sin(angle), X*Z*(1 - Math.Cos(angle)) + Y*Math.Sin(angle)},
             { X*Y*(1 - Math.Cos(angle)) + Z*Math.Sin(angle), Y*Y*(1 - Math.Cos(angle)) + Math.Cos(angle), Y*Z*(1 - Math.Cos(angle)) - X*Math.Sin(angle)},
             { X*Z*(1 - Math.Cos(angle)) - Y*Math.Sin(angle), Y*Z*(1 - Math.Cos(angle)) + X*Math.Sin(angle), Z*Z*(1 - Math.Cos(angle)) + Math.Cos(angle)},
@@ -283,7 +283,7 @@ namespace Galrovo.Algorithm
             double x = q2;
             double y = q3;
             double z = q4;
-            return (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            return DenseMatrix.OfArray(new double[,] {
             { w*w + x*x - y*y -  z*z, 2 * (x*y - w*z),     2 * (x*z + w*y)},
             { 2*(x*y + w*z),     w*w - x*x + y*y - z*z, 2 * (y*z - w*x)  },
             { 2*(x*z - w*y),     2 * (y*z + w*x),     w*w - x*x - y*y + z*z}
@@ -325,11 +325,10 @@ namespace Galrovo.Algorithm
             double[,] matrix1 = { { 1, 0, 0 }, { 0, Math.Cos(euX), (-1) * Math.Sin(euX) }, { 0, Math.Sin(euX), Math.Cos(euX) }, };
             double[,] matrix2 = { { Math.Cos(euY), 0, Math.Sin(euY) }, { 0, 1, 0 }, { (-1) * Math.Sin(euY), 0, Math.Cos(euY) }, };
             double[,] matrix3 = { { Math.Cos(euZ), (-1) * Math.Sin(euZ), 0 }, { Math.Sin(euZ), Math.Cos(euZ), 0 }, { 0, 0, 1 }, };
-            DenseMatrix m1 = (DenseMatrix)DenseMatrix.OfArray(matrix1);
-            DenseMatrix m2 = (DenseMatrix)DenseMatrix.OfArray(matrix2);
-            DenseMatrix m3 = (DenseMatrix)DenseMatrix.OfArray(matrix3);
-            DenseMatrix m = m3 * m2 * m1;
-            return m;
+            DenseMatrix m1 = DenseMatrix.OfArray(matrix1);
+            DenseMatrix m2 = DenseMatrix.OfArray(matrix2);
+            DenseMatrix m3 = DenseMatrix.OfArray(matrix3);
+            return m3 * m2 * m1;
         }
 
         private static void GenAb1()
@@ -353,7 +352,7 @@ namespace Galrovo.Algorithm
             A = A == null ? tempA : (DenseMatrix)A.Stack(tempA);
             DenseVector tempb = Xb - Tf;
             DenseMatrix tempbm = (DenseMatrix)tempb.ToColumnMatrix();
-            b = b == null ? (DenseMatrix)tempbm : (DenseMatrix)b.Stack(tempbm);
+            b = b == null ? tempbm : (DenseMatrix)b.Stack(tempbm);
         }
 
         /// <summary>
@@ -401,30 +400,30 @@ namespace Galrovo.Algorithm
         /// <param name="Rs3"></param>
         public static void SplitMatrix(DenseMatrix x, out DenseMatrix Ts, out DenseMatrix Rs, out DenseMatrix Rs1, out DenseMatrix Rs2, out DenseMatrix Rs3)
         {
-            Ts = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Ts = DenseMatrix.OfArray(new double[,] {
             { x[9,0]},
             { x[10,0]},
             { x[11,0]},
             });
-            Rs = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Rs = DenseMatrix.OfArray(new double[,] {
             { x[0,0], x[3,0],x[6,0]},
             { x[1,0], x[4,0],x[7,0]},
             { x[2,0], x[5,0],x[8,0]},
             });
 
-            Rs1 = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Rs1 = DenseMatrix.OfArray(new double[,] {
             { x[0,0]},
             { x[1,0]},
             { x[2,0]}
             });
 
-            Rs2 = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Rs2 = DenseMatrix.OfArray(new double[,] {
             { x[3,0]},
             { x[4,0]},
             { x[5,0]}
             });
 
-            Rs3 = (DenseMatrix)DenseMatrix.OfArray(new double[,] {
+            Rs3 = DenseMatrix.OfArray(new double[,] {
             { x[6,0]},
             { x[7,0]},
             { x[8,0]}
