@@ -336,7 +336,7 @@ namespace Galrovo.Algorithm
             int MIN_BOUNDING_BOX_POINT_NUM = 10;
 
             List<Point3D> pointList = ConvertDataToPoint3D(originPoints);
-            const int num = (int)1280;
+            const int num = 1280;
             filterPoints = new float[num, 3];
             int filterPtNum = 0;
             AxisType axis = AxisType.AXIS_TYPE_Y;
@@ -485,12 +485,12 @@ namespace Galrovo.Algorithm
             halfRange = 0;
             if (leftRange >= DATA_RESAMPLE_MAX_LEN)
             {
-                halfRange = (ushort)((int)leftRange - DATA_RESAMPLE_MAX_LEN);
+                halfRange = (ushort)(leftRange - DATA_RESAMPLE_MAX_LEN);
                 leftRange = DATA_RESAMPLE_MAX_LEN;
             }
             if (rightRange >= DATA_RESAMPLE_MAX_LEN)
             {
-                rightRange = (ushort)DATA_RESAMPLE_MAX_LEN;
+                rightRange = DATA_RESAMPLE_MAX_LEN;
             }
             startPosX = (short)(leftRange * step);
             startPosX = (short)(-startPosX);          
@@ -507,7 +507,7 @@ namespace Galrovo.Algorithm
         {
             int dataNum = originData.GetLength(0);
             int dataDim = originData.GetLength(1);
-            int resampleDataNum = (int)dataNum / (int)sampleRate;
+            int resampleDataNum = dataNum / sampleRate;
             resampledData = new float[resampleDataNum, dataDim];
             for (int i = 0; i < resampleDataNum; i++)
             {

@@ -715,7 +715,7 @@ namespace Galrovo.Algorithm
 
             if (bUpToDown) //向下扫描
             {
-                wPlainData = GetArray_Uint16(pOriginAD, (UInt16)wMaxPlainPos);
+                wPlainData = GetArray_Uint16(pOriginAD, wMaxPlainPos);
                 if (!IsDifOK(ref wPlainData, (UInt16)(wMinPlainPos - wMaxPlainPos), 150))
                 {
                     DBP("Dif is not OK\r\n");
@@ -724,7 +724,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                wPlainData = GetArray_Uint16(pOriginAD, (UInt16)wMinPlainPos);
+                wPlainData = GetArray_Uint16(pOriginAD, wMinPlainPos);
                 if (!IsDifOK(ref wPlainData, (UInt16)(wMaxPlainPos - wMinPlainPos), 150))
                 {
                     DBP("Dif is not OK\r\n");
