@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Galrovo.MotionMidware;
 using Galrovo.Platform;
-using Point = Galrovo.Platform.Point3D;
 
 namespace Galrovo.Algorithm
 {
@@ -2518,7 +2517,7 @@ namespace Galrovo.Algorithm
             T_SCAN_RESULT ptScanRes = new T_SCAN_RESULT();
             UInt16 wWeldStepWidth = pAlgCmdDet.t_scan_para.w_Scan_Step;
 
-            List<Point> originPoints;
+            List<Point3D> originPoints;
             AlgCommon.ConvertUshortDataToRealPoint3D(
                 pOriginAD,
                 wWeldStepWidth,
@@ -2528,7 +2527,7 @@ namespace Galrovo.Algorithm
             int noise_range = 4;
             int group_min_len = 60;
             int range = 8;
-            List<Point> filteredPoints;
+            List<Point3D> filteredPoints;
             AlgCommon.RemoveNoisePoints(
                 originPoints,
                 0,
@@ -2542,7 +2541,7 @@ namespace Galrovo.Algorithm
                 true);
             myLog.DBP_Line("After Filter, Point Num:"+ filteredPoints.Count);
 
-            Point kneePoint, couplePoint;
+            Point3D kneePoint, couplePoint;
             if (GetWeldLineCMN(
                 filteredPoints,
                 AxisType.Y,
