@@ -1511,7 +1511,7 @@ namespace Galrovo.Algorithm
             UInt16 wMaxDifIn100UM = 10;//Actual 10mm
             UInt16 wLowestPlainPos = 10000;
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
-            UInt16 wMaxPlainHeight = (UInt16)MAX_LASER_VAL;
+            UInt16 wLowestPlainHeight = (UInt16)MAX_LASER_VAL;
             UInt16 wHighestPlainPos = 10000;
             UInt16 wHighestPlainHeight = 10000;
 
@@ -1534,9 +1534,9 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > MIN_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
+                        if ((wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > MIN_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -1550,9 +1550,9 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > MIN_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
+                        if ((wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > MIN_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -1566,12 +1566,12 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                DBP("find lowest plain-- wLowestPlainPos = {0} wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find lowest plain-- wLowestPlainPos = {0} wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wLowestPlainHeight);
             }
 
             /*1.1 Find highest plain*/
             wHighestPlainHeight = 0;
-            DBP("search highest plain between:  {0} - {1} \r\n", wLineHeightDifMinIn100UM + wMaxPlainHeight, wLineHeightDifMaxIn100UM + wMaxPlainHeight);
+            DBP("search highest plain between:  {0} - {1} \r\n", wLineHeightDifMinIn100UM + wLowestPlainHeight, wLineHeightDifMaxIn100UM + wLowestPlainHeight);
             if (bUptoDown)
             {
                 for (i = 0; i < wLowestPlainPos; i++)//search highest plain
@@ -1580,7 +1580,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wHighestPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > wLineHeightDifMinIn100UM + wMaxPlainHeight) && (tPlainProperty.wPlainHeightIn100UM < wLineHeightDifMaxIn100UM + wMaxPlainHeight))
+                        if ((wHighestPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > wLineHeightDifMinIn100UM + wLowestPlainHeight) && (tPlainProperty.wPlainHeightIn100UM < wLineHeightDifMaxIn100UM + wLowestPlainHeight))
                         {
                             wHighestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
                             wHighestPlainPos = (UInt16)i;
@@ -1596,7 +1596,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wHighestPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > wLineHeightDifMinIn100UM + wMaxPlainHeight) && (tPlainProperty.wPlainHeightIn100UM < wLineHeightDifMaxIn100UM + wMaxPlainHeight))
+                        if ((wHighestPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > wLineHeightDifMinIn100UM + wLowestPlainHeight) && (tPlainProperty.wPlainHeightIn100UM < wLineHeightDifMaxIn100UM + wLowestPlainHeight))
                         {
                             wHighestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
                             wHighestPlainPos = (UInt16)i;
@@ -1626,7 +1626,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM >= wMaxPlainHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + 10))
+                        if ((tPlainProperty.wPlainHeightIn100UM >= wLowestPlainHeight) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + 10))
                         {
                             if (i + 5 < wOriginADCount)
                             {
@@ -1636,8 +1636,8 @@ namespace Galrovo.Algorithm
                             {
                                 wLowestPlainPos = (UInt16)i;
                             }
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1651,7 +1651,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM >= wMaxPlainHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + 10))
+                        if ((tPlainProperty.wPlainHeightIn100UM >= wLowestPlainHeight) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + 10))
                         {
                             if (i>5)
                             {
@@ -1662,8 +1662,8 @@ namespace Galrovo.Algorithm
                                 wLowestPlainPos = (UInt16)i;
                             }
                             
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wMinHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wMinHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1720,7 +1720,7 @@ namespace Galrovo.Algorithm
                     }
                 }
             }
-            wLineHeightDif = (UInt16)(wHighestPlainHeight - wMaxPlainHeight);
+            wLineHeightDif = (UInt16)(wHighestPlainHeight - wLowestPlainHeight);
             DBP("Get actual height diff = {0}\r\n", wLineHeightDif);
 
 
@@ -1730,11 +1730,11 @@ namespace Galrovo.Algorithm
                 {
                     if ((pOriginAD[i] + wLineHeightDif / 2 < wHighestPlainHeight) || (pOriginAD[i] > wHighestPlainHeight + wLineHeightDif / 2))
                     {
-                        DBP("Found simple line, linepos = {0}, height = {1} ", i, wMaxPlainHeight);
+                        DBP("Found simple line, linepos = {0}, height = {1} ", i, wLowestPlainHeight);
                         ptScanRes.bGotResult = true;
                         ptScanRes.wLinePosIn100UM = (UInt16)(i * pAlgCmdDet.t_scan_para.w_Scan_Step);
                         ptScanRes.wHighPlainHeightIn100UM = wHighestPlainHeight;
-                        ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                        ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                         if(i<(wOriginADCount-100/ pAlgCmdDet.t_scan_para.w_Scan_Step))
                         {
                             int index = i + 100 / pAlgCmdDet.t_scan_para.w_Scan_Step;
@@ -1752,11 +1752,11 @@ namespace Galrovo.Algorithm
                 {
                     if ((pOriginAD[i] + wLineHeightDif / 2 < wHighestPlainHeight) || (pOriginAD[i] > wHighestPlainHeight + wLineHeightDif / 2))
                     {
-                        DBP("Found simple line, linepos = {0}, height = {1} ", i, wMaxPlainHeight);
+                        DBP("Found simple line, linepos = {0}, height = {1} ", i, wLowestPlainHeight);
                         ptScanRes.bGotResult = true;
                         ptScanRes.wLinePosIn100UM = (UInt16)(i * pAlgCmdDet.t_scan_para.w_Scan_Step);
                         ptScanRes.wHighPlainHeightIn100UM = wHighestPlainHeight;
-                        ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                        ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                         if (i > (100 / pAlgCmdDet.t_scan_para.w_Scan_Step))
                         {
                             var newidx = i - 100 / pAlgCmdDet.t_scan_para.w_Scan_Step;
@@ -1782,7 +1782,7 @@ namespace Galrovo.Algorithm
             UInt16 wMaxDifIn100UM = 10;//Actual 10mm
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
             UInt16 wLowestPlainPos = 1000;
-            UInt16 wMaxPlainHeight = 1000;
+            UInt16 wLowestPlainHeight = 1000;
             UInt16 wRefWeldLinePos = 0;
             UInt16 wLineHeightDifIn100UM = (UInt16)(wLineHeightDif / 2);
 
@@ -1793,7 +1793,7 @@ namespace Galrovo.Algorithm
             DBP("wHalfHeightDif = {0}  wScanStep = {1}  bUpToDown = {2}\r\n", wLineHeightDifIn100UM, wScanStep, bUpToDown);
 
             /* 1. find lowest plain */
-            wMaxPlainHeight = 3000;
+            wLowestPlainHeight = 3000;
             if (bUpToDown)
             {
                 for (i = wOriginADCount/2; i < (wOriginADCount - wPlainScanCount); i++)  //search Lowest plain
@@ -1802,10 +1802,10 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM)
+                        if (wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM)
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -1813,17 +1813,17 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                wMaxPlainHeight = 3000;
+                wLowestPlainHeight = 3000;
                 for (i = 0; i < wOriginADCount / 2; i++)  //search Lowest plain
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM)
+                        if (wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM)
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -1837,7 +1837,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                DBP("find lowest plain--wLowestPlainPos = {0}  wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find lowest plain--wLowestPlainPos = {0}  wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wLowestPlainHeight);
             }
 
 
@@ -1851,11 +1851,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + wDifIn100UM))
+                        if ((wLowestPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + wDifIn100UM))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1869,11 +1869,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + wDifIn100UM))
+                        if ((wLowestPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + wDifIn100UM))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1886,7 +1886,7 @@ namespace Galrovo.Algorithm
             {
                 for (i = wLowestPlainPos; i > 0; i--)
                 {
-                    if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
+                    if ((pOriginAD[i] > wLowestPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wLowestPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
                         DBP("wWeldLinePos = {0}, Find ref wWeldLinePos = {1}\r\n", wRefWeldLinePos, wRefWeldLinePos);
@@ -1898,7 +1898,7 @@ namespace Galrovo.Algorithm
             {
                 for (i = wLowestPlainPos; i < wOriginADCount; i++)
                 {
-                    if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
+                    if ((pOriginAD[i] > wLowestPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wLowestPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
                         DBP("wWeldLinePos = {0}, Find ref wWeldLinePos = {1}\r\n", wRefWeldLinePos, wRefWeldLinePos);
@@ -1921,11 +1921,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wMaxPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wMaxPlainHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wLowestPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wLowestPlainHeight))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1939,11 +1939,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wMaxPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wMaxPlainHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wLowestPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wLowestPlainHeight))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1952,7 +1952,7 @@ namespace Galrovo.Algorithm
 
             ptScanRes.bGotResult = true;
             ptScanRes.wLinePosIn100UM = (UInt16)(wLowestPlainPos * wScanStep);
-            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
 
             DBP("Got scan result: wLinePosIn100UM = {0}  wLowPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wLowPlainHeightIn100UM);
 
@@ -1969,7 +1969,7 @@ namespace Galrovo.Algorithm
             UInt16 wMaxDifIn100UM = 8;
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
             UInt16 wLowestPlainPos = 1000;
-            UInt16 wMaxPlainHeight = 1000;
+            UInt16 wLowestPlainHeight = 1000;
             UInt16 wRefWeldLinePos = 0;
             UInt16 wLineHeightDifIn100UM = (UInt16)(wLineHeightDif / 2);
 
@@ -1980,7 +1980,7 @@ namespace Galrovo.Algorithm
             DBP("wHalfHeightDif = {0}  wScanStep = {1}  bUpToDown = {2}\r\n", wLineHeightDifIn100UM, wScanStep, bUpToDown);
 
             /* 1. find lowest plain */
-            wMaxPlainHeight = 3000;
+            wLowestPlainHeight = 3000;
             if (bUpToDown)
             {
                 for (i = wOriginADCount/2; i < (wOriginADCount - wPlainScanCount); i++)  //search Lowest plain
@@ -1989,10 +1989,10 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM)
+                        if (wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM)
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -2000,17 +2000,17 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                wMaxPlainHeight = 3000;
+                wLowestPlainHeight = 3000;
                 for (i = 0; i < wOriginADCount / 2; i++)  //search Lowest plain
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM)
+                        if (wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM)
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -2024,7 +2024,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                DBP("find lowest plain--wLowestPlainPos = {0}  wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find lowest plain--wLowestPlainPos = {0}  wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wLowestPlainHeight);
             }
 
 
@@ -2038,11 +2038,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + wDifIn100UM))
+                        if ((wLowestPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + wDifIn100UM))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -2056,11 +2056,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + wDifIn100UM))
+                        if ((wLowestPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + wDifIn100UM))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -2073,7 +2073,7 @@ namespace Galrovo.Algorithm
             {
                 for (i = wLowestPlainPos; i > 0; i--)
                 {
-                    if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
+                    if ((pOriginAD[i] > wLowestPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wLowestPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
                         DBP("wWeldLinePos = {0}, Find ref wWeldLinePos = {1}\r\n", wRefWeldLinePos, wRefWeldLinePos);
@@ -2085,7 +2085,7 @@ namespace Galrovo.Algorithm
             {
                 for (i = wLowestPlainPos; i < wOriginADCount; i++)
                 {
-                    if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
+                    if ((pOriginAD[i] > wLowestPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wLowestPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
                         DBP("wWeldLinePos = {0}, Find ref wWeldLinePos = {1}\r\n", wRefWeldLinePos, wRefWeldLinePos);
@@ -2108,11 +2108,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wMaxPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wMaxPlainHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wLowestPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wLowestPlainHeight))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -2126,11 +2126,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wMaxPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wMaxPlainHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wLowestPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wLowestPlainHeight))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -2139,7 +2139,7 @@ namespace Galrovo.Algorithm
 
             ptScanRes.bGotResult = true;
             ptScanRes.wLinePosIn100UM = (UInt16)(wLowestPlainPos * wScanStep);
-            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
 
             DBP("Got scan result: wLinePosIn100UM = {0}  wLowPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wLowPlainHeightIn100UM);
 
