@@ -2154,7 +2154,7 @@ namespace Galrovo.Algorithm
             UInt16 wPlainScanCount = (UInt16)(wPlainLenIn100UM / wWeldStepWidth);
             UInt16 wMaxDifIn100UM = 10;//Actual 10mm
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
-            UInt16 wLowestPlainPos = 1000;
+            UInt16 wHighestPlainPos = 1000;
             UInt16 wMaxPlainHeight = 1000;
             UInt16 wRefWeldLinePos = 0;
             UInt16 wLineHeightDifIn100UM = (UInt16)(wLineHeightDif / 2);
@@ -2178,7 +2178,7 @@ namespace Galrovo.Algorithm
                         if ((wMaxPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                         }
                     }
                 }
@@ -2194,27 +2194,27 @@ namespace Galrovo.Algorithm
                         if ((wMaxPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                         }
                     }
                 }
             }
 
-            if (wLowestPlainPos == 1000)
+            if (wHighestPlainPos == 1000)
             {
                 DBP("Cannot find Highest plain!!");
                 return ptScanRes;
             }
             else
             {
-                DBP("find Highest plain--wHighestPlainPos = {0}  wHighestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find Highest plain--wHighestPlainPos = {0}  wHighestPlainHeight = {1}\r\n!!", wHighestPlainPos, wMaxPlainHeight);
             }
 
-            /* finetune the wLowestPlainPos pos and height */
+            /* finetune the wHighestPlainPos pos and height */
             UInt16 wDifIn100UM = 50;
             if (bUpToDown)
             {
-                for (i = wOriginADCount - wPlainScanCount; i > wLowestPlainPos; i--)
+                for (i = wOriginADCount - wPlainScanCount; i > wHighestPlainPos; i--)
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
@@ -2222,9 +2222,9 @@ namespace Galrovo.Algorithm
                     {
                         if ((wMaxPlainHeight >= tPlainProperty.wPlainHeightIn100UM) && (wMaxPlainHeight <= tPlainProperty.wPlainHeightIn100UM + wDifIn100UM))
                         {
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2232,7 +2232,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                for (i = 0; i < wLowestPlainPos; i++)
+                for (i = 0; i < wHighestPlainPos; i++)
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
@@ -2240,9 +2240,9 @@ namespace Galrovo.Algorithm
                     {
                         if ((wMaxPlainHeight >= tPlainProperty.wPlainHeightIn100UM) && (wMaxPlainHeight <= tPlainProperty.wPlainHeightIn100UM + wDifIn100UM))
                         {
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2252,24 +2252,24 @@ namespace Galrovo.Algorithm
             /* search reference point */
             if (bUpToDown)
             {
-                for (i = wLowestPlainPos; i < wOriginADCount; i++)
+                for (i = wHighestPlainPos; i < wOriginADCount; i++)
                 {
                     if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
-                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wLowestPlainPos, wRefWeldLinePos);
+                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wHighestPlainPos, wRefWeldLinePos);
                         break;
                     }
                 }
             }
             else
             {
-                for (i = wLowestPlainPos; i > 0; i--)
+                for (i = wHighestPlainPos; i > 0; i--)
                 {
                     if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
-                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wLowestPlainPos, wRefWeldLinePos);
+                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wHighestPlainPos, wRefWeldLinePos);
                         break;
                     }
                 }
@@ -2292,9 +2292,9 @@ namespace Galrovo.Algorithm
                     {
                         if (tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL)
                         {
-                            wLowestPlainPos = (UInt16)(i + wPlainScanCount);
+                            wHighestPlainPos = (UInt16)(i + wPlainScanCount);
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2310,9 +2310,9 @@ namespace Galrovo.Algorithm
                     {
                         if (tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL)
                         {
-                            wLowestPlainPos = (UInt16)(i - wPlainScanCount);
+                            wHighestPlainPos = (UInt16)(i - wPlainScanCount);
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2320,8 +2320,8 @@ namespace Galrovo.Algorithm
             }
 
             ptScanRes.bGotResult = true;
-            ptScanRes.wLinePosIn100UM = (UInt16)(wLowestPlainPos * wWeldStepWidth);
-            ptScanRes.wLinePosInP = wLowestPlainPos;
+            ptScanRes.wLinePosIn100UM = (UInt16)(wHighestPlainPos * wWeldStepWidth);
+            ptScanRes.wLinePosInP = wHighestPlainPos;
             ptScanRes.wHighPlainHeightIn100UM = wMaxPlainHeight;
 
             DBP("Got scan result: wLinePosIn100UM = {0}  wHighPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wHighPlainHeightIn100UM);
@@ -2337,7 +2337,7 @@ namespace Galrovo.Algorithm
             UInt16 wPlainScanCount = (UInt16)(wPlainLenIn100UM / wWeldStepWidth);
             UInt16 wMaxDifIn100UM = 8;
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
-            UInt16 wLowestPlainPos = 1000;
+            UInt16 wHighestPlainPos = 1000;
             UInt16 wMaxPlainHeight = 1000;
             UInt16 wRefWeldLinePos = 0;
             UInt16 wLineHeightDifIn100UM = (UInt16)(wLineHeightDif / 2);
@@ -2361,7 +2361,7 @@ namespace Galrovo.Algorithm
                         if ((wMaxPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                         }
                     }
                 }
@@ -2377,27 +2377,27 @@ namespace Galrovo.Algorithm
                         if ((wMaxPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                         }
                     }
                 }
             }
 
-            if (wLowestPlainPos == 1000)
+            if (wHighestPlainPos == 1000)
             {
                 DBP("Cannot find Highest plain!!");
                 return ptScanRes;
             }
             else
             {
-                DBP("find Highest plain--wHighestPlainPos = {0}  wHighestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find Highest plain--wHighestPlainPos = {0}  wHighestPlainHeight = {1}\r\n!!", wHighestPlainPos, wMaxPlainHeight);
             }
 
-            /* finetune the wLowestPlainPos pos and height */
+            /* finetune the wHighestPlainPos pos and height */
             UInt16 wDifIn100UM = 50;
             if (bUpToDown)
             {
-                for (i = wOriginADCount - wPlainScanCount; i > wLowestPlainPos; i--)
+                for (i = wOriginADCount - wPlainScanCount; i > wHighestPlainPos; i--)
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
@@ -2405,9 +2405,9 @@ namespace Galrovo.Algorithm
                     {
                         if ((wMaxPlainHeight >= tPlainProperty.wPlainHeightIn100UM) && (wMaxPlainHeight <= tPlainProperty.wPlainHeightIn100UM + wDifIn100UM))
                         {
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2415,7 +2415,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                for (i = 0; i < wLowestPlainPos; i++)
+                for (i = 0; i < wHighestPlainPos; i++)
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
@@ -2423,9 +2423,9 @@ namespace Galrovo.Algorithm
                     {
                         if ((wMaxPlainHeight >= tPlainProperty.wPlainHeightIn100UM) && (wMaxPlainHeight <= tPlainProperty.wPlainHeightIn100UM + wDifIn100UM))
                         {
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2435,24 +2435,24 @@ namespace Galrovo.Algorithm
             /* search reference point */
             if (bUpToDown)
             {
-                for (i = wLowestPlainPos; i < wOriginADCount; i++)
+                for (i = wHighestPlainPos; i < wOriginADCount; i++)
                 {
                     if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
-                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wLowestPlainPos, wRefWeldLinePos);
+                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wHighestPlainPos, wRefWeldLinePos);
                         break;
                     }
                 }
             }
             else
             {
-                for (i = wLowestPlainPos; i > 0; i--)
+                for (i = wHighestPlainPos; i > 0; i--)
                 {
                     if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
-                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wLowestPlainPos, wRefWeldLinePos);
+                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wHighestPlainPos, wRefWeldLinePos);
                         break;
                     }
                 }
@@ -2475,9 +2475,9 @@ namespace Galrovo.Algorithm
                     {
                         if (tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL)
                         {
-                            wLowestPlainPos = (UInt16)(i + wPlainScanCount);
+                            wHighestPlainPos = (UInt16)(i + wPlainScanCount);
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2493,9 +2493,9 @@ namespace Galrovo.Algorithm
                     {
                         if (tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL)
                         {
-                            wLowestPlainPos = (UInt16)(i - wPlainScanCount);
+                            wHighestPlainPos = (UInt16)(i - wPlainScanCount);
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2503,8 +2503,8 @@ namespace Galrovo.Algorithm
             }
 
             ptScanRes.bGotResult = true;
-            ptScanRes.wLinePosIn100UM = (UInt16)(wLowestPlainPos * wWeldStepWidth);
-            ptScanRes.wLinePosInP = wLowestPlainPos;
+            ptScanRes.wLinePosIn100UM = (UInt16)(wHighestPlainPos * wWeldStepWidth);
+            ptScanRes.wLinePosInP = wHighestPlainPos;
             ptScanRes.wHighPlainHeightIn100UM = wMaxPlainHeight;
 
             DBP("Got scan result: wLinePosIn100UM = {0}  wHighPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wHighPlainHeightIn100UM);
