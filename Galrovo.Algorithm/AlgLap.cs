@@ -895,11 +895,11 @@ namespace Galrovo.Algorithm
             int iTempHeightDif = 0;
             int iTempPosDif = 0;
 
-            UInt16 wMaxHeight = 0;
+            UInt16 wMinHeight = 0;
             UInt16 wMaxPlainPos = 0;
             Boolean bMaxPlainExist = false;
 
-            UInt16 wMinHeight = 0;
+            UInt16 wMaxHeight = 0;
             UInt16 wMinPlainPos = 0;
             Boolean bMinPlainExist = false;
 
@@ -924,7 +924,7 @@ namespace Galrovo.Algorithm
             /* 用扫描思路找较小的差值，扫描板面找最低板面*/
             DBP("GetWeldLineNewHLSmallDif: wPlainLenIn100UM = {0}, wPlainMaxDifIn100UM ={1}----\r\n", wPlainLenIn100UM, wPlainMaxDifIn100UM);
 
-            wMaxHeight = 20000;
+            wMinHeight = 20000;
 
             DBP("search lowest plain within : {0} - {1}", MIN_LASER_VAL, MAX_LASER_VAL);
             if (bUpToDown)
@@ -936,9 +936,9 @@ namespace Galrovo.Algorithm
                     {
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
-                        if ((wMaxHeight > wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
+                        if ((wMinHeight > wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
                         {
-                            wMaxHeight = wAveVal;
+                            wMinHeight = wAveVal;
                             wMinPlainPos = (UInt16)i;
                             bMinPlainExist = true;
                         }
@@ -955,9 +955,9 @@ namespace Galrovo.Algorithm
                     {
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
-                        if ((wMaxHeight > wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
+                        if ((wMinHeight > wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
                         {
-                            wMaxHeight = wAveVal;
+                            wMinHeight = wAveVal;
                             wMinPlainPos = (UInt16)i;
                             bMinPlainExist = true;
                         }
@@ -967,7 +967,7 @@ namespace Galrovo.Algorithm
 
             if (bMinPlainExist)
             {
-                DBP("The lowest plain is at {0}, wMinHeight = {1}\r\n", wMinPlainPos, wMaxHeight);
+                DBP("The lowest plain is at {0}, wMinHeight = {1}\r\n", wMinPlainPos, wMinHeight);
             }
             else
             {
@@ -985,9 +985,9 @@ namespace Galrovo.Algorithm
                     {
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
-                        if ((wMaxHeight >= wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
+                        if ((wMinHeight >= wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
                         {
-                            wMaxHeight = wAveVal;
+                            wMinHeight = wAveVal;
                             wMinPlainPos = (UInt16)i;
                         }
                         else
@@ -1010,9 +1010,9 @@ namespace Galrovo.Algorithm
                     {
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
-                        if ((wMaxHeight >= wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
+                        if ((wMinHeight >= wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
                         {
-                            wMaxHeight = wAveVal;
+                            wMinHeight = wAveVal;
                             wMinPlainPos = (UInt16)i;
 
                         }
@@ -1027,7 +1027,7 @@ namespace Galrovo.Algorithm
                     }
                 }
             }
-            DBP("The new lowest plain is at {0}, wMinHeight = {1}\r\n", wMinPlainPos, wMaxHeight);
+            DBP("The new lowest plain is at {0}, wMinHeight = {1}\r\n", wMinPlainPos, wMinHeight);
             /* 寻找最高板面，用于差值的计算*/
             if (bUpToDown)
             {
@@ -1039,9 +1039,9 @@ namespace Galrovo.Algorithm
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
 
-                        if ((wMinHeight < wAveVal) && (wAveVal < wMaxPlainHeightDifIn100UM + wMaxHeight))
+                        if ((wMaxHeight < wAveVal) && (wAveVal < wMaxPlainHeightDifIn100UM + wMinHeight))
                         {
-                            wMinHeight = wAveVal;
+                            wMaxHeight = wAveVal;
                             wMaxPlainPos = (UInt16)i;
                             bMaxPlainExist = true;
                         }
@@ -1059,9 +1059,9 @@ namespace Galrovo.Algorithm
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
 
 
-                        if ((wMinHeight < wAveVal) && (wAveVal < wMaxPlainHeightDifIn100UM + wMaxHeight))
+                        if ((wMaxHeight < wAveVal) && (wAveVal < wMaxPlainHeightDifIn100UM + wMinHeight))
                         {
-                            wMinHeight = wAveVal;
+                            wMaxHeight = wAveVal;
                             wMaxPlainPos = (UInt16)i;
                             bMaxPlainExist = true;
                         }
@@ -1073,7 +1073,7 @@ namespace Galrovo.Algorithm
                 DBP("NOT FOUND highest plain, failed\r\n");
                 return ptScanRes;
             }
-            DBP("FOUND highest plain, wMaxPlainPos = {0}, wMaxHeight = {1}\r\n", wMaxPlainPos, wMinHeight);
+            DBP("FOUND highest plain, wMaxPlainPos = {0}, wMaxHeight = {1}\r\n", wMaxPlainPos, wMaxHeight);
 
             /* 精确最高板面，使之满足本函数的最低板面的要求*/
             if (bUpToDown)
@@ -1084,7 +1084,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wPlainMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (tPlainProperty.wPlainHeightIn100UM < wMaxHeight + 3)
+                        if (tPlainProperty.wPlainHeightIn100UM < wMinHeight + 3)
                         {
                             wMinPlainPos = (UInt16)i;
                             break;
@@ -1100,7 +1100,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wPlainMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (tPlainProperty.wPlainHeightIn100UM < wMaxHeight + 3)
+                        if (tPlainProperty.wPlainHeightIn100UM < wMinHeight + 3)
                         {
                             wMinPlainPos = (UInt16)i;
                             break;
@@ -1118,7 +1118,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wPlainMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM + 3 >= wMinHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMinHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM + 3 >= wMaxHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMaxHeight))
                         {
                             wMaxPlainPos = (UInt16)i;
                             break;
@@ -1134,7 +1134,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wPlainMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM + 3 >= wMinHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMinHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM + 3 >= wMaxHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMaxHeight))
                         {
                             wMaxPlainPos = (UInt16)i;
                             break;
