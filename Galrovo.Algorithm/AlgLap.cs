@@ -50,7 +50,7 @@ namespace Galrovo.Algorithm
             byte by_motor_id;					/* Motor Id									*/
             UInt32 dw_num;                                          /* Num for Acquiring						*/
             UInt16[] aw_Laser_Data = new UInt16[2500];                            /* LaserData								*/
-            UInt16[] aw_Motr_Pos = new UInt16[2500];                              /* MotorPosition					*/
+            UInt16[] aw_Motor_Pos = new UInt16[2500];                              /* MotorPosition					*/
 
         }
          
@@ -119,7 +119,7 @@ namespace Galrovo.Algorithm
             public T_SCAN_RESULT[] tTempScanResForNewHL = new T_SCAN_RESULT[10];//临时记录找线的结果的个数
             public UInt16 wYAngleCoe=0;
             public UInt16 wZAngleCoe = 0;
-            public UInt16 wRefWeldLinPosInY;
+            public UInt16 wRefWeldLinePosInY;
             public Int64 lPressPlatePosIn100UM;
         }
         public class T_Weld_Para
