@@ -38,7 +38,7 @@ namespace Galrovo.Algorithm
             // AnalyzeRadius: half length of a group (mm)
             int analyzeRadius = 5;
             int minNumPoints = 60;
-            int deduplication = 8;
+            int minNeighbourNum = 8;
             
             // read valid points
             List<Point3D> validPoints_in = AlgCommon.ConvertData2Points(cvtData);
@@ -46,7 +46,7 @@ namespace Galrovo.Algorithm
             // prepare valid points
             // do initialization: remove noise
             List<Point3D> validPoints;
-            AlgCommon.RemoveNoisePoints(validPoints_in, 0, out validPoints, minNumPoints, analyzeRadius, deduplication, AxisType.Y, -150, 150, true);
+            AlgCommon.RemoveNoisePoints(validPoints_in, 0, out validPoints, minNumPoints, analyzeRadius, minNeighbourNum, AxisType.Y, -150, 150, true);
 
             // knee point found
             bool kneeFound = false;

@@ -2526,7 +2526,7 @@ namespace Galrovo.Algorithm
 
             int noise_range = 4;
             int group_min_len = 60;
-            int range = 8;
+            int minNeighbourNum = 8;
             List<Point3D> filteredPoints;
             AlgCommon.RemoveNoisePoints(
                 originPoints,
@@ -2534,7 +2534,7 @@ namespace Galrovo.Algorithm
                 out filteredPoints,
                 group_min_len,
                 noise_range,
-                range,
+                minNeighbourNum,
                 AxisType.Y,
                 -150,
                 150,
