@@ -121,15 +121,15 @@ namespace Galrovo.Algorithm
             y = val;
         }
 
-        public static void ConvertToRealVal(ref double y, float centerHeight, int sensorRange, bool reverHeight)
+        public static void ConvertToRealVal(ref double y, float centerHeight, int sensorRange, bool revertHeight)
         {
-            int revertSign = reverHeight ? -1 : 1;
+            int revertSign = revertHeight ? -1 : 1;
             float baseVal = sensorRange * 2;
             double val = (y / 10.0 - baseVal) / revertSign + centerHeight;
             y = val; 
         }
 
-        public static void ConverToRealPoint(ScanPose scanPose, ref Point point)
+        public static void ConvertToRealPoint(ScanPose scanPose, ref Point point)
         {
             if (scanPose.scanDir == AxisType.X)
             {
@@ -304,7 +304,7 @@ namespace Galrovo.Algorithm
             return true;
         }
 
-        public static void CovertToVirtualVal(ref double y)
+        public static void ConvertToVirtualVal(ref double y)
         {
             float centerHeight = 200;
             ushort baseVal = 4000;
@@ -336,7 +336,7 @@ namespace Galrovo.Algorithm
             int MIN_BOUNDING_BOX_POINT_NUM = 10;
 
             List<Point3D> pointList = ConvertDataToPoint3D(originPoints);
-            const int num = (int)1280;
+            const int num = 1280;
             filterPoints = new float[num, 3];
             int filterPtNum = 0;
             AxisType axis = AxisType.Y;
@@ -485,12 +485,12 @@ namespace Galrovo.Algorithm
             halfRange = 0;
             if (leftRange >= DATA_RESAMPLE_MAX_LEN)
             {
-                halfRange = (ushort)((int)leftRange - DATA_RESAMPLE_MAX_LEN);
+                halfRange = (ushort)(leftRange - DATA_RESAMPLE_MAX_LEN);
                 leftRange = DATA_RESAMPLE_MAX_LEN;
             }
             if (rightRange >= DATA_RESAMPLE_MAX_LEN)
             {
-                rightRange = (ushort)DATA_RESAMPLE_MAX_LEN;
+                rightRange = DATA_RESAMPLE_MAX_LEN;
             }
             startPosX = (short)(leftRange * step);
             startPosX = (short)(-startPosX);          
@@ -507,7 +507,7 @@ namespace Galrovo.Algorithm
         {
             int dataNum = originData.GetLength(0);
             int dataDim = originData.GetLength(1);
-            int resampleDataNum = (int)dataNum / (int)sampleRate;
+            int resampleDataNum = dataNum / sampleRate;
             resampledData = new float[resampleDataNum, dataDim];
             for (int i = 0; i < resampleDataNum; i++)
             {

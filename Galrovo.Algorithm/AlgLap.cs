@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Galrovo.MotionMidware;
 using Galrovo.Platform;
-using Point = Galrovo.Platform.Point3D;
 
 namespace Galrovo.Algorithm
 {
@@ -21,7 +20,7 @@ namespace Galrovo.Algorithm
             _E_ST_SIZE
         }
 
-        public struct T_Coordnate
+        public struct T_Coordinate
         {
             long l_x;			//X位置，单位：1/100mm,即 1=10um
             long l_y;			//Y位置，单位：1/100mm,即 1=10um
@@ -51,7 +50,7 @@ namespace Galrovo.Algorithm
             byte by_motor_id;					/* Motor Id									*/
             UInt32 dw_num;                                          /* Num for Acquiring						*/
             UInt16[] aw_Laser_Data = new UInt16[2500];                            /* LaserData								*/
-            UInt16[] aw_Motr_Pos = new UInt16[2500];                              /* MotorPosition					*/
+            UInt16[] aw_Motor_Pos = new UInt16[2500];                              /* MotorPosition					*/
 
         }
          
@@ -95,14 +94,14 @@ namespace Galrovo.Algorithm
         public class T_Scan_Para
         {
             public E_SCAN_TYPE e_scan_type;//扫描类型
-            public T_Coordnate t_start;//开始位置
-            public T_Coordnate t_end;//结束位置
+            public T_Coordinate t_start;//开始位置
+            public T_Coordinate t_end;//结束位置
             public UInt16 wWeldLineLength;	//焊缝长度
             public UInt16 wHeightDif; //焊缝高度差
             public UInt16 wScanWidth; //扫描宽度
             public UInt16 w_Scan_Step;//扫描间隔
             public UInt16 w_Dis_LR_LIMIT;//左右极限
-            public Boolean bIsLeftTroch;//是否是左焊枪工作
+            public Boolean bIsLeftTorch;//是否是左焊枪工作
             public Boolean bIsWorkInTwoTorchModel;//是否2枪并联模式
             public UInt16 wDisLaserToBoxSideForLReset;//润色传感器和箱边的距离，左
             public UInt16 wDisLaserToBoxSideForRReset;//润色传感器和箱边的距离，右
@@ -114,19 +113,19 @@ namespace Galrovo.Algorithm
             public UInt16 wTriedTimes;//已经尝试找中间线的次数
 
 
-            public T_Coordnate[] tPointPosScanned = new T_Coordnate[30];//现在扫描到的点的位置
-            public T_Coordnate tBoxSidePos;//箱边的位置
+            public T_Coordinate[] tPointPosScanned = new T_Coordinate[30];//现在扫描到的点的位置
+            public T_Coordinate tBoxSidePos;//箱边的位置
             public UInt16 wTempScanResCountForNewHL = 0;//临时记录找线结果的个数
             public T_SCAN_RESULT[] tTempScanResForNewHL = new T_SCAN_RESULT[10];//临时记录找线的结果的个数
             public UInt16 wYAngleCoe=0;
             public UInt16 wZAngleCoe = 0;
-            public UInt16 wRefWeldLinPosInY;
+            public UInt16 wRefWeldLinePosInY;
             public Int64 lPressPlatePosIn100UM;
         }
         public class T_Weld_Para
         {
             UInt16 wWeldPointNum;//焊缝上总的点数
-            T_Coordnate[] tWeldPoints = new T_Coordnate[30];//焊缝点的位置，马步坐标
+            T_Coordinate[] tWeldPoints = new T_Coordinate[30];//焊缝点的位置，马步坐标
         }
 
         public class T_ALG_CMD_DETAILS
@@ -715,7 +714,7 @@ namespace Galrovo.Algorithm
 
             if (bUpToDown) //向下扫描
             {
-                wPlainData = GetArray_Uint16(pOriginAD, (UInt16)wMaxPlainPos);
+                wPlainData = GetArray_Uint16(pOriginAD, wMaxPlainPos);
                 if (!IsDifOK(ref wPlainData, (UInt16)(wMinPlainPos - wMaxPlainPos), 150))
                 {
                     DBP("Dif is not OK\r\n");
@@ -724,7 +723,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                wPlainData = GetArray_Uint16(pOriginAD, (UInt16)wMinPlainPos);
+                wPlainData = GetArray_Uint16(pOriginAD, wMinPlainPos);
                 if (!IsDifOK(ref wPlainData, (UInt16)(wMaxPlainPos - wMinPlainPos), 150))
                 {
                     DBP("Dif is not OK\r\n");
@@ -896,11 +895,11 @@ namespace Galrovo.Algorithm
             int iTempHeightDif = 0;
             int iTempPosDif = 0;
 
-            UInt16 wMaxHeight = 0;
+            UInt16 wMinHeight = 0;
             UInt16 wMaxPlainPos = 0;
             Boolean bMaxPlainExist = false;
 
-            UInt16 wMinHeight = 0;
+            UInt16 wMaxHeight = 0;
             UInt16 wMinPlainPos = 0;
             Boolean bMinPlainExist = false;
 
@@ -925,7 +924,7 @@ namespace Galrovo.Algorithm
             /* 用扫描思路找较小的差值，扫描板面找最低板面*/
             DBP("GetWeldLineNewHLSmallDif: wPlainLenIn100UM = {0}, wPlainMaxDifIn100UM ={1}----\r\n", wPlainLenIn100UM, wPlainMaxDifIn100UM);
 
-            wMaxHeight = 20000;
+            wMinHeight = 20000;
 
             DBP("search lowest plain within : {0} - {1}", MIN_LASER_VAL, MAX_LASER_VAL);
             if (bUpToDown)
@@ -937,9 +936,9 @@ namespace Galrovo.Algorithm
                     {
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
-                        if ((wMaxHeight > wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
+                        if ((wMinHeight > wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
                         {
-                            wMaxHeight = wAveVal;
+                            wMinHeight = wAveVal;
                             wMinPlainPos = (UInt16)i;
                             bMinPlainExist = true;
                         }
@@ -956,9 +955,9 @@ namespace Galrovo.Algorithm
                     {
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
-                        if ((wMaxHeight > wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
+                        if ((wMinHeight > wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
                         {
-                            wMaxHeight = wAveVal;
+                            wMinHeight = wAveVal;
                             wMinPlainPos = (UInt16)i;
                             bMinPlainExist = true;
                         }
@@ -968,7 +967,7 @@ namespace Galrovo.Algorithm
 
             if (bMinPlainExist)
             {
-                DBP("The lowest plain is at {0}, wMinHeight = {1}\r\n", wMinPlainPos, wMaxHeight);
+                DBP("The lowest plain is at {0}, wMinHeight = {1}\r\n", wMinPlainPos, wMinHeight);
             }
             else
             {
@@ -986,9 +985,9 @@ namespace Galrovo.Algorithm
                     {
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
-                        if ((wMaxHeight >= wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
+                        if ((wMinHeight >= wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
                         {
-                            wMaxHeight = wAveVal;
+                            wMinHeight = wAveVal;
                             wMinPlainPos = (UInt16)i;
                         }
                         else
@@ -1011,9 +1010,9 @@ namespace Galrovo.Algorithm
                     {
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
-                        if ((wMaxHeight >= wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
+                        if ((wMinHeight >= wAveVal) && (wAveVal > MIN_LASER_VAL) && (wAveVal < MAX_LASER_VAL))
                         {
-                            wMaxHeight = wAveVal;
+                            wMinHeight = wAveVal;
                             wMinPlainPos = (UInt16)i;
 
                         }
@@ -1028,7 +1027,7 @@ namespace Galrovo.Algorithm
                     }
                 }
             }
-            DBP("The new lowest plain is at {0}, wMinHeight = {1}\r\n", wMinPlainPos, wMaxHeight);
+            DBP("The new lowest plain is at {0}, wMinHeight = {1}\r\n", wMinPlainPos, wMinHeight);
             /* 寻找最高板面，用于差值的计算*/
             if (bUpToDown)
             {
@@ -1040,9 +1039,9 @@ namespace Galrovo.Algorithm
                         wPlainData = GetArray_Uint16(pOriginAD, (UInt16)i);
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
 
-                        if ((wMinHeight < wAveVal) && (wAveVal < wMaxPlainHeightDifIn100UM + wMaxHeight))
+                        if ((wMaxHeight < wAveVal) && (wAveVal < wMaxPlainHeightDifIn100UM + wMinHeight))
                         {
-                            wMinHeight = wAveVal;
+                            wMaxHeight = wAveVal;
                             wMaxPlainPos = (UInt16)i;
                             bMaxPlainExist = true;
                         }
@@ -1060,9 +1059,9 @@ namespace Galrovo.Algorithm
                         wAveVal = CalAveVal(ref wPlainData, wPlainLenInP);
 
 
-                        if ((wMinHeight < wAveVal) && (wAveVal < wMaxPlainHeightDifIn100UM + wMaxHeight))
+                        if ((wMaxHeight < wAveVal) && (wAveVal < wMaxPlainHeightDifIn100UM + wMinHeight))
                         {
-                            wMinHeight = wAveVal;
+                            wMaxHeight = wAveVal;
                             wMaxPlainPos = (UInt16)i;
                             bMaxPlainExist = true;
                         }
@@ -1074,7 +1073,7 @@ namespace Galrovo.Algorithm
                 DBP("NOT FOUND highest plain, failed\r\n");
                 return ptScanRes;
             }
-            DBP("FOUND highest plain, wMaxPlainPos = {0}, wMaxHeight = {1}\r\n", wMaxPlainPos, wMinHeight);
+            DBP("FOUND highest plain, wMaxPlainPos = {0}, wMaxHeight = {1}\r\n", wMaxPlainPos, wMaxHeight);
 
             /* 精确最高板面，使之满足本函数的最低板面的要求*/
             if (bUpToDown)
@@ -1085,7 +1084,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wPlainMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (tPlainProperty.wPlainHeightIn100UM < wMaxHeight + 3)
+                        if (tPlainProperty.wPlainHeightIn100UM < wMinHeight + 3)
                         {
                             wMinPlainPos = (UInt16)i;
                             break;
@@ -1101,7 +1100,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wPlainMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (tPlainProperty.wPlainHeightIn100UM < wMaxHeight + 3)
+                        if (tPlainProperty.wPlainHeightIn100UM < wMinHeight + 3)
                         {
                             wMinPlainPos = (UInt16)i;
                             break;
@@ -1119,7 +1118,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wPlainMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM + 3 >= wMinHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMinHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM + 3 >= wMaxHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMaxHeight))
                         {
                             wMaxPlainPos = (UInt16)i;
                             break;
@@ -1135,7 +1134,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wPlainMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM + 3 >= wMinHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMinHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM + 3 >= wMaxHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMaxHeight))
                         {
                             wMaxPlainPos = (UInt16)i;
                             break;
@@ -1512,7 +1511,7 @@ namespace Galrovo.Algorithm
             UInt16 wMaxDifIn100UM = 10;//Actual 10mm
             UInt16 wLowestPlainPos = 10000;
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
-            UInt16 wMaxPlainHeight = (UInt16)MAX_LASER_VAL;
+            UInt16 wLowestPlainHeight = (UInt16)MAX_LASER_VAL;
             UInt16 wHighestPlainPos = 10000;
             UInt16 wHighestPlainHeight = 10000;
 
@@ -1535,9 +1534,9 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > MIN_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
+                        if ((wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > MIN_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -1551,9 +1550,9 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > MIN_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
+                        if ((wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > MIN_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -1567,12 +1566,12 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                DBP("find lowest plain-- wLowestPlainPos = {0} wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find lowest plain-- wLowestPlainPos = {0} wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wLowestPlainHeight);
             }
 
             /*1.1 Find highest plain*/
             wHighestPlainHeight = 0;
-            DBP("search highest plain between:  {0} - {1} \r\n", wLineHeightDifMinIn100UM + wMaxPlainHeight, wLineHeightDifMaxIn100UM + wMaxPlainHeight);
+            DBP("search highest plain between:  {0} - {1} \r\n", wLineHeightDifMinIn100UM + wLowestPlainHeight, wLineHeightDifMaxIn100UM + wLowestPlainHeight);
             if (bUptoDown)
             {
                 for (i = 0; i < wLowestPlainPos; i++)//search highest plain
@@ -1581,7 +1580,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wHighestPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > wLineHeightDifMinIn100UM + wMaxPlainHeight) && (tPlainProperty.wPlainHeightIn100UM < wLineHeightDifMaxIn100UM + wMaxPlainHeight))
+                        if ((wHighestPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > wLineHeightDifMinIn100UM + wLowestPlainHeight) && (tPlainProperty.wPlainHeightIn100UM < wLineHeightDifMaxIn100UM + wLowestPlainHeight))
                         {
                             wHighestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
                             wHighestPlainPos = (UInt16)i;
@@ -1597,7 +1596,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wHighestPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > wLineHeightDifMinIn100UM + wMaxPlainHeight) && (tPlainProperty.wPlainHeightIn100UM < wLineHeightDifMaxIn100UM + wMaxPlainHeight))
+                        if ((wHighestPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM > wLineHeightDifMinIn100UM + wLowestPlainHeight) && (tPlainProperty.wPlainHeightIn100UM < wLineHeightDifMaxIn100UM + wLowestPlainHeight))
                         {
                             wHighestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
                             wHighestPlainPos = (UInt16)i;
@@ -1627,7 +1626,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM >= wMaxPlainHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + 10))
+                        if ((tPlainProperty.wPlainHeightIn100UM >= wLowestPlainHeight) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + 10))
                         {
                             if (i + 5 < wOriginADCount)
                             {
@@ -1637,8 +1636,8 @@ namespace Galrovo.Algorithm
                             {
                                 wLowestPlainPos = (UInt16)i;
                             }
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1652,7 +1651,7 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref wPlainData, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM >= wMaxPlainHeight) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + 10))
+                        if ((tPlainProperty.wPlainHeightIn100UM >= wLowestPlainHeight) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + 10))
                         {
                             if (i>5)
                             {
@@ -1663,8 +1662,8 @@ namespace Galrovo.Algorithm
                                 wLowestPlainPos = (UInt16)i;
                             }
                             
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wMinHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wMinHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1721,7 +1720,7 @@ namespace Galrovo.Algorithm
                     }
                 }
             }
-            wLineHeightDif = (UInt16)(wHighestPlainHeight - wMaxPlainHeight);
+            wLineHeightDif = (UInt16)(wHighestPlainHeight - wLowestPlainHeight);
             DBP("Get actual height diff = {0}\r\n", wLineHeightDif);
 
 
@@ -1731,11 +1730,11 @@ namespace Galrovo.Algorithm
                 {
                     if ((pOriginAD[i] + wLineHeightDif / 2 < wHighestPlainHeight) || (pOriginAD[i] > wHighestPlainHeight + wLineHeightDif / 2))
                     {
-                        DBP("Found simple line, linepos = {0}, height = {1} ", i, wMaxPlainHeight);
+                        DBP("Found simple line, linepos = {0}, height = {1} ", i, wLowestPlainHeight);
                         ptScanRes.bGotResult = true;
                         ptScanRes.wLinePosIn100UM = (UInt16)(i * pAlgCmdDet.t_scan_para.w_Scan_Step);
                         ptScanRes.wHighPlainHeightIn100UM = wHighestPlainHeight;
-                        ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                        ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                         if(i<(wOriginADCount-100/ pAlgCmdDet.t_scan_para.w_Scan_Step))
                         {
                             int index = i + 100 / pAlgCmdDet.t_scan_para.w_Scan_Step;
@@ -1753,11 +1752,11 @@ namespace Galrovo.Algorithm
                 {
                     if ((pOriginAD[i] + wLineHeightDif / 2 < wHighestPlainHeight) || (pOriginAD[i] > wHighestPlainHeight + wLineHeightDif / 2))
                     {
-                        DBP("Found simple line, linepos = {0}, height = {1} ", i, wMaxPlainHeight);
+                        DBP("Found simple line, linepos = {0}, height = {1} ", i, wLowestPlainHeight);
                         ptScanRes.bGotResult = true;
                         ptScanRes.wLinePosIn100UM = (UInt16)(i * pAlgCmdDet.t_scan_para.w_Scan_Step);
                         ptScanRes.wHighPlainHeightIn100UM = wHighestPlainHeight;
-                        ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                        ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                         if (i > (100 / pAlgCmdDet.t_scan_para.w_Scan_Step))
                         {
                             var newidx = i - 100 / pAlgCmdDet.t_scan_para.w_Scan_Step;
@@ -1783,7 +1782,7 @@ namespace Galrovo.Algorithm
             UInt16 wMaxDifIn100UM = 10;//Actual 10mm
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
             UInt16 wLowestPlainPos = 1000;
-            UInt16 wMaxPlainHeight = 1000;
+            UInt16 wLowestPlainHeight = 1000;
             UInt16 wRefWeldLinePos = 0;
             UInt16 wLineHeightDifIn100UM = (UInt16)(wLineHeightDif / 2);
 
@@ -1794,7 +1793,7 @@ namespace Galrovo.Algorithm
             DBP("wHalfHeightDif = {0}  wScanStep = {1}  bUpToDown = {2}\r\n", wLineHeightDifIn100UM, wScanStep, bUpToDown);
 
             /* 1. find lowest plain */
-            wMaxPlainHeight = 3000;
+            wLowestPlainHeight = 3000;
             if (bUpToDown)
             {
                 for (i = wOriginADCount/2; i < (wOriginADCount - wPlainScanCount); i++)  //search Lowest plain
@@ -1803,10 +1802,10 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM)
+                        if (wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM)
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -1814,17 +1813,17 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                wMaxPlainHeight = 3000;
+                wLowestPlainHeight = 3000;
                 for (i = 0; i < wOriginADCount / 2; i++)  //search Lowest plain
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM)
+                        if (wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM)
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -1838,7 +1837,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                DBP("find lowest plain--wLowestPlainPos = {0}  wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find lowest plain--wLowestPlainPos = {0}  wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wLowestPlainHeight);
             }
 
 
@@ -1852,11 +1851,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + wDifIn100UM))
+                        if ((wLowestPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + wDifIn100UM))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1870,11 +1869,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + wDifIn100UM))
+                        if ((wLowestPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + wDifIn100UM))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1887,7 +1886,7 @@ namespace Galrovo.Algorithm
             {
                 for (i = wLowestPlainPos; i > 0; i--)
                 {
-                    if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
+                    if ((pOriginAD[i] > wLowestPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wLowestPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
                         DBP("wWeldLinePos = {0}, Find ref wWeldLinePos = {1}\r\n", wRefWeldLinePos, wRefWeldLinePos);
@@ -1899,7 +1898,7 @@ namespace Galrovo.Algorithm
             {
                 for (i = wLowestPlainPos; i < wOriginADCount; i++)
                 {
-                    if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
+                    if ((pOriginAD[i] > wLowestPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wLowestPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
                         DBP("wWeldLinePos = {0}, Find ref wWeldLinePos = {1}\r\n", wRefWeldLinePos, wRefWeldLinePos);
@@ -1922,11 +1921,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wMaxPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wMaxPlainHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wLowestPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wLowestPlainHeight))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1940,11 +1939,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wMaxPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wMaxPlainHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wLowestPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wLowestPlainHeight))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -1953,7 +1952,7 @@ namespace Galrovo.Algorithm
 
             ptScanRes.bGotResult = true;
             ptScanRes.wLinePosIn100UM = (UInt16)(wLowestPlainPos * wScanStep);
-            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
 
             DBP("Got scan result: wLinePosIn100UM = {0}  wLowPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wLowPlainHeightIn100UM);
 
@@ -1970,7 +1969,7 @@ namespace Galrovo.Algorithm
             UInt16 wMaxDifIn100UM = 8;
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
             UInt16 wLowestPlainPos = 1000;
-            UInt16 wMaxPlainHeight = 1000;
+            UInt16 wLowestPlainHeight = 1000;
             UInt16 wRefWeldLinePos = 0;
             UInt16 wLineHeightDifIn100UM = (UInt16)(wLineHeightDif / 2);
 
@@ -1981,7 +1980,7 @@ namespace Galrovo.Algorithm
             DBP("wHalfHeightDif = {0}  wScanStep = {1}  bUpToDown = {2}\r\n", wLineHeightDifIn100UM, wScanStep, bUpToDown);
 
             /* 1. find lowest plain */
-            wMaxPlainHeight = 3000;
+            wLowestPlainHeight = 3000;
             if (bUpToDown)
             {
                 for (i = wOriginADCount/2; i < (wOriginADCount - wPlainScanCount); i++)  //search Lowest plain
@@ -1990,10 +1989,10 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM)
+                        if (wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM)
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -2001,17 +2000,17 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                wMaxPlainHeight = 3000;
+                wLowestPlainHeight = 3000;
                 for (i = 0; i < wOriginADCount / 2; i++)  //search Lowest plain
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if (wMaxPlainHeight > tPlainProperty.wPlainHeightIn100UM)
+                        if (wLowestPlainHeight > tPlainProperty.wPlainHeightIn100UM)
                         {
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
                             wLowestPlainPos = (UInt16)i;
                         }
                     }
@@ -2025,7 +2024,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                DBP("find lowest plain--wLowestPlainPos = {0}  wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find lowest plain--wLowestPlainPos = {0}  wLowestPlainHeight = {1}\r\n!!", wLowestPlainPos, wLowestPlainHeight);
             }
 
 
@@ -2039,11 +2038,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + wDifIn100UM))
+                        if ((wLowestPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + wDifIn100UM))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -2057,11 +2056,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((wMaxPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wMaxPlainHeight + wDifIn100UM))
+                        if ((wLowestPlainHeight - wDifIn100UM <= tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM <= wLowestPlainHeight + wDifIn100UM))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get new wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -2074,7 +2073,7 @@ namespace Galrovo.Algorithm
             {
                 for (i = wLowestPlainPos; i > 0; i--)
                 {
-                    if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
+                    if ((pOriginAD[i] > wLowestPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wLowestPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
                         DBP("wWeldLinePos = {0}, Find ref wWeldLinePos = {1}\r\n", wRefWeldLinePos, wRefWeldLinePos);
@@ -2086,7 +2085,7 @@ namespace Galrovo.Algorithm
             {
                 for (i = wLowestPlainPos; i < wOriginADCount; i++)
                 {
-                    if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
+                    if ((pOriginAD[i] > wLowestPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wLowestPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
                         DBP("wWeldLinePos = {0}, Find ref wWeldLinePos = {1}\r\n", wRefWeldLinePos, wRefWeldLinePos);
@@ -2109,11 +2108,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wMaxPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wMaxPlainHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wLowestPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wLowestPlainHeight))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -2127,11 +2126,11 @@ namespace Galrovo.Algorithm
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
                     if (tPlainProperty.bPlainExist)
                     {
-                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wMaxPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wMaxPlainHeight))
+                        if ((tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL) && (tPlainProperty.wPlainHeightIn100UM < wLowestPlainHeight + 50) && (tPlainProperty.wPlainHeightIn100UM + 50 >= wLowestPlainHeight))
                         {
                             wLowestPlainPos = (UInt16)i;
-                            wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            wLowestPlainHeight = tPlainProperty.wPlainHeightIn100UM;
+                            DBP("Get final wLowestPlainPos = {0}, wLowestPlainHeight = {1}\r\n", wLowestPlainPos, wLowestPlainHeight);
                             break;
                         }
                     }
@@ -2140,7 +2139,7 @@ namespace Galrovo.Algorithm
 
             ptScanRes.bGotResult = true;
             ptScanRes.wLinePosIn100UM = (UInt16)(wLowestPlainPos * wScanStep);
-            ptScanRes.wLowPlainHeightIn100UM = wMaxPlainHeight;
+            ptScanRes.wLowPlainHeightIn100UM = wLowestPlainHeight;
 
             DBP("Got scan result: wLinePosIn100UM = {0}  wLowPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wLowPlainHeightIn100UM);
 
@@ -2155,7 +2154,7 @@ namespace Galrovo.Algorithm
             UInt16 wPlainScanCount = (UInt16)(wPlainLenIn100UM / wWeldStepWidth);
             UInt16 wMaxDifIn100UM = 10;//Actual 10mm
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
-            UInt16 wLowestPlainPos = 1000;
+            UInt16 wHighestPlainPos = 1000;
             UInt16 wMaxPlainHeight = 1000;
             UInt16 wRefWeldLinePos = 0;
             UInt16 wLineHeightDifIn100UM = (UInt16)(wLineHeightDif / 2);
@@ -2179,7 +2178,7 @@ namespace Galrovo.Algorithm
                         if ((wMaxPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                         }
                     }
                 }
@@ -2195,27 +2194,27 @@ namespace Galrovo.Algorithm
                         if ((wMaxPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                         }
                     }
                 }
             }
 
-            if (wLowestPlainPos == 1000)
+            if (wHighestPlainPos == 1000)
             {
                 DBP("Cannot find Highest plain!!");
                 return ptScanRes;
             }
             else
             {
-                DBP("find Highest plain--wHighestPlainPos = {0}  wHighestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find Highest plain--wHighestPlainPos = {0}  wHighestPlainHeight = {1}\r\n!!", wHighestPlainPos, wMaxPlainHeight);
             }
 
-            /* finetune the wLowestPlainPos pos and height */
+            /* finetune the wHighestPlainPos pos and height */
             UInt16 wDifIn100UM = 50;
             if (bUpToDown)
             {
-                for (i = wOriginADCount - wPlainScanCount; i > wLowestPlainPos; i--)
+                for (i = wOriginADCount - wPlainScanCount; i > wHighestPlainPos; i--)
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
@@ -2223,9 +2222,9 @@ namespace Galrovo.Algorithm
                     {
                         if ((wMaxPlainHeight >= tPlainProperty.wPlainHeightIn100UM) && (wMaxPlainHeight <= tPlainProperty.wPlainHeightIn100UM + wDifIn100UM))
                         {
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2233,7 +2232,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                for (i = 0; i < wLowestPlainPos; i++)
+                for (i = 0; i < wHighestPlainPos; i++)
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
@@ -2241,9 +2240,9 @@ namespace Galrovo.Algorithm
                     {
                         if ((wMaxPlainHeight >= tPlainProperty.wPlainHeightIn100UM) && (wMaxPlainHeight <= tPlainProperty.wPlainHeightIn100UM + wDifIn100UM))
                         {
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2253,24 +2252,24 @@ namespace Galrovo.Algorithm
             /* search reference point */
             if (bUpToDown)
             {
-                for (i = wLowestPlainPos; i < wOriginADCount; i++)
+                for (i = wHighestPlainPos; i < wOriginADCount; i++)
                 {
                     if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
-                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wLowestPlainPos, wRefWeldLinePos);
+                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wHighestPlainPos, wRefWeldLinePos);
                         break;
                     }
                 }
             }
             else
             {
-                for (i = wLowestPlainPos; i > 0; i--)
+                for (i = wHighestPlainPos; i > 0; i--)
                 {
                     if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
-                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wLowestPlainPos, wRefWeldLinePos);
+                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wHighestPlainPos, wRefWeldLinePos);
                         break;
                     }
                 }
@@ -2293,9 +2292,9 @@ namespace Galrovo.Algorithm
                     {
                         if (tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL)
                         {
-                            wLowestPlainPos = (UInt16)(i + wPlainScanCount);
+                            wHighestPlainPos = (UInt16)(i + wPlainScanCount);
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2311,9 +2310,9 @@ namespace Galrovo.Algorithm
                     {
                         if (tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL)
                         {
-                            wLowestPlainPos = (UInt16)(i - wPlainScanCount);
+                            wHighestPlainPos = (UInt16)(i - wPlainScanCount);
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2321,8 +2320,8 @@ namespace Galrovo.Algorithm
             }
 
             ptScanRes.bGotResult = true;
-            ptScanRes.wLinePosIn100UM = (UInt16)(wLowestPlainPos * wWeldStepWidth);
-            ptScanRes.wLinePosInP = wLowestPlainPos;
+            ptScanRes.wLinePosIn100UM = (UInt16)(wHighestPlainPos * wWeldStepWidth);
+            ptScanRes.wLinePosInP = wHighestPlainPos;
             ptScanRes.wHighPlainHeightIn100UM = wMaxPlainHeight;
 
             DBP("Got scan result: wLinePosIn100UM = {0}  wHighPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wHighPlainHeightIn100UM);
@@ -2338,7 +2337,7 @@ namespace Galrovo.Algorithm
             UInt16 wPlainScanCount = (UInt16)(wPlainLenIn100UM / wWeldStepWidth);
             UInt16 wMaxDifIn100UM = 8;
             T_PLAIN_PROPERTY tPlainProperty = new T_PLAIN_PROPERTY();
-            UInt16 wLowestPlainPos = 1000;
+            UInt16 wHighestPlainPos = 1000;
             UInt16 wMaxPlainHeight = 1000;
             UInt16 wRefWeldLinePos = 0;
             UInt16 wLineHeightDifIn100UM = (UInt16)(wLineHeightDif / 2);
@@ -2362,7 +2361,7 @@ namespace Galrovo.Algorithm
                         if ((wMaxPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                         }
                     }
                 }
@@ -2378,27 +2377,27 @@ namespace Galrovo.Algorithm
                         if ((wMaxPlainHeight < tPlainProperty.wPlainHeightIn100UM) && (tPlainProperty.wPlainHeightIn100UM < MAX_LASER_VAL))
                         {
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                         }
                     }
                 }
             }
 
-            if (wLowestPlainPos == 1000)
+            if (wHighestPlainPos == 1000)
             {
                 DBP("Cannot find Highest plain!!");
                 return ptScanRes;
             }
             else
             {
-                DBP("find Highest plain--wHighestPlainPos = {0}  wHighestPlainHeight = {1}\r\n!!", wLowestPlainPos, wMaxPlainHeight);
+                DBP("find Highest plain--wHighestPlainPos = {0}  wHighestPlainHeight = {1}\r\n!!", wHighestPlainPos, wMaxPlainHeight);
             }
 
-            /* finetune the wLowestPlainPos pos and height */
+            /* finetune the wHighestPlainPos pos and height */
             UInt16 wDifIn100UM = 50;
             if (bUpToDown)
             {
-                for (i = wOriginADCount - wPlainScanCount; i > wLowestPlainPos; i--)
+                for (i = wOriginADCount - wPlainScanCount; i > wHighestPlainPos; i--)
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
@@ -2406,9 +2405,9 @@ namespace Galrovo.Algorithm
                     {
                         if ((wMaxPlainHeight >= tPlainProperty.wPlainHeightIn100UM) && (wMaxPlainHeight <= tPlainProperty.wPlainHeightIn100UM + wDifIn100UM))
                         {
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2416,7 +2415,7 @@ namespace Galrovo.Algorithm
             }
             else
             {
-                for (i = 0; i < wLowestPlainPos; i++)
+                for (i = 0; i < wHighestPlainPos; i++)
                 {
                     UInt16[] pTemp = GetArray_Uint16(pOriginAD, (UInt16)i);
                     tPlainProperty = GetPlainProperty(ref pTemp, wPlainLenIn100UM, wMaxDifIn100UM, pAlgCmdDet);
@@ -2424,9 +2423,9 @@ namespace Galrovo.Algorithm
                     {
                         if ((wMaxPlainHeight >= tPlainProperty.wPlainHeightIn100UM) && (wMaxPlainHeight <= tPlainProperty.wPlainHeightIn100UM + wDifIn100UM))
                         {
-                            wLowestPlainPos = (UInt16)i;
+                            wHighestPlainPos = (UInt16)i;
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get new wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2436,24 +2435,24 @@ namespace Galrovo.Algorithm
             /* search reference point */
             if (bUpToDown)
             {
-                for (i = wLowestPlainPos; i < wOriginADCount; i++)
+                for (i = wHighestPlainPos; i < wOriginADCount; i++)
                 {
                     if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
-                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wLowestPlainPos, wRefWeldLinePos);
+                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wHighestPlainPos, wRefWeldLinePos);
                         break;
                     }
                 }
             }
             else
             {
-                for (i = wLowestPlainPos; i > 0; i--)
+                for (i = wHighestPlainPos; i > 0; i--)
                 {
                     if ((pOriginAD[i] > wMaxPlainHeight + wLineHeightDifIn100UM) || (pOriginAD[i] < wMaxPlainHeight - wLineHeightDifIn100UM))
                     {
                         wRefWeldLinePos = (UInt16)i;
-                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wLowestPlainPos, wRefWeldLinePos);
+                        DBP("wHighestPlainPos = {0}, Find ref wWeldLinePos = {1}\r\n", wHighestPlainPos, wRefWeldLinePos);
                         break;
                     }
                 }
@@ -2476,9 +2475,9 @@ namespace Galrovo.Algorithm
                     {
                         if (tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL)
                         {
-                            wLowestPlainPos = (UInt16)(i + wPlainScanCount);
+                            wHighestPlainPos = (UInt16)(i + wPlainScanCount);
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2494,9 +2493,9 @@ namespace Galrovo.Algorithm
                     {
                         if (tPlainProperty.wPlainHeightIn100UM <= MAX_LASER_VAL)
                         {
-                            wLowestPlainPos = (UInt16)(i - wPlainScanCount);
+                            wHighestPlainPos = (UInt16)(i - wPlainScanCount);
                             wMaxPlainHeight = tPlainProperty.wPlainHeightIn100UM;
-                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wLowestPlainPos, wMaxPlainHeight);
+                            DBP("Get final wHighestPlainPos = {0}, wHighestPlainHeight = {1}\r\n", wHighestPlainPos, wMaxPlainHeight);
                             break;
                         }
                     }
@@ -2504,8 +2503,8 @@ namespace Galrovo.Algorithm
             }
 
             ptScanRes.bGotResult = true;
-            ptScanRes.wLinePosIn100UM = (UInt16)(wLowestPlainPos * wWeldStepWidth);
-            ptScanRes.wLinePosInP = wLowestPlainPos;
+            ptScanRes.wLinePosIn100UM = (UInt16)(wHighestPlainPos * wWeldStepWidth);
+            ptScanRes.wLinePosInP = wHighestPlainPos;
             ptScanRes.wHighPlainHeightIn100UM = wMaxPlainHeight;
 
             DBP("Got scan result: wLinePosIn100UM = {0}  wHighPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wHighPlainHeightIn100UM);
@@ -2518,7 +2517,7 @@ namespace Galrovo.Algorithm
             T_SCAN_RESULT ptScanRes = new T_SCAN_RESULT();
             UInt16 wWeldStepWidth = pAlgCmdDet.t_scan_para.w_Scan_Step;
 
-            List<Point> originPoints;
+            List<Point3D> originPoints;
             AlgCommon.ConvertUshortDataToRealPoint3D(
                 pOriginAD,
                 wWeldStepWidth,
@@ -2527,22 +2526,22 @@ namespace Galrovo.Algorithm
 
             int noise_range = 4;
             int group_min_len = 60;
-            int range = 8;
-            List<Point> filteredPoints;
+            int minNeighbourNum = 8;
+            List<Point3D> filteredPoints;
             AlgCommon.RemoveNoisePoints(
                 originPoints,
                 0,
                 out filteredPoints,
                 group_min_len,
                 noise_range,
-                range,
+                minNeighbourNum,
                 AxisType.Y,
                 -150,
                 150,
                 true);
             myLog.DBP_Line("After Filter, Point Num:"+ filteredPoints.Count);
 
-            Point kneePoint, couplePoint;
+            Point3D kneePoint, couplePoint;
             if (GetWeldLineCMN(
                 filteredPoints,
                 AxisType.Y,
@@ -2555,13 +2554,13 @@ namespace Galrovo.Algorithm
                 out couplePoint,
                 myLog))
             {
-                AlgCommon.CovertToVirtualVal(ref kneePoint.y);
+                AlgCommon.ConvertToVirtualVal(ref kneePoint.y);
                 ptScanRes.bGotResult = true;
                 ptScanRes.wLinePosIn100UM = (UInt16)(kneePoint.x * 10 + pOriginAD.Length / 2 * wWeldStepWidth);
                 ptScanRes.wLinePosInP = (UInt16)(kneePoint.index + 1);
                 ptScanRes.wLowPlainHeightIn100UM = (UInt16)kneePoint.y;
 
-                AlgCommon.CovertToVirtualVal(ref couplePoint.y);
+                AlgCommon.ConvertToVirtualVal(ref couplePoint.y);
                 ptScanRes.wHighPlainHeightIn100UM = (UInt16)couplePoint.y;
 
                 DBP("Got scan result: wLinePosIn100UM = {0}  wHighPlainHeightIn100UM = {1}\r\n", ptScanRes.wLinePosIn100UM, ptScanRes.wHighPlainHeightIn100UM);

@@ -147,8 +147,8 @@ namespace GalrovoTests
             Point alongX = new Point(0, 400, 0, 2650);
             Point alongY = new Point(0, 0, 400, 2650);
 
-            AlgCommon.ConverToRealPoint(new ScanPose { scanDir = AxisType.X, isPositive = true }, ref alongX);
-            AlgCommon.ConverToRealPoint(new ScanPose { scanDir = AxisType.Y, isPositive = true }, ref alongY);
+            AlgCommon.ConvertToRealPoint(new ScanPose { scanDir = AxisType.X, isPositive = true }, ref alongX);
+            AlgCommon.ConvertToRealPoint(new ScanPose { scanDir = AxisType.Y, isPositive = true }, ref alongY);
 
             Assert.Equal(40, alongX.x, 3);
             Assert.Equal(40, alongY.x, 3);
@@ -238,7 +238,7 @@ namespace GalrovoTests
             double ex, ey, ez, ax, ay, az;
             AlgCalib.QtyToEuler(0.8, 0.2, 0.4, 0.4, out ex, out ey, out ez);
             DenseMatrix byEuler = AlgCalib.GetMatrixByEuler(ex, ey, ez);
-            DenseMatrix byQuaternion = AlgCalib.GetMatrixByQuaternary3(0.8, 0.2, 0.4, 0.4);
+            DenseMatrix byQuaternion = AlgCalib.GetMatrixByQuaternion3(0.8, 0.2, 0.4, 0.4);
             for (int i = 0; i < 3; i++)
             {
                 for (int j = 0; j < 3; j++)
