@@ -80,7 +80,7 @@ namespace Galrovo.Algorithm
         /// 不须移动，仅识图
         /// </summary>
         [Platform.EnumDescription("识别")]
-        RECONGNITION,
+        RECOGNITION,
 
         /// <summary>
         /// 先定位与识图
