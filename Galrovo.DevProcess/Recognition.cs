@@ -401,6 +401,7 @@ namespace Galrovo.DevProcess
 
         void ModifyScanStartPos(ref MotionMidware.Coord startPos)
         {
+            m_isPosScan = myScanNodeList[myScanNodeIndex].scanType == ScanType.POS_REC || ScanType.POSITION == myScanNodeList[myScanNodeIndex].scanType;
             if (m_isPosScan == true)
             {
                 ScanNode scanNode = new ScanNode(mySharePara.myDevId);
@@ -527,6 +528,7 @@ namespace Galrovo.DevProcess
                                 DateTime dt = DateTime.Now;
                                 string fileToSave = "./Log/" +  mySharePara.myDevId + "/" + imageNameHead + dt.ToString("yyMMdd_HHmmss_fff_") + num + ".bmp";
                                 bitImage.Bitmap.Save(fileToSave);
+                                bitImage.Bitmap.Dispose();
                                 mySharePara.myLog.DBP_Line("Save image:" + fileToSave);
                             }
                             else
@@ -550,6 +552,7 @@ namespace Galrovo.DevProcess
                                 DateTime dt = DateTime.Now;
                                 string fileToSave = "./Log/" + mySharePara.myDevId + "/" + imageNameHead + dt.ToString("yyMMdd_HHmmss_fff_") + num + ".bmp";
                                 bitImage.Bitmap.Save(fileToSave);
+                                bitImage.Bitmap.Dispose();
                                 mySharePara.myLog.DBP_Line("Save image:" + fileToSave);
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");
@@ -644,6 +647,7 @@ namespace Galrovo.DevProcess
                                 DateTime dt = DateTime.Now;
                                 string fileToSave = "./Log/" + mySharePara.myDevId + "/" + imageNameHead + dt.ToString("yyMMdd_HHmmss_fff_") + num + ".bmp";
                                 bitImage.Bitmap.Save(fileToSave);
+                                bitImage.Bitmap.Dispose();
                                 mySharePara.myLog.DBP_Line("Save image:" + fileToSave);
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");
@@ -742,6 +746,7 @@ namespace Galrovo.DevProcess
                                 DateTime dt = DateTime.Now;
                                 string fileToSave = "./Log/" + mySharePara.myDevId + "/" + imageNameHead + dt.ToString("yyMMdd_HHmmss_fff_") + num + ".bmp";
                                 bitImage.Bitmap.Save(fileToSave);
+                                bitImage.Bitmap.Dispose();
                                 mySharePara.myLog.DBP_Line("Save image:" + fileToSave);
 
                                 mySharePara.myLog.DBP("can not find lap....\r\n");

@@ -35,6 +35,7 @@ namespace Galrovo.DevProcess
         int myWeldNodeIndex;
         List<WeldPath.Node> myNodeList = new List<WeldPath.Node>();
         Coord myCurCp = new Coord();
+        int myCpJoggedAxes = 0;
         bool myXKeyDown = false;
         bool myYKeyDown = false;
         bool myZKeyDown = false;
@@ -52,6 +53,7 @@ namespace Galrovo.DevProcess
             {
                 myNodeList = nodeList;
                 myWeldNodeIndex = 0;
+                myCpJoggedAxes = 0;
                 mySta = STA.GOTO_WELD_START_POS;
             }
         }
@@ -149,12 +151,13 @@ namespace Galrovo.DevProcess
             myCurCp.y = Convert.ToInt32(pParam_dic["CpStartY"]);
             myCurCp.z = Convert.ToInt32(pParam_dic["CpStartZ"]);
 
-            if (!mySharePara.myExeDev.Jog(AxisType.X, myCurCp.x, speed))
+            if (myCpJoggedAxes == 0 && mySharePara.myExeDev.Jog(AxisType.X, myCurCp.x, speed))
+                myCpJoggedAxes = 1;
+            if (myCpJoggedAxes == 1 && mySharePara.myExeDev.Jog(AxisType.Y, myCurCp.y, speed))
+                myCpJoggedAxes = 2;
+            if (myCpJoggedAxes != 2 || !mySharePara.myExeDev.Jog(AxisType.Z, myCurCp.z, speed))
                 return;
-            if (!mySharePara.myExeDev.Jog(AxisType.Y, myCurCp.y, speed))
-                return;
-            if (!mySharePara.myExeDev.Jog(AxisType.Z, myCurCp.z, speed))
-                return;
+            myCpJoggedAxes = 0;
 
             mySharePara.myLog.DBP("x:{0}, y:{1}, z:{2}!\r\n", myCurCp.x, myCurCp.y, myCurCp.z);
             mySta = STA.CP_RUN_WAIT;

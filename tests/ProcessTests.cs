@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Galrovo.DevProcess;
+using Galrovo.MotionMidware;
 using Galrovo.Platform;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -47,7 +48,7 @@ namespace GalrovoTests
         /// <summary>
         /// Device id gets the shipped parameter files of device 0 (edited by edit: WorkParam element, workpiece) and, if frame, its laser frame.
         /// </summary>
-        private static Process StartProcess(int id, bool frame, Action<JToken, JToken> edit)
+        private static Process StartProcess(int id, bool frame, Action<JToken, JToken> edit, ExeDevProduct device = null)
         {
             JArray work = JArray.Parse(File.ReadAllText(Path.Combine(Root, "WorkParam0.json")));
             JArray wp = JArray.Parse(File.ReadAllText(Path.Combine(Root, "WorkpieceParam0.json")));
@@ -60,6 +61,7 @@ namespace GalrovoTests
                 File.Copy(Path.Combine(Root, "LaserFrames/0/frame1.csv"), "LaserFrames/" + id + "/frame1.csv");
             }
             Process process = new Process(id);
+            process.mySharePara.myExeDev = device ?? process.mySharePara.myExeDev;
             Assert.True(process.Init());
             process.Start();
             return process;
@@ -107,6 +109,28 @@ namespace GalrovoTests
             return (SYS_STA)typeof(Process).GetField("mySta", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(process);
         }
 
+        /// <summary>
+        /// A robot that rejects its first Y jog, as a busy controller does.
+        /// </summary>
+        private class FirstYJogRejected : MotionDeviceStandIn
+        {
+            private bool myRejected = false;
+
+            public FirstYJogRejected() : base("ABB robot")
+            {
+            }
+
+            public override bool Jog(AxisType axis, int dis, int spd)
+            {
+                if (axis == AxisType.Y && !myRejected)
+                {
+                    myRejected = true;
+                    return false;
+                }
+                return base.Jog(axis, dis, spd);
+            }
+        }
+
         private static void InOrder(string text, params string[] lines)
         {
             int at = 0;
@@ -135,6 +159,19 @@ namespace GalrovoTests
                     "[ABB robot] FireOn False", "[ABB robot] Jog Z 500, speed 40", "wp1 is null or not enabled...",
                     "[ABB robot] Clean station (1000,2000,500)", "[ABB robot] Reset speed 50", "reset done...");
                 Assert.Single(Directory.GetFiles("Log/0", "RecImg_*_1.bmp"));
+                Press(0, VIRTUAL_BTN.RESET, "[ABB robot] Reset speed 0");
+
+                // two corner scans, the first one positioning: the second starts shifted by the first one's distance from its edge start
+                JArray file = JArray.Parse(File.ReadAllText("WorkpieceParam0.json"));
+                file[0]["WP"][0]["ScanNode"] = JArray.Parse("[{ 'ScanNodeID': 1, 'ScanPosX': 2500, 'ScanPosY': 0, 'ScanPosZ': 0, 'WorkPoseID': 1, 'ScanType': 0, 'GrooveType': 2, 'PathType': 1, 'RefID': 1 },"
+                    + "{ 'ScanNodeID': 2, 'ScanPosX': 3000, 'ScanPosY': 0, 'ScanPosZ': 0, 'WorkPoseID': 1, 'ScanType': 1, 'GrooveType': 2, 'PathType': 1, 'RefID': 1 }]");
+                File.WriteAllText("WorkpieceParam0.json", file.ToString());
+                File.WriteAllLines("LaserFrames/0/frame1.csv", Enumerable.Range(-300, 601).Select(i => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},0", i / 10.0, 50 - Math.Abs(i / 10.0))));
+                int from = Out.Length;
+                Press(0, VIRTUAL_BTN.START, Started);
+                WaitFor(() => Out.Substring(from).Contains("reset done..."));
+
+                InOrder(Out.Substring(from), "[ABB robot] Mov TCP (2500,0,0,0,0,0)", "[ABB robot] Mov TCP (5500,0,0,0,0,0)", "Recongnition Done!");
                 Press(0, VIRTUAL_BTN.RESET, "[ABB robot] Reset speed 0");
             }
         }
@@ -227,13 +264,14 @@ namespace GalrovoTests
                         second["RefID"] = 2;
                         ((JArray)wp[list]).Add(second);
                     }
-                });
+                }, new FirstYJogRejected());
                 process.SetWeldUnderNodeMode(true);
                 Press(4, VIRTUAL_BTN.START, Started);
                 WaitFor(() => State(process) == SYS_STA.WELDING_PAUSE);
                 InOrder(Out, "Recongnition Done!", "[ABB robot] Mov WELD_NODE (0,50,0,0,0,0), speed 300",
                     "[ABB robot] Jog Z -3000, speed 200", "[ABB robot] Jog X 20, speed 300", "[ABB robot] Jog Y 30, speed 300",
                     "[ABB robot] Jog Z 40, speed 300", "cp run done!");
+                Assert.Single(Out.Split(new[] { "Jog X 20" }, StringSplitOptions.None).Skip(1));
 
                 int from = Out.Length;
                 Press(4, VIRTUAL_BTN.START, "检测到虚拟继续按键！");
