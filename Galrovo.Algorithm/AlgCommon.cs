@@ -39,7 +39,7 @@ namespace Galrovo.Algorithm
             if (axis == AxisType.Z)
             {
                 Point3D firstPoint = pointList.ElementAt(startPointIndex).Copy();
-                firstPoint.z = (3.0 * pointList.ElementAt(startPointIndex).z + 2.0 * pointList.ElementAt(startPointIndex + 1).z + pointList.ElementAt(startPointIndex + 2).z - pointList.ElementAt(startPointIndex + 3).z) / 5.0;
+                firstPoint.z = (3.0 * pointList.ElementAt(startPointIndex).z + 2.0 * pointList.ElementAt(startPointIndex + 1).z + pointList.ElementAt(startPointIndex + 2).z - pointList.ElementAt(startPointIndex + 4).z) / 5.0;
                 smoothPointList.Add(firstPoint);
 
                 firstPoint = pointList.ElementAt(startPointIndex + 1).Copy();
@@ -57,13 +57,13 @@ namespace Galrovo.Algorithm
                 smoothPointList.Add(lastPoint);
 
                 lastPoint = pointList.ElementAt(endPointIndex).Copy();
-                lastPoint.z = (3.0 * pointList.ElementAt(endPointIndex).z + 2.0 * pointList.ElementAt(endPointIndex - 1).z + pointList.ElementAt(endPointIndex - 2).z - pointList.ElementAt(endPointIndex - 3).z) / 5.0;
+                lastPoint.z = (3.0 * pointList.ElementAt(endPointIndex).z + 2.0 * pointList.ElementAt(endPointIndex - 1).z + pointList.ElementAt(endPointIndex - 2).z - pointList.ElementAt(endPointIndex - 4).z) / 5.0;
                 smoothPointList.Add(lastPoint);
             }
             else if (axis == AxisType.Y)
             {
                 Point3D firstPoint = pointList.ElementAt(startPointIndex).Copy();
-                firstPoint.y = (3.0 * pointList.ElementAt(startPointIndex).y + 2.0 * pointList.ElementAt(startPointIndex + 1).y + pointList.ElementAt(startPointIndex + 2).y - pointList.ElementAt(startPointIndex + 3).y) / 5.0;
+                firstPoint.y = (3.0 * pointList.ElementAt(startPointIndex).y + 2.0 * pointList.ElementAt(startPointIndex + 1).y + pointList.ElementAt(startPointIndex + 2).y - pointList.ElementAt(startPointIndex + 4).y) / 5.0;
                 smoothPointList.Add(firstPoint);
 
                 firstPoint = pointList.ElementAt(startPointIndex + 1).Copy();
@@ -81,13 +81,13 @@ namespace Galrovo.Algorithm
                 smoothPointList.Add(lastPoint);
 
                 lastPoint = pointList.ElementAt(endPointIndex).Copy();
-                lastPoint.y = (3.0 * pointList.ElementAt(endPointIndex).y + 2.0 * pointList.ElementAt(endPointIndex - 1).y + pointList.ElementAt(endPointIndex - 2).y - pointList.ElementAt(endPointIndex - 3).y) / 5.0;
+                lastPoint.y = (3.0 * pointList.ElementAt(endPointIndex).y + 2.0 * pointList.ElementAt(endPointIndex - 1).y + pointList.ElementAt(endPointIndex - 2).y - pointList.ElementAt(endPointIndex - 4).y) / 5.0;
                 smoothPointList.Add(lastPoint);
             }
             else if (axis == AxisType.X)
             {
                 Point3D firstPoint = pointList.ElementAt(startPointIndex).Copy();
-                firstPoint.x = (3.0 * pointList.ElementAt(startPointIndex).x + 2.0 * pointList.ElementAt(startPointIndex + 1).x + pointList.ElementAt(startPointIndex + 2).x - pointList.ElementAt(startPointIndex + 3).x) / 5.0;
+                firstPoint.x = (3.0 * pointList.ElementAt(startPointIndex).x + 2.0 * pointList.ElementAt(startPointIndex + 1).x + pointList.ElementAt(startPointIndex + 2).x - pointList.ElementAt(startPointIndex + 4).x) / 5.0;
                 smoothPointList.Add(firstPoint);
 
                 firstPoint = pointList.ElementAt(startPointIndex + 1).Copy();
@@ -105,7 +105,7 @@ namespace Galrovo.Algorithm
                 smoothPointList.Add(lastPoint);
 
                 lastPoint = pointList.ElementAt(endPointIndex).Copy();
-                lastPoint.x = (3.0 * pointList.ElementAt(endPointIndex).x + 2.0 * pointList.ElementAt(endPointIndex - 1).x + pointList.ElementAt(endPointIndex - 2).x - pointList.ElementAt(endPointIndex - 3).x) / 5.0;
+                lastPoint.x = (3.0 * pointList.ElementAt(endPointIndex).x + 2.0 * pointList.ElementAt(endPointIndex - 1).x + pointList.ElementAt(endPointIndex - 2).x - pointList.ElementAt(endPointIndex - 4).x) / 5.0;
                 smoothPointList.Add(lastPoint);
             }
         }
@@ -179,7 +179,7 @@ namespace Galrovo.Algorithm
             }
             ushort firstPoint;
 
-            firstPoint = (ushort)((3.0 * pointList.ElementAt(startPointIndex) + 2.0 * pointList.ElementAt(startPointIndex + 1) + pointList.ElementAt(startPointIndex + 2) - pointList.ElementAt(startPointIndex + 3)) / 5.0);
+            firstPoint = (ushort)((3.0 * pointList.ElementAt(startPointIndex) + 2.0 * pointList.ElementAt(startPointIndex + 1) + pointList.ElementAt(startPointIndex + 2) - pointList.ElementAt(startPointIndex + 4)) / 5.0);
             smoothPointList[0] = firstPoint;
 
             firstPoint = (ushort)((4.0 * pointList.ElementAt(startPointIndex) + 3.0 * pointList.ElementAt(startPointIndex + 1) + 2 * pointList.ElementAt(startPointIndex + 2) + pointList.ElementAt(startPointIndex + 3)) / 10.0);
@@ -194,7 +194,7 @@ namespace Galrovo.Algorithm
             lastPoint = (ushort)((4.0 * pointList.ElementAt(endPointIndex) + 3.0 * pointList.ElementAt(endPointIndex - 1) + 2.0 * pointList.ElementAt(endPointIndex - 2) + pointList.ElementAt(endPointIndex - 3)) / 10.0);
             smoothPointList[endPointIndex - 1] = lastPoint;
 
-            lastPoint = (ushort)((3.0 * pointList.ElementAt(endPointIndex) + 2.0 * pointList.ElementAt(endPointIndex - 1) + pointList.ElementAt(endPointIndex - 2) - pointList.ElementAt(endPointIndex - 3)) / 5.0);
+            lastPoint = (ushort)((3.0 * pointList.ElementAt(endPointIndex) + 2.0 * pointList.ElementAt(endPointIndex - 1) + pointList.ElementAt(endPointIndex - 2) - pointList.ElementAt(endPointIndex - 4)) / 5.0);
             smoothPointList[endPointIndex] = lastPoint;
 
             for (int i = startPointIndex; i <= endPointIndex; i++)

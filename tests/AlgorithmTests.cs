@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Galrovo.Algorithm;
 using Galrovo.MotionMidware;
 using Galrovo.Platform;
@@ -139,6 +140,24 @@ namespace GalrovoTests
             Assert.True(AlgCommon.ResampleEx(frame, ref data, ref num, 5, ref startPosX, 60, 100, false, new Log(7)));
             Assert.Equal(1250, data[100]);
             Assert.Equal(1150, data[101]);
+        }
+
+        [Fact]
+        public void LinearSmooth5KeepsAStraightLineUpToBothEnds()
+        {
+            ushort[] heights = { 10, 20, 30, 40, 50, 60, 70 };
+            ushort count = 7;
+            AlgCommon.LinearSmooth5(ref heights, ref count);
+            Assert.Equal(new ushort[] { 10, 20, 30, 40, 50, 60, 70 }, heights);
+
+            List<Point3D> points = new List<Point3D>();
+            for (int i = 0; i < 7; i++)
+            {
+                points.Add(new Point3D { y = 10 * i });
+            }
+            List<Point3D> smooth;
+            AlgCommon.LinearSmooth5(points, AxisType.Y, 0, 6, out smooth);
+            Assert.Equal(new double[] { 0, 10, 20, 30, 40, 50, 60 }, smooth.ConvertAll(p => Math.Round(p.y, 9)));
         }
 
         [Fact]
