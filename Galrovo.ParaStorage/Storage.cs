@@ -1115,7 +1115,7 @@ namespace Galrovo.ParaStorage
                         }
                         else
                         {
-                            return false;
+                            break;
                         }
                         }
                     }
@@ -1327,6 +1327,8 @@ namespace Galrovo.ParaStorage
             float maxy = float.MinValue;
             float maxz = float.MinValue;
             var edges = LoadAllWeldEdges(groupID, wpID);
+            if (edges == null)
+                return false;
             foreach (var edge in edges)
             {
                 int sID = int.Parse(edge["sPtID"].ToString());
@@ -1501,6 +1503,12 @@ namespace Galrovo.ParaStorage
                     {
                         workpose.Add(workPose);
                     }
+                }
+                else
+                {
+                    var workpose = new List<Dictionary<string, object>>();
+                    para["WorkPose"] = workpose;
+                    workpose.Add(workPose);
                 }
             }
             using (StreamWriter file = File.CreateText(WorkParameterFile))
@@ -1816,6 +1824,8 @@ namespace Galrovo.ParaStorage
 
             if (!bworkGroup)
                 return false;
+            if (!bweldPath)
+                return false;
 
             using (StreamWriter file = File.CreateText(WorkpieceParameterFile))
             {
@@ -1882,6 +1892,7 @@ namespace Galrovo.ParaStorage
                     {
                         var wpParam = new Dictionary<string, object>();
                         wp.Add(wpParam);
+                        wpParam["WPNo"] = workpieceNo;
                         var pathCPs = new List<Dictionary<string, object>>();
                         wpParam["PathCP"] = pathCPs;
                         pathCPs.Add(pathCP);
@@ -1898,6 +1909,7 @@ namespace Galrovo.ParaStorage
                 wg["WP"] = wp;
                 Dictionary<string, object> wpParam = new Dictionary<string, object>();
                 wp.Add(wpParam);
+                wpParam["WPNo"] = workpieceNo;
                 var pathCPs = new List<Dictionary<string, object>>();
                 wpParam["PathCP"] = pathCPs;
                 pathCPs.Add(pathCP);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galrovo.ParaStorage;
+using Galrovo.Platform;
 using MathNet.Numerics.LinearAlgebra.Double;
 using Xunit;
 
@@ -66,6 +67,7 @@ namespace GalrovoTests
                 Assert.True(s.DeleteWeldPathAndCP(0, 4, 1));
                 Assert.True(s.DeleteWeldPath(0, 4, 2));
                 Assert.True(s.DeleteCP(0, 4, 2));
+                Assert.False(s.DeleteCP(0, 4, 2));
                 Assert.True(s.DeleteScanNode(0, 4, 1));
                 Assert.True(s.DeleteWeldEdge(0, 4, 1));
                 Assert.True(s.DeleteWeldPoint(0, 4, 1));
@@ -82,6 +84,19 @@ namespace GalrovoTests
                 s.refreshData();
                 Assert.Equal("5", V(s.LoadAllWPs(0).Single(), "WPNo"));
                 Assert.Equal("5", V(s.LoadCP(0, 5, 1), "CpStartX"));
+                Cube cube;
+                Assert.False(s.GetWPCube(0, 5, out cube));
+
+                // a path of a workpiece without track constants, and track constants of a workpiece or group not there yet
+                s.SaveWP(0, D("WPNo", 6, "WPEnable", false));
+                s.SaveWeldPath(0, 6, D("PathId", 1, "PathType", 1, "RefID", 1));
+                Assert.True(s.DeleteWeldPathAndCP(0, 6, 1));
+                s.SaveCP(0, 8, 1, D("PathId", 1, "CpStartX", 8));
+                s.SaveCP(2, 0, 1, D("PathId", 1, "CpStartX", 2));
+                s.refreshData();
+                Assert.Empty(s.LoadAllWeldPaths(0, 6));
+                Assert.Equal("8", V(s.LoadCP(0, 8, 1), "CpStartX"));
+                Assert.Equal("2", V(s.LoadCP(2, 0, 1), "CpStartX"));
             }
         }
 
@@ -140,6 +155,12 @@ namespace GalrovoTests
                 s.refreshData();
                 Assert.Equal("1", V(s.LoadWorkPoses().Single(), "WorkPoseID"));
                 Assert.Same(s.LoadBasicParam()["WorkPose"], s.LoadWorkPoses());
+
+                File.WriteAllText("WorkParam12.json", "[{\"HeadNo\":0}]");
+                s.refreshData();
+                s.SaveWorkPose(D("WorkPoseID", 2, "ScanDir", 1));
+                s.refreshData();
+                Assert.Equal("1", V(s.LoadWorkPose(2), "ScanDir"));
             }
         }
 
